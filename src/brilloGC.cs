@@ -1,0 +1,11 @@
+public class brilloGC : newSprite
+{
+	public brilloGC()
+	{
+	}
+	
+	public void onFrame2()
+	{
+		stop();
+	}
+}

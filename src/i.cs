@@ -1,0 +1,7 @@
+class i
+{
+
+	public i()
+	{
+	}
+}
