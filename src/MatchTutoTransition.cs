@@ -1,5 +1,4 @@
 using UnityEngine;
-using BasketData;
 /// <summary>
 /// Shows the between-steps screen of the tutorial for TransitionDuration seconds, then switches the
 /// match to NextStep. NextStep must be set before this state is entered, because Enter uses it to

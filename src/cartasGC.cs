@@ -1,9 +1,6 @@
-using agt;
-using mproto;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Torlalia;
 
 public class cartasGC : newSprite
 {

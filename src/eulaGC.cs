@@ -1,5 +1,4 @@
 using UnityEngine;
-using Torlalia;
 
 public class eulaGC : newSprite
 {

@@ -1,5 +1,4 @@
 using System;
-using agt;
 using UnityEngine;
 
 public class lobbyGC : newSprite

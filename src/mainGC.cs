@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Graphic;
 
 public class mainGC : newSprite
 {

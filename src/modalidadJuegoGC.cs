@@ -1,5 +1,4 @@
 using UnityEngine;
-using Graphic;
 
 public class modalidadJuegoGC : newSprite
 {
