@@ -49,7 +49,7 @@ namespace UnityEngine
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Stop(); }
 		public void Stop() { foreach (AnimationState s in m_states) s.Stop(); }
 
-		/// For the asset loader. An event's function may carry its string parameter as "Function:parameter".
+		/// For the asset loader (the first clip added is the default one). An event's function may carry its string parameter as "Function:parameter".
 		internal void AddClip(string name, float length, WrapMode mode, params (float time, string function)[] events)
 		{
 			AnimationState s = this[name];
@@ -67,9 +67,11 @@ namespace UnityEngine
 
 		internal override void OnAddedToGameObject() { if (!gameObject.isPrefab && !s_all.Contains(this)) s_all.Add(this); }
 		internal override void OnRemoved() { s_all.Remove(this); }
+		/// The copy gets its own states; its first clip (the default one) starts playing, as it does when an object enters the scene.
 		internal override void OnCloned(Component original)
 		{
 			m_states = m_states.ConvertAll(s => s.Clone());
+			if (m_states.Count > 0 && !isPlaying) Play(m_states[0].name);
 		}
 
 		/// Advances the playing clips of every live, enabled Animation in the scene.
