@@ -9,6 +9,7 @@ public class Consola : MonoBehaviour {
 	List<string> m_lines = new List<string>();
 
 	void Awake() {
+        Application.RegisterLogCallback(LogCallback);
     }
 
 	void Start () {

@@ -105,6 +105,12 @@ public class newRoot : MonoBehaviour
 		m_root = gameObject.AddComponent<newSprite>();
 		m_root.stop();
 	}
+
+	private void Start()
+	{
+		Stats.readStats();
+		loadMovie(m_packName);
+	}
 	#endregion
 
 	#region Controller
