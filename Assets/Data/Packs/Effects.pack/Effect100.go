@@ -1,0 +1,1 @@
+.=Effect100: MeshFilter, MeshRenderer(sharedMaterials=Effect100)

@@ -1,0 +1,1 @@
+.=Effect300: MeshFilter, MeshRenderer(sharedMaterials=Effect300)

@@ -1,0 +1,1 @@
+.=Effect400: MeshFilter, MeshRenderer(sharedMaterials=Effect400)

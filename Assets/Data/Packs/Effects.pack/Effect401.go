@@ -1,0 +1,1 @@
+.=Effect401: MeshFilter, MeshRenderer(sharedMaterials=Effect401)

@@ -1,0 +1,1 @@
+.=NivelLow: ParticleEmitter

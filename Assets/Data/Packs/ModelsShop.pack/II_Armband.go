@@ -1,0 +1,1 @@
+.=II_Armband: MeshFilter, MeshRenderer(sharedMaterials=II_Armband)

@@ -1,0 +1,1 @@
+.=II_Shoes1: MeshFilter, MeshRenderer(sharedMaterials=II_Shoes1)

@@ -1,0 +1,1 @@
+.=II_Wristband: MeshFilter, MeshRenderer(sharedMaterials=II_Wristband)

@@ -1,0 +1,2 @@
+.=MM01
+body: SkinnedMeshRenderer(sharedMaterials=body;shoes)

@@ -1,0 +1,2 @@
+.=MS01
+body: SkinnedMeshRenderer(sharedMaterials=body;shoes)

@@ -1,0 +1,2 @@
+.=MT01
+body: SkinnedMeshRenderer(sharedMaterials=body;shoes)

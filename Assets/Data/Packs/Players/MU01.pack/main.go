@@ -1,0 +1,2 @@
+.=MU01
+body: SkinnedMeshRenderer(sharedMaterials=body;shoes)

@@ -1,0 +1,1 @@
+.=blob: MeshFilter, MeshRenderer(sharedMaterials=blob)

@@ -1,0 +1,1 @@
+.=blueCircle: MeshFilter, MeshRenderer(sharedMaterials=blueCircle)

@@ -1,0 +1,1 @@
+.=redCircle: MeshFilter, MeshRenderer(sharedMaterials=redCircle)

@@ -1,0 +1,1 @@
+.=T2: MeshFilter, MeshRenderer(sharedMaterials=T2)

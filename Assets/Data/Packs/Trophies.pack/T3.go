@@ -1,0 +1,1 @@
+.=T3: MeshFilter, MeshRenderer(sharedMaterials=T3)
