@@ -26,6 +26,7 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
+		public void SetPixel(int x, int y, Color color) { m_pixels[y * width + x] = color; }
 		/// Would copy screen pixels: nothing is drawn, so the texture keeps what it has.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public void Apply() { }

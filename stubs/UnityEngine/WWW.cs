@@ -61,7 +61,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return m_done ? m_bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-		/// A new texture of the PNG's size; data that is no PNG gives the engine's 8x8 stand-in.
+		/// A new texture from a PNG; data that is no PNG gives the engine's 8x8 stand-in.
 		public Texture2D texture { get { return Assets.ReadTexture(bytes, "png"); } }
 
 		/// Ready to play when the file was read (music is only ever loaded from files).

@@ -1,8 +1,8 @@
-# Basket: the rim (BoneHoop) sits at DummyLocation's origin, the board behind it
+# Basket: the rim (BoneHoop) sits at DummyLocation's origin, the board behind it; colliders are boxes round their meshes
 .=Canasta2
 DummyLocation/DummyRoot/BoneBoard @ -0.4 0.3 0
 DummyLocation/DummyRoot/BoneBoard/BoneHoop @ 0.4 -0.3 0
-DummyLocation/DummyRoot/BoneBoard/BoneHoop/ColliderAro: MeshCollider
-DummyLocation/DummyRoot/BoneBoard/BoneHoop/ColliderTapa: MeshCollider
+DummyLocation/DummyRoot/BoneBoard/BoneHoop/ColliderAro: MeshFilter(sharedMesh=aro), MeshCollider
+DummyLocation/DummyRoot/BoneBoard/BoneHoop/ColliderTapa: MeshFilter(sharedMesh=tapa), MeshCollider
 DummyLocation/DummyRoot/BoneBoard/ColliderTablero: BoxCollider(size=0.05 1.05 1.8)
 Red/Cloth: InteractiveCloth
