@@ -48,6 +48,17 @@ public class BasketPlayer : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Push direction of a hooked player, as setParam takes it: 0 with the stick ahead, 1 and 2 to
+	/// the sides.
+	/// </summary>
+	public enum HookedDirection { BACKWARD, LEFT, RIGHT }
+
+	/// <summary>
+	/// Body types by model prefix MU, MT, MS, MM; the int type property holds one.
+	/// </summary>
+	public static class BasketPlayerType { public const int Base = 0, Escolta = 1, Alero = 2, Pivot = 3; }
+
+	/// <summary>
 	/// Types of stats
 	/// </summary>
 	public enum stats
@@ -101,7 +112,7 @@ public class BasketPlayer : MonoBehaviour
 		m_head = transform.Find ("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1/Bip01 Neck/Bip01 Head");
 	}
 
-	public void forceDirection(Vector3 _dir, bool _forced, bool _slerp)
+	public void forceDirection(Vector3 _dir, bool _forced, bool _slerp = false)
 	{
 		_dir.Normalize ();
 		if (_forced) 

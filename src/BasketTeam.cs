@@ -619,7 +619,7 @@ public class BasketTeam {
 			Debug.Log("OLD ( " + remplazados[i] + ") NEW (" + to_foto[i] + ")");
 		inGameGC.instance.playerChanges(remplazados, to_foto, _home);
 	}
-	public void makeChanges(int[] _ids, bool _home) {
+	public void makeChanges(int[] _ids, bool _home = false) {
 		paintChanges(_ids, _home);
 		int role = (int)onControl.role;
 		for(int i=0; i<5; ++i) {

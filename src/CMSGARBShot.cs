@@ -65,7 +65,7 @@ public class CMSGARBShot : CMSGBase
             effectManager.doEffect(0, m_effect, new int[] { player.descriptor.id });
     }
 
-    public void sendData(byte _shoter, float _penalty, byte _shotType)
+    public void sendData(byte _shoter, float _penalty, byte _shotType = 0)
     {        
 		MatchManager.waitResp = true;
         m_shoter = _shoter;

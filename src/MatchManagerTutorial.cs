@@ -13,6 +13,7 @@ public class MatchManagerTutorial : MatchManager
 	
 	public static int ACTIVE_PLAYER = 1;
 	public static int INC_SKILLS_PLAYER = 20;
+	public const int STEP_FOUR = 4, STEP_FIVE = 5, STEP_EIGHT = 8, STEP_ELEVEN = 11;
 	
 	public bool trailPreDestroyed
 	{

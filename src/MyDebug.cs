@@ -31,16 +31,19 @@ public class MyDebug
 	
 	public static void Log(object _obj)
 	{
+		addLine(0, "" + _obj, 1);
 	}
 	
 	//------------------------------------------------------------------------------------------
 	public static void LogWarning(object _obj)
 	{
+		addLine(1, "" + _obj, 2);
 	}
 
 	//------------------------------------------------------------------------------------------
 	public static void LogError(object _obj)
 	{
+		addLine(2, "" + _obj, 3);
 	}
 	//------------------------------------------------------------------------------------------
 	static void addLine(int _level, string _str, int _type=1)

@@ -650,7 +650,7 @@ public class PlayerControlHookedCB : State<BasketPlayer>
     return m_param;
   }
   
-  public override State<BasketPlayer> setParam(BasketPlayer player, int _param)
+  public override State<BasketPlayer> setParam(BasketPlayer player, int _param = 0)
   {
     m_param = _param;
     return this;

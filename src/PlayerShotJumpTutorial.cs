@@ -4,6 +4,7 @@ using UnityEngine;
 public class PlayerShotJumpTutorial : PlayerShotJump
 {
 	public enum ShotInstant { early, normal, late }
+	public enum ShotEnum { stepback3 = 3 }
 	public delegate void HandlerInstantShot( ShotInstant instant );
 	public event HandlerInstantShot Inform_Instant_Shot;
 

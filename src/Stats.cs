@@ -22,6 +22,7 @@ public class Stats {
 
     public const int version = 4000;
     public const int maxLevel = 30;
+    public enum cards { eLast = 4 }
     public const bool beta = true;
 
     public static bool wrapMode = true;

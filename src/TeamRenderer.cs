@@ -8,6 +8,7 @@ using UnityEngine;
 /// </summary>
 public class TeamRenderer : MonoBehaviour
 {
+    public enum layers { Normal = 0, Wait1P = 31 }
 
     private const float m_scale = 1.0f;
     private static string m_currentHash;

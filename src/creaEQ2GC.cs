@@ -125,7 +125,7 @@ public class creaEQ2GC : newSprite
 
 		refreshLogo();
 		
-		(getChildByName("mcContenedorLogo") as newSprite).texture = LogoRenderer.target as RenderTexture;
+		(getChildByName("mcContenedorLogo") as newSprite).texture = LogoRenderer.target;
 
 		for(int i=0; i<4; i++)
 		{

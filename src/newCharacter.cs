@@ -50,6 +50,9 @@ public class newCharacter : MonoBehaviour
 	protected bool m_visible = true;
 	private Vector3 m_offset = Vector3.zero;
 	
+	public T getCast<T>() where T : newCharacter { return this as T; }
+	public void unloadMovie() { if (this is newSprite) ((newSprite)this).unloadMovie(); }
+
 	public bool isFlag(dirtyFlags _flag) {
 		return ((m_flags & _flag) == _flag);
 	}

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public class newText : newCharacter
 {
 	public delegate void callback(int _lines);
+	public enum Flags : byte { isPassword = 0x01 }
 
 	callback m_onAddLine;
 
