@@ -151,12 +151,12 @@ public static class Utils
 	}
 
 	/// <summary>
-	/// Amount as text in the current culture; _grouped adds thousands separators. The coin is shown
-	/// by the icon beside the text, not here.
+	/// Amount as text; _grouped adds thousands separators (1,234,567). The coin is shown by the icon
+	/// beside the text, not here.
 	/// </summary>
 	public static string currency(long _amount, Coins _coin, bool _grouped)
 	{
-		return _amount.ToString(_grouped ? "#,0" : "0", new CultureInfo(Stats.culture));
+		return _amount.ToString(_grouped ? "#,0" : "0", CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
