@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 [Collection("Engine")]
 public class StreamingTests
 {
@@ -87,6 +89,7 @@ public class StreamingTests
 		RunFrames(3);
 		Assert.True(loaded);
 
+		cardDescriptor.loadDescriptors();
 		Assert.Equal(12, cardDescriptor.descriptors.Count);
 		for (int id = 1; id <= 12; id++) Assert.True(cardDescriptor.getByID(id).HasValue);
 		cardDescriptor card = cardDescriptor.getByID(9).Value;

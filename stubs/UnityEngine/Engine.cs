@@ -37,7 +37,7 @@ namespace UnityEngine
 			if (s_types.TryGetValue(name, out t)) return t;
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				t = a.GetType(name);
+				t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
 				if (t != null) break;
 			}
 			return s_types[name] = t;
