@@ -149,6 +149,15 @@ namespace UnityEngine
 		{
 			if (m_destroyed) return;
 			foreach (Transform t in m_transform.m_children.ToArray()) t.gameObject.DestroyNow();
+			// Every script hears OnDisable and OnDestroy while the other components still exist.
+			foreach (Component c in m_components.ToArray())
+			{
+				MonoBehaviour m = c as MonoBehaviour;
+				if (m == null || isPrefab || !m.m_awoken) continue;
+				if (m.enabled && activeInHierarchy) m.Message("OnDisable");
+				m.Message("OnDestroy");
+				m.m_awoken = false;
+			}
 			for (int i = m_components.Count - 1; i > 0; i--) RemoveComponent(m_components[i]);
 			m_destroyed = true;
 			m_transform.m_destroyed = true;
