@@ -58,7 +58,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal bool m_awoken, m_started;
+		internal bool m_awoken, m_started, m_gone;
 		internal List<IEnumerator> m_coroutines = new List<IEnumerator>();
 
 		internal void Message(string method, object arg = null) { Engine.Call(this, method, arg); }

@@ -87,15 +87,19 @@ namespace UnityEngine
 		}
 		internal void RemoveComponent(Component c)
 		{
-			MonoBehaviour m = c as MonoBehaviour;
-			if (m != null && !isPrefab && m.m_awoken)
-			{
-				if (m.enabled && activeInHierarchy) m.Message("OnDisable");
-				m.Message("OnDestroy");
-			}
+			Farewell(c as MonoBehaviour);
 			c.OnRemoved();
 			c.m_destroyed = true;
 			m_components.Remove(c);
+		}
+
+		/// OnDisable and OnDestroy, once, while the object's other components are still there.
+		void Farewell(MonoBehaviour m)
+		{
+			if (m == null || isPrefab || !m.m_awoken || m.m_gone) return;
+			m.m_gone = true;
+			if (m.enabled && activeInHierarchy) m.Message("OnDisable");
+			m.Message("OnDestroy");
 		}
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
@@ -149,6 +153,7 @@ namespace UnityEngine
 		{
 			if (m_destroyed) return;
 			foreach (Transform t in m_transform.m_children.ToArray()) t.gameObject.DestroyNow();
+			foreach (Component c in m_components.ToArray()) Farewell(c as MonoBehaviour);
 			for (int i = m_components.Count - 1; i > 0; i--) RemoveComponent(m_components[i]);
 			m_destroyed = true;
 			m_transform.m_destroyed = true;

@@ -17,7 +17,7 @@
 	CorrerCB:0.8:loop,
 	CorrerIzqCB:0.8:loop,
 	TrasPelota:1:loop,
-	Tiro:1:once:Event/xpecial@0.5,
+	Tiro:1:once:Event/hide@0.35:Event/xpecial@0.5,
 	TiroFin:0.6:once:Event/hide@0.2,
 	SuspensionDobles:1:once,
 	TiroMediaVuelta:1.2:once:Event/hide@0.7,

@@ -8,4 +8,4 @@ Estadio/Dummy_Switch: MeshRenderer(sharedMaterials=estadio)
 Estadio/#lines: MeshRenderer(sharedMaterials=lines)
 Estadio/#vinilos: MeshRenderer(sharedMaterials=vinilo_central)
 Suelo @ 0 -0.5 0: BoxCollider(size=40 1 24)
-Camera @ 0 9 -22 20 0 0: Camera, NewCamera, BeginningCamera
+Camera @ 0 9 -22 20 0 0: Camera, NewCamera(enabled=false), BeginningCamera(enabled=false)
