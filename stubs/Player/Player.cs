@@ -118,8 +118,9 @@ public class Player
 	}
 	void Show(newCharacter c, int depth, StringBuilder sb)
 	{
-		if (c == null || !c.gameObject.active || !c.visible) return;
-		if (depth > 0 && !c.name.StartsWith("_"))
+		if (c == null) return;
+		// A hidden sprite's children are hidden with it, but a movie loaded into it later shows.
+		if (depth > 0 && !c.name.StartsWith("_") && c.gameObject.active && c.visible)
 		{
 			string text = c.text;
 			sb.Append(new string(' ', 2 * (depth - 1))).Append(c.name);

@@ -1,7 +1,10 @@
 // Stand-in for the game's back end: reads its settings and starts its services on 127.0.0.1.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Threading;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 static class Program
 {
@@ -30,6 +33,13 @@ static class Program
 
 	static void Main(string[] _args)
 	{
+		Start(_args);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// Every service, in the background (tests start the server in their own process).
+	public static void Start(string[] _args)
+	{
 		m_args = _args;
 		LobbyAddress = Setting("lobby", "127.0.0.1:8901");
 		GameAddress = Setting("game", "127.0.0.1:8902");
@@ -38,7 +48,9 @@ static class Program
 			web = "http://127.0.0.1:" + web + "/";
 		State.Load(Setting("seed", Path.Combine(AppContext.BaseDirectory, "seed.xml")), Setting("bbdd", findUp("Assets/Data/Packs/BBDD.pack")));
 		Web.Start(web.EndsWith("/") ? web : web + "/");
+		Arbiter.QuarterMs = 1000 * double.Parse(Setting("quarter", "20"), CultureInfo.InvariantCulture);
+		Arbiter.ShotMs = 1000 * double.Parse(Setting("shotclock", "15"), CultureInfo.InvariantCulture);
+		Arbiter.Start();
 		Console.WriteLine("Web service on " + web + " (GAME, media); lobby " + LobbyAddress + ", matches " + GameAddress);
-		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -121,9 +121,10 @@ namespace UnityEngine
 			DoDestroys();
 		}
 
+		// A camera that clears only depth (the GUI's) draws over the others, so its objects are the first under the mouse.
 		static void MouseOver()
 		{
-			foreach (Camera cam in Camera.allCameras)
+			foreach (Camera cam in Camera.allCameras.OrderBy(c => c.clearFlags == CameraClearFlags.Depth ? 0 : 1))
 			{
 				Collider c = Physics.PickCollider(cam.ScreenPointToRay(Input.mousePosition), cam.cullingMask);
 				if (c != null) { c.gameObject.SendToBehaviours("OnMouseOver"); return; }

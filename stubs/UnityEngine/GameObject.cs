@@ -38,9 +38,12 @@ namespace UnityEngine
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
 		public bool activeSelf { get { return m_activeSelf; } }
+		// Each object's own flag, as the game's callers take it: they hide a subtree with SetActiveRecursively
+		// (Utils.activeRecursive, the GUI's doVisible), and a movie loaded into a hidden one is shown and clicked
+		// (presentacionQuinteto in the hidden inGame).
 		internal bool activeInHierarchy
 		{
-			get { return m_activeSelf && !m_destroyed && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy); }
+			get { return m_activeSelf && !m_destroyed; }
 		}
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
@@ -60,8 +63,6 @@ namespace UnityEngine
 				if (nowActive && !m.m_awoken) Engine.Awake(m);
 				else if (m.enabled) m.Message(nowActive ? "OnEnable" : "OnDisable");
 			}
-			foreach (Transform t in m_transform.m_children.ToArray())
-				if (t.gameObject.m_activeSelf) t.gameObject.ActiveChanged(nowActive);
 		}
 		public void SetActiveRecursively(bool value)
 		{
