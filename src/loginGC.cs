@@ -181,6 +181,7 @@ public class loginGC : newSprite
 		{
 			newRoot.loadMovie("miniCabecera", delegate(newCharacter newCharacter)
    			 {
+				mainGC.showLoading = false;
 				mainGC.mc_popup.hidePopup();
 				this.unloadMovie();
 			}, mainGC.mc_contenedor);
