@@ -102,7 +102,7 @@ public class loginGC : newSprite
 				if ((bool)(this.getChildByName("botCheck") as newButton).userValue)
 				{
 					newPlayerPrefs.setLocal("user", this.txtUser.text);
-					newPlayerPrefs.setLocal("pass", newCrypt.Sha1(this.txtPass.text));
+					newPlayerPrefs.setLocal("pass", this.txtPass.text);
 					newPlayerPrefs.setLocal("Remember", 1);
 				}
 				else
