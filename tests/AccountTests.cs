@@ -68,7 +68,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void RememberMeKeepsTheUserOnTheNextStart()
+	public void RememberMeLogsInOnTheNextStart()
 	{
 		Player p = LogIn("ana", "ana1", _remember: true);
 		try
@@ -77,6 +77,8 @@ public class AccountTests
 			p = TestGame.Start(server: TestGame.Server());
 			Assert.Equal("ana", Text(p, L + "txtUser"));
 			Assert.True((bool)p.Find(L + "botCheck").GetComponent<newButton>().userValue);
+			p.Run("click " + L + "botEntrar");
+			Assert.True(p.Until(() => p.Shown(M + "seleccionEQ") != null));
 		}
 		finally
 		{
