@@ -90,7 +90,7 @@ public class StreamingTests
 		Assert.True(loaded);
 
 		cardDescriptor.loadDescriptors();
-		Assert.Equal(12, cardDescriptor.descriptors.Count);
+		Assert.Equal(13, cardDescriptor.descriptors.Count);
 		for (int id = 1; id <= 12; id++) Assert.True(cardDescriptor.getByID(id).HasValue);
 		cardDescriptor card = cardDescriptor.getByID(9).Value;
 		Assert.Equal(2, card.type);

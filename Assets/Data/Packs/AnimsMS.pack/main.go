@@ -1,5 +1,6 @@
-# Rig: the player's clips (events call BasketPlayer.Event) and bones
-.=AnimsMS: Animation(
+# Rig: the player's clips (events call BasketPlayer.Event) and bones. The root sits 1.2 below the origin: the
+# ball anchor, made at the origin when the player wakes, then rides at hand height once the game places the player.
+.=AnimsMS @ 0 -1.2 0: Animation(
 	Idle:2:loop,
 	Idle02:2:loop,
 	IdleCB:1:loop,

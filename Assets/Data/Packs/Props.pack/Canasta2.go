@@ -1,4 +1,5 @@
-# Basket: the rim (BoneHoop) sits at DummyLocation's origin, the board behind it; colliders are boxes round their meshes
+# Basket: the rim (BoneHoop) sits at DummyLocation's origin, the board behind it (-x); colliders are boxes round their meshes:
+# the rim's front lip (aro), the lid over the hoop that a missed shot hits (tapa), the board
 .=Canasta2
 DummyLocation/DummyRoot/BoneBoard @ -0.4 0.3 0
 DummyLocation/DummyRoot/BoneBoard/BoneHoop @ 0.4 -0.3 0

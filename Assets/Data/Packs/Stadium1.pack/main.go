@@ -1,7 +1,7 @@
 # Court: basket anchors at the rim centres, crowd, floor, match camera
 .=Stadium1: BasketCourt
-DummyBlue @ -14.908 3.05 0
-DummyRed @ 14.908 3.05 0 0 180 0
+DummyBlue @ 14.908 3.05 0 0 180 0
+DummyRed @ -14.908 3.05 0
 Publico: Animation(exaltacion:3:once, animando:3:once)
 Publico/Dummy_Switch: MeshRenderer(sharedMaterials=publico)
 Estadio/Dummy_Switch: MeshRenderer(sharedMaterials=estadio)
