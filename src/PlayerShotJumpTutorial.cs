@@ -310,7 +310,7 @@ public class PlayerShotJumpTutorial : PlayerShotJump
 		
 		if( _shotType == 2 )
 		{
-			px = (9.535f + 5.373f) - px * -(int)_side;
+			px = (9.535f + 5.373f) - px * (int)_side;
 			
 			distToBasket = Mathf.Sqrt(px*px + pz*pz);
 			
@@ -327,13 +327,13 @@ public class PlayerShotJumpTutorial : PlayerShotJump
 			if( pz < 0.0f ) za_dist = -pz;
 			else za_dist = pz;
 			
-			if( px * -(int)_side > 10.865f )
+			if( px * (int)_side > 10.865f )
 			{
 				distToBasket = za_dist - 7.23f;
 			}
 			else
 			{
-				px = (9.535f + 5.373f) - px * -(int)_side;
+				px = (9.535f + 5.373f) - px * (int)_side;
 				
 				distToBasket = Mathf.Sqrt(px*px + pz*pz);
 				distToBasket -= 8.2f;

@@ -26,6 +26,13 @@ namespace UnityEngine
 		public static Shape Capsule(Vector3 a, Vector3 b, float r) { return new Shape { a = a, b = b, r = r }; }
 		public static Shape Box(Bounds bb) { return new Shape { box = true, min = bb.min, max = bb.max }; }
 		public Shape Moved(Vector3 d) { Shape s = this; s.a += d; s.b += d; s.min += d; s.max += d; return s; }
+		public void Box(out Vector3 lo, out Vector3 hi)
+		{
+			if (box) { lo = min; hi = max; return; }
+			Vector3 r3 = Vector3.one * r;
+			lo = new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)) - r3;
+			hi = new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)) + r3;
+		}
 	}
 
 	public class Rigidbody : Component
@@ -37,7 +44,7 @@ namespace UnityEngine
 		internal Vector3 m_force;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		/// Applied over the next physics step.
+		/// Acts for one of the engine's fixed time steps (0.02 s), at the next physics step.
 		public void AddForce(Vector3 force) { m_force += force; }
 
 		/// Would this body's colliders hit something moving distance along direction? Triggers are not hit.
@@ -211,22 +218,28 @@ namespace UnityEngine
 			float fastest = 0f;
 			foreach (Rigidbody b in bodies)
 			{
-				b.velocity += b.m_force * (dt / b.mass);
+				b.velocity += b.m_force * (0.02f / b.mass);
 				b.m_force = Vector3.zero;
 				fastest = Math.Max(fastest, (b.velocity + (b.useGravity ? gravity * dt : Vector3.zero)).magnitude);
 			}
 			int n = Math.Clamp((int)Math.Ceiling(fastest * dt / 0.05f), 1, 16);
 			float h = dt / n;
+			// The colliders that can touch, with their bodies; those of no body keep their shape for the step.
+			List<Collider> cols = Collider.s_all.FindAll(c => c.live && !c.isTrigger);
+			Rigidbody[] owners = cols.ConvertAll(c => c.attachedRigidbody).ToArray();
+			Shape[] shapes = cols.ConvertAll(c => c.shape).ToArray();
 			Dictionary<long, Collider[]> touching = new Dictionary<long, Collider[]>();
 			for (int i = 0; i < n; i++)
 			{
 				foreach (Rigidbody b in bodies)
 				{
+					// Exact for gravity: the position moves by the mean of the old and new velocity.
+					Vector3 v = b.velocity;
 					if (b.useGravity) b.velocity += gravity * h;
 					b.velocity *= Math.Clamp(1f - b.drag * h, 0f, 1f);
-					if (b.velocity.sqrMagnitude > 0f) b.position = b.position + b.velocity * h;
+					if (b.velocity.sqrMagnitude > 0f || v.sqrMagnitude > 0f) b.position = b.position + (v + b.velocity) * (0.5f * h);
 				}
-				Contacts(bodies, touching);
+				Contacts(bodies, cols, owners, shapes, touching);
 			}
 			foreach (KeyValuePair<long, Collider[]> kv in touching)
 			{
@@ -238,28 +251,36 @@ namespace UnityEngine
 			s_touching = new HashSet<long>(touching.Keys);
 		}
 
-		static void Contacts(List<Rigidbody> bodies, Dictionary<long, Collider[]> touching)
+		static void Contacts(List<Rigidbody> bodies, List<Collider> cols, Rigidbody[] owners, Shape[] shapes, Dictionary<long, Collider[]> touching)
 		{
+			for (int i = 0; i < cols.Count; i++) if (owners[i] != null && bodies.Contains(owners[i])) shapes[i] = cols[i].shape;
 			HashSet<long> done = new HashSet<long>();
-			Collider[] all = Collider.s_all.ToArray();
-			foreach (Rigidbody b in bodies)
-				foreach (Collider c in b.GetComponents<Collider>())
+			for (int i = 0; i < cols.Count; i++)
+			{
+				Rigidbody b = owners[i];
+				if (b == null || !bodies.Contains(b)) continue;
+				for (int j = 0; j < cols.Count; j++)
 				{
-					if (!c.live || c.isTrigger) continue;
-					foreach (Collider o in all)
-					{
-						if (o == c || !o.live || o.isTrigger) continue;
-						Rigidbody ob = o.attachedRigidbody;
-						long k = Key(c, o);
-						Vector3 nrm;
-						float depth;
-						if (ob == b || s_ignored.Contains(k) || !done.Add(k) || !Overlap(c.shape, o.shape, out nrm, out depth)) continue;
-						touching[k] = new[] { c, o };
-						if (ob == null) { Push(b, nrm, depth); continue; }
-						Push(b, nrm, depth * 0.5f);
-						Push(ob, -nrm, depth * 0.5f);
-					}
+					Rigidbody ob = owners[j];
+					long k = Key(cols[i], cols[j]);
+					Vector3 nrm;
+					float depth;
+					if (ob == b || !Near(shapes[i], shapes[j]) || s_ignored.Contains(k) || !done.Add(k) || !Overlap(shapes[i], shapes[j], out nrm, out depth)) continue;
+					touching[k] = new[] { cols[i], cols[j] };
+					if (ob == null || !bodies.Contains(ob)) { Push(b, nrm, depth); continue; }
+					Push(b, nrm, depth * 0.5f);
+					Push(ob, -nrm, depth * 0.5f);
 				}
+			}
+		}
+
+		/// Do the boxes round two shapes meet?
+		static bool Near(Shape x, Shape y)
+		{
+			Vector3 xmin, xmax, ymin, ymax;
+			x.Box(out xmin, out xmax);
+			y.Box(out ymin, out ymax);
+			return xmin.x <= ymax.x && ymin.x <= xmax.x && xmin.y <= ymax.y && ymin.y <= xmax.y && xmin.z <= ymax.z && ymin.z <= xmax.z;
 		}
 
 		static void Push(Rigidbody b, Vector3 n, float depth)

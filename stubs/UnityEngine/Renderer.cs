@@ -53,9 +53,10 @@ namespace UnityEngine
 		internal static Bounds ToWorld(Transform t, Vector3 center, Vector3 size)
 		{
 			Vector3 min = Vector3.zero, max = Vector3.zero;
+			Matrix4x4 m = t.localToWorldMatrix;
 			for (int i = 0; i < 8; i++)
 			{
-				Vector3 p = t.TransformPoint(center + new Vector3(size.x * ((i & 1) - 0.5f), size.y * (((i >> 1) & 1) - 0.5f), size.z * (((i >> 2) & 1) - 0.5f)));
+				Vector3 p = m.MultiplyPoint3x4(center + new Vector3(size.x * ((i & 1) - 0.5f), size.y * (((i >> 1) & 1) - 0.5f), size.z * (((i >> 2) & 1) - 0.5f)));
 				if (i == 0) { min = max = p; continue; }
 				min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
 				max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
