@@ -30,9 +30,11 @@ class Arbiter
 	static readonly Skill[][] m_cardSkills = { new[] { Skill.Shot2 }, new[] { Skill.Shot3 }, new[] { Skill.Defence }, new[] { Skill.Steal },
 		new[] { Skill.Near, Skill.Rebound }, new[] { Skill.Rest }, new[] { Skill.Pass }, new[] { Skill.Near }, new[] { Skill.Speed },
 		new[] { Skill.Block }, new[] { Skill.Rest }, new[] { Skill.Shot2, Skill.Shot3, Skill.Pass } };
-	static readonly Skill[][] m_talentSkills = { new[] { Skill.Shot2, Skill.Shot3 }, new[] { Skill.Speed }, new[] { Skill.Defence },
-		new[] { Skill.Steal }, new[] { Skill.Rebound, Skill.Block }, new[] { Skill.Rest }, new[] { Skill.Pass }, new[] { Skill.Block },
-		new[] { Skill.Shot2, Skill.Shot3, Skill.Pass }, new[] { Skill.Shot2, Skill.Shot3 }, new[] { Skill.Rebound }, new[] { Skill.Near } };
+	static readonly Dictionary<int, Skill[]> m_talentSkills = new Dictionary<int, Skill[]> { { 1, new[] { Skill.Shot2, Skill.Shot3 } },
+		{ 2, new[] { Skill.Speed } }, { 3, new[] { Skill.Defence } }, { 4, new[] { Skill.Steal } }, { 5, new[] { Skill.Rebound, Skill.Block } },
+		{ 6, new[] { Skill.Rest } }, { 7, new[] { Skill.Pass } }, { 8, new[] { Skill.Block } }, { 9, new[] { Skill.Shot2, Skill.Shot3, Skill.Pass } },
+		{ 10, new[] { Skill.Shot2, Skill.Shot3 } }, { 11, new[] { Skill.Rebound } }, { 12, new[] { Skill.Near } },
+		{ 53, new[] { Skill.Shot2, Skill.Shot3 } }, { 54, new[] { Skill.Speed } }, { 55, new[] { Skill.Rest } } };
 
 	class Item { public int side, caster, slot, item, pct; public Skill[] skills; public double until; }
 
@@ -52,6 +54,8 @@ class Arbiter
 	public readonly Dictionary<int, int[]> stats = new Dictionary<int, int[]>();
 	readonly Dictionary<int, float> m_fatigue = new Dictionary<int, float>();
 	readonly List<Item> m_items = new List<Item>();
+	// The human's cards by quarter (slot (q - 1) * 3 + i): the team's deck, then what each break sends.
+	int[] m_deck = new int[12];
 	readonly List<byte[]> m_jumps = new List<byte[]>();
 	public readonly int[] score = new int[2];
 	readonly int[] m_teamFouls = new int[2];
@@ -60,7 +64,7 @@ class Arbiter
 	public bool live, over;
 	bool m_shotClock, m_newShot, m_rebound, m_break, m_started;
 	public double quarterLeft = QuarterMs, shotLeft = ShotMs;
-	double m_last = Now(), m_jumpAt, m_lastPick = -9, m_lastOut = -9, m_nextFatigue;
+	double m_last = Now(), m_jumpAt, m_shotAt, m_lastPick = -9, m_lastOut = -9, m_nextFatigue;
 
 	public static void Start()
 	{
@@ -132,7 +136,14 @@ class Arbiter
 			{
 				stats[State.I(p, "id")] = new int[13];
 				m_fatigue[State.I(p, "id")] = 0;
+				// A talent that needs no key (tipo 1) is always in force for its player.
+				foreach (XElement t in Enumerable.Range(1, 3).Select(i => talent(State.I(p, "talento" + i))).Where(t => t != null && State.I(t, "tipo") == 1))
+					m_items.Add(new Item { side = s, caster = State.I(p, "id"), slot = -1, pct = State.I(t, "efecto_valor"), skills = m_talentSkills[State.I(t, "efecto_tipo")], until = double.PositiveInfinity });
 			}
+			XElement mazo = m_teams[s].Element("mazo");
+			if (s == 0 && mazo != null)
+				for (int i = 0; i < 12; i++)
+					m_deck[i] = State.I(mazo, "slot_q" + (i / 3 + 1) + "_" + (i % 3 + 1));
 			XElement owner = State.Owner(m_teams[s]);
 			send(CONEXION, s, owner == null ? 0 : State.I(owner, "id"), (uint)State.I(m_teams[s], "id"));
 		}
@@ -169,7 +180,6 @@ class Arbiter
 				case byte[] v: w.Write((ushort)v.Length); w.Write(v); break;
 			}
 		byte[] b = m.ToArray();
-		if (_id != 1298) Console.WriteLine("DBG " + Now().ToString("0.00") + " -> " + _id + " " + BitConverter.ToString(b, 6, Math.Min(12, b.Length - 6)));
 		BitConverter.GetBytes((ushort)(b.Length - 6)).CopyTo(b, 0);
 		m_out(b);
 	}
@@ -233,7 +243,6 @@ class Arbiter
 
 	public void Handle(ushort _id, ushort _crc, byte[] _frame)
 	{
-		if (_id != 1007 && _id != 1222 && _id != 102 && _id != 1008) Console.WriteLine("DBG " + Now().ToString("0.00") + " <- " + _id + " crc " + _crc);
 		Tick();
 		BinaryReader r = reader(_frame);
 		int a, b;
@@ -346,6 +355,8 @@ class Arbiter
 					info.puntos1 = score[0];
 					info.puntos2 = score[1];
 					stoppage(1 - s);
+					if (quarterLeft <= 0)
+						endQuarter();
 				}
 				break;
 			case REBOUND:
@@ -406,6 +417,7 @@ class Arbiter
 					m_teamFouls[0] = m_teamFouls[1] = 0;
 					stoppage((m_tip + quarter + 1) % 2);
 					send(BEGIN_QUARTER, (byte)quarter, (byte)0);
+					passiveCards();
 				}
 				break;
 			case ACTIVATE:
@@ -445,21 +457,24 @@ class Arbiter
 	{
 		m_shooter = _shooter;
 		m_points = _points;
+		m_shotAt = Now();
 		m_rebound = _points == 0;
 		m_shotClock = false;
 		m_newShot = true;
 		loose(_shooter / 5);
 	}
 
-	// 1236 {u8 shooter, u8 difficulty x 20, u8 type (0 jump, 1 fadeaway, 2 hook), ...}: points 0 (a miss, pushed by forceY) or 2/3.
+	// 1236 {u8 shooter, u8 difficulty x 20, u8 type (0 jump, 1 fadeaway, 2 hook), ...}: points 0 (a miss) or 2/3.
 	void shot(int _slot, int _difficulty, int _type)
 	{
 		int pts = ShotPoints(m_x[_slot], m_z[_slot]), s = _slot / 5;
 		float c = ShotChance(pts, State.I(player(s, lineup[s][_slot % 5]), pts == 3 ? "t3" : "t2"), _difficulty / 20f, m_x[_slot], m_z[_slot],
 			bonus(s, lineup[s][_slot % 5], pts == 3 ? Skill.Shot3 : Skill.Shot2) - bonus(1 - s, ANY, Skill.Defence));
-		bool made = roll(c);
+		double roll = Dice.NextDouble();
+		bool made = roll < c;
 		add(_slot, pts == 3 ? A3 : A2);
-		send(SHOT, (byte)_slot, (byte)(made ? pts : 0), (byte)_type, (byte)0, (sbyte)(made ? 0 : Dice.Next(-40, 40)), (ushort)0, (ushort)0, (byte)0);
+		// A miss is pushed up the more, the wider it missed.
+		send(SHOT, (byte)_slot, (byte)(made ? pts : 0), (byte)_type, (byte)0, (sbyte)(made ? 0 : Math.Min(60, 10 + (int)((roll - c) * 100))), (ushort)0, (ushort)0, (byte)0);
 		shotTaken(_slot, made ? pts : 0);
 	}
 
@@ -495,14 +510,16 @@ class Arbiter
 		send(REBOUND, (byte)who, (byte)(who < 10 ? who / 5 : 0), pos, dir, reach);
 	}
 
-	// 1205: 0xFD stolen (the ball flies off at 6 m/s), 0x01 a foul (throw-in for the victim's side), else no answer.
+	// 1205: 0xFD stolen (the ball flies off at 6 m/s), 0x01 a foul (throw-in for the victim's side), else (or the ball
+	// dead) no answer.
 	void steal(BinaryReader _r)
 	{
 		int a = _r.ReadByte();
 		float[] pos = v3(_r), dir = v3(_r);
 		_r.ReadBytes(3);
 		int b = _r.ReadByte(), kind = 0;
-		if (b > 9)
+		// A dead ball is not stolen.
+		if (b > 9 || !live)
 			return;
 		if (roll(0.12f + (ability(a, "robo", Skill.Steal) - State.I(player(b / 5, lineup[b / 5][b % 5]), "driblin")) / 300))
 		{
@@ -559,6 +576,8 @@ class Arbiter
 		int s = _crc == 1 ? 1 : 0;
 		if (five.Length == 5 && five.All(id => stats.ContainsKey(id)))
 			lineup[s] = five;
+		if (s == 0 && cards.Length == 12 && cards.Any(c => c != -1))
+			m_deck = cards;
 		if (s == 0)
 			send(END_TIMEOUT, (byte)0, kind, cards, lineup[0], lineup[1], changed);
 	}
@@ -572,10 +591,15 @@ class Arbiter
 	}
 
 	// 1402 {i32 caster (-1 a card), u8 slot (0-2 cards, 3-5 talents), u8 team, i32 item, ...}: answered with its
-	// duration (a card without one lasts the quarter) and recharge; 1410 when it ends.
+	// duration (a card without one lasts the quarter) and recharge; 1410 when it ends (all at the quarter's end).
 	void activate(BinaryReader _r)
 	{
-		int caster = _r.ReadInt32(), slot = _r.ReadByte(), team = _r.ReadByte(), item = _r.ReadInt32(), d, cool = 0, pct;
+		activate(_r.ReadInt32(), _r.ReadByte(), _r.ReadByte(), _r.ReadInt32());
+	}
+
+	void activate(int caster, int slot, int team, int item)
+	{
+		int d, cool = 0, pct;
 		Skill[] skills;
 		if (team > 1 || item <= 0)
 			return;
@@ -590,17 +614,33 @@ class Arbiter
 		}
 		else
 		{
-			XElement t = State.BbddAll("talento").FirstOrDefault(x => State.I(x, "id") == item);
+			XElement t = talent(item);
 			if (t == null)
 				return;
 			d = State.I(t, "duracion");
 			cool = State.I(t, "recarga");
 			pct = State.I(t, "efecto_valor");
-			skills = m_talentSkills[(State.I(t, "efecto_tipo") - 1) % 12];
+			skills = m_talentSkills[State.I(t, "efecto_tipo")];
 		}
 		d = Math.Min(d, 255);
 		m_items.Add(new Item { side = team, caster = caster, slot = slot, item = item, pct = pct == 0 ? 10 : pct, skills = skills, until = Now() + d });
 		send(ACTIVATE, caster, (byte)slot, (byte)team, item, (byte)d, (byte)cool, (ushort)0, new int[] { caster });
+	}
+
+	// A quarter starts: the human's cards of that quarter that need no key (modelo_categoria_id 501) come into play.
+	void passiveCards()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			int id = m_deck[(quarter - 1) * 3 + i];
+			if (id > 0 && State.BbddAll("carta").Any(c => State.I(c, "id") == id && State.I(c, "modelo_categoria_id") == 501))
+				activate(-1, i, 0, id);
+		}
+	}
+
+	static XElement talent(int _id)
+	{
+		return State.BbddAll("talento").FirstOrDefault(x => State.I(x, "id") == _id && m_talentSkills.ContainsKey(State.I(x, "efecto_tipo")));
 	}
 
 	void deactivate(Item _i)
@@ -621,6 +661,7 @@ class Arbiter
 		send(JUMP_HIT_BALL, (int)QuarterMs, w[10], w[11], w[12], w[13]);
 		loose(m_tip);
 		live = true;
+		passiveCards();
 	}
 
 	public void Tick()
@@ -640,7 +681,11 @@ class Arbiter
 			shotLeft -= ms;
 		tire(ms);
 		if (quarterLeft <= 0)
-			endQuarter();
+		{
+			// A made shot in the air at the buzzer counts: the quarter ends once it is in.
+			if (m_points == 0 || now - m_shotAt > 3)
+				endQuarter();
+		}
 		else if (m_shotClock && shotLeft <= 0)
 		{
 			// The shot clock ran out: the other side throws in.
@@ -680,7 +725,7 @@ class Arbiter
 		live = false;
 		m_shotClock = false;
 		m_timeOut = -1;
-		foreach (Item i in m_items.ToList())
+		foreach (Item i in m_items.Where(i => i.slot >= 0).ToList())
 			deactivate(i);
 		send(STATISTICS, sideStats(0).Concat(sideStats(1)).ToArray());
 		if (quarter < 4)
