@@ -1,7 +1,6 @@
 // Stand-in for the game's match server (arbiter): sends the teams, echoes the time sync and rules every request from what it receives and its own clocks.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -10,16 +9,17 @@ using System.Threading;
 using System.Xml.Linq;
 
 /// One match on one connection: PVE, the human's team is side 0 and the CPU team (run by the same client, its
-/// requests marked crc 1) side 1. Players are slots 0-9 (side = slot / 5); a side's slot i holds m_lineup[side][i].
-/// The quarter and shot clocks (ms of Now) run while the ball is live: from the tip-off or a caught throw-in to the
-/// next stoppage; the shot clock stops at a shot and starts again for the side that gets the ball next, afresh when
-/// the side changes or after a shot. Positions come from CHANGE_STATE and the Echo stamps.
+/// requests marked crc 1) side 1. Players are slots 0-9 (side = slot / 5); a side's slot i holds lineup[side][i].
+/// The quarter and shot clocks (ms of Now) run while the ball is live: from the tip-off, a caught throw-in (or the
+/// ball with someone but the inbounder) to the next stoppage; the shot clock stops at a shot and starts again for the
+/// side that gets the ball next, afresh when the side changes or after a shot. Positions come from CHANGE_STATE and
+/// the Echo stamps.
 class Arbiter
 {
 	// The client's ids: its CMSGARB enum (src/CMSGARB.cs, from 1220 in declaration order) and fixed NetMessage ids.
 	public const ushort BEGIN_GAME = 1220, BLOCK_JUMP = 1221, CHANGE_STATE = 1222, COURT_BACK = 1223, DRIBLING = 1224,
 		END_POSESION = 1225, GET_BALL = 1227, JUMP_HIT_BALL = 1228, PASS = 1230, PICK_BALL = 1231, REBOUND = 1232,
-		RECEIVE_PASS = 1233, SCORE = 1235, SHOT = 1236, SHOTFT = 1237, STATISTICS = 1239, TAP = 1240, STEAL = 1205,
+		RECEIVE_PASS = 1233, SCORE = 1235, SHOT = 1236, STATISTICS = 1239, TAP = 1240, STEAL = 1205,
 		WAIT_TO_RESTART = 1210, BALL_OUT = 1211, BEGIN_QUARTER = 1212, END_QUARTER = 1213, END_GAME = 1214, FATIGUE = 1298,
 		CALL_TIMEOUT = 1401, ACTIVATE = 1402, START_TIMEOUT = 1404, END_TIMEOUT = 1405, DEACTIVATE = 1410, CONECTAR = 1001,
 		CONEXION = 1002, ECHO = 1007, NTP = 1008, PING = 102;
@@ -60,7 +60,7 @@ class Arbiter
 	public readonly int[] score = new int[2];
 	readonly int[] m_teamFouls = new int[2];
 	public int quarter = 1, side = -1;
-	int m_holder = -1, m_touch, m_tip, m_timeOut = -1, m_shooter = -1, m_points, m_passFrom = -1, m_passTo = -1;
+	int m_inbounder = -1, m_touch, m_tip, m_timeOut = -1, m_shooter = -1, m_points, m_passFrom = -1, m_passTo = -1;
 	public bool live, over;
 	bool m_shotClock, m_newShot, m_rebound, m_break, m_started;
 	public double quarterLeft = QuarterMs, shotLeft = ShotMs;
@@ -122,7 +122,7 @@ class Arbiter
 		return new Arbiter(State.Matches[(int)r.ReadUInt32()], _send, _close);
 	}
 
-	/// Sends both teams (1002 {i32 side, i32 user, u32 team}, own team first) and starts the clocks.
+	/// Sends both teams (1002 {i32 side, i32 user, u32 team}, own team first).
 	public Arbiter(State.Match _info, Action<byte[]> _out, Action _close = null)
 	{
 		info = _info;
@@ -316,8 +316,11 @@ class Arbiter
 				if (m_started && !m_break && !over)
 					live = true;
 				break;
-			case DRIBLING:
 			case WAIT_TO_RESTART:
+				m_inbounder = _frame[10];
+				m_out(_frame);
+				break;
+			case DRIBLING:
 				m_out(_frame);
 				break;
 			case SHOT:
@@ -327,18 +330,6 @@ class Arbiter
 				a = r.ReadByte();
 				r.ReadByte();
 				tap(r.ReadByte(), a, r.ReadByte());
-				break;
-			case SHOTFT:
-				a = r.ReadByte();
-				bool ft = roll(ability(a, "t1", Skill.Shot2) / 100);
-				add(a, FTA);
-				send(SHOTFT, (byte)a, (byte)(ft ? 1 : 0), new float[3]);
-				if (ft)
-				{
-					add(a, FTM);
-					add(a, PTS);
-					score[a / 5]++;
-				}
 				break;
 			case SCORE:
 				// The points of the last made shot, for its side; the other side throws in.
@@ -430,12 +421,14 @@ class Arbiter
 	void getBall(int _slot)
 	{
 		int s = _slot / 5;
+		// The ball is in play once someone but the inbounder has it (a throw-in lost and picked up).
+		if (m_inbounder >= 0 && _slot != m_inbounder && m_started && !m_break && !over)
+			live = true;
 		if (m_rebound)
 			add(_slot, REB);
 		if (_slot != m_passTo)
 			m_passFrom = -1;
 		m_rebound = false;
-		m_holder = _slot;
 		m_touch = s;
 		if (s != side || m_newShot)
 			shotLeft = ShotMs;
@@ -449,7 +442,6 @@ class Arbiter
 
 	void loose(int _toucher)
 	{
-		m_holder = -1;
 		m_touch = _toucher;
 	}
 
@@ -547,7 +539,7 @@ class Arbiter
 	{
 		live = false;
 		m_shotClock = false;
-		m_holder = -1;
+		m_inbounder = -1;
 		if (_side != side)
 			m_newShot = true;
 		side = _side;
@@ -556,12 +548,12 @@ class Arbiter
 			timeOut();
 	}
 
+	// 1404 {u8 side}: the time-out called is granted, the ball dead (its side keeps it).
 	void timeOut()
 	{
 		send(START_TIMEOUT, (byte)m_timeOut);
 		m_timeOut = -1;
-		live = false;
-		m_shotClock = false;
+		stoppage(side);
 	}
 
 	// 1405 {u8 team, u8 time-out (1) or quarter break (0), int[12] cards, int[5] players or -1s, int[5], byte[12]}:
@@ -597,15 +589,15 @@ class Arbiter
 		activate(_r.ReadInt32(), _r.ReadByte(), _r.ReadByte(), _r.ReadInt32());
 	}
 
-	void activate(int caster, int slot, int team, int item)
+	void activate(int _caster, int _slot, int _team, int _item)
 	{
 		int d, cool = 0, pct;
 		Skill[] skills;
-		if (team > 1 || item <= 0)
+		if (_team > 1)
 			return;
-		if (slot < 3)
+		if (_slot < 3)
 		{
-			XElement c = State.BbddAll("carta").FirstOrDefault(x => State.I(x, "id") == item);
+			XElement c = card(_item);
 			if (c == null)
 				return;
 			d = State.I(c, "duracion") > 0 ? State.I(c, "duracion") : (int)Math.Ceiling(quarterLeft / 1000);
@@ -614,7 +606,7 @@ class Arbiter
 		}
 		else
 		{
-			XElement t = talent(item);
+			XElement t = talent(_item);
 			if (t == null)
 				return;
 			d = State.I(t, "duracion");
@@ -623,8 +615,8 @@ class Arbiter
 			skills = m_talentSkills[State.I(t, "efecto_tipo")];
 		}
 		d = Math.Min(d, 255);
-		m_items.Add(new Item { side = team, caster = caster, slot = slot, item = item, pct = pct == 0 ? 10 : pct, skills = skills, until = Now() + d });
-		send(ACTIVATE, caster, (byte)slot, (byte)team, item, (byte)d, (byte)cool, (ushort)0, new int[] { caster });
+		m_items.Add(new Item { side = _team, caster = _caster, slot = _slot, item = _item, pct = pct == 0 ? 10 : pct, skills = skills, until = Now() + d });
+		send(ACTIVATE, _caster, (byte)_slot, (byte)_team, _item, (byte)d, (byte)cool, (ushort)0, new int[] { _caster });
 	}
 
 	// A quarter starts: the human's cards of that quarter that need no key (modelo_categoria_id 501) come into play.
@@ -632,10 +624,15 @@ class Arbiter
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			int id = m_deck[(quarter - 1) * 3 + i];
-			if (id > 0 && State.BbddAll("carta").Any(c => State.I(c, "id") == id && State.I(c, "modelo_categoria_id") == 501))
-				activate(-1, i, 0, id);
+			XElement c = card(m_deck[(quarter - 1) * 3 + i]);
+			if (c != null && State.I(c, "modelo_categoria_id") == 501)
+				activate(-1, i, 0, State.I(c, "id"));
 		}
+	}
+
+	static XElement card(int _id)
+	{
+		return State.BbddAll("carta").FirstOrDefault(x => _id > 0 && State.I(x, "id") == _id);
 	}
 
 	static XElement talent(int _id)
@@ -649,17 +646,16 @@ class Arbiter
 		send(DEACTIVATE, _i.caster, (byte)_i.slot, (byte)_i.side, _i.item, (ushort)0, new int[] { _i.caster });
 	}
 
-	// Both jumpers ask (1228 {i32, u8 jumper, u8 receiver, u8 timing 1 good, u8}): the better timed wins, a tie by
-	// lot; the answer carries the quarter length.
+	// Both jumpers ask (1228 {i32, u8 jumper, u8 receiver, u8 timing 1 good, u8}: frame bytes 10-13): the better
+	// timed wins, a tie by lot; the answer carries the quarter length. The quarter starts.
 	void jump()
 	{
-		byte[] w = m_jumps.OrderByDescending(j => j[6 + 6] * 2 + Dice.Next(2)).First();
+		byte[] w = m_jumps.OrderByDescending(j => j[12] * 2 + Dice.Next(2)).First();
 		m_jumps.Clear();
 		m_started = true;
-		m_tip = w[6 + 5] / 5;
+		m_tip = m_touch = w[11] / 5;
 		quarterLeft = QuarterMs;
 		send(JUMP_HIT_BALL, (int)QuarterMs, w[10], w[11], w[12], w[13]);
-		loose(m_tip);
 		live = true;
 		passiveCards();
 	}
