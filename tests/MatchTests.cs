@@ -19,6 +19,10 @@ public class MatchTests
 	static Player StartPVE(double _quarter, double _shotClock)
 	{
 		string web = TestGame.Server();
+		// Ana's starters but the first get a talent used with a key (tipo 2), as asignarTalento.jsp gives them.
+		int[] talents = { 4, 8, 10, 2 };
+		for (int i = 0; i < 4; i++)
+			State.Player(State.Team(1001), 102 + i).SetAttributeValue("talento1", talents[i]);
 		if (!s_arbiter)
 		{
 			Program.GameAddress = "127.0.0.1:" + new Uri(TestGame.FreeURL()).Port;
