@@ -133,6 +133,9 @@ public class mainGC : newSprite
 				newRoot.loadMovie( entryPoint, null, mc_contenedor );
 			}
 		}, null, null );
+		// The art the menus draw from besides the base data: cards, talents, shop faces and models.
+		foreach ( string pack in new string[] { "Cartas", "Talentos", "PlayersFront", "ModelsShop" } )
+			s.addPackFile( pack );
 		s.close();
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's player executable: creates the start objects, runs the frame loop in real time,
-// feeds input commands (click, type, key, hold, wait, show, quit) and prints the screen as text.
+// feeds input commands (click, drag, type, key, hold, wait, show, quit) and prints the screen as text.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -59,6 +59,7 @@ public class Player
 		{
 			case "": case "#": break;
 			case "click": Click(arg); break;
+			case "drag": Drag(arg.Split(' ')[0], arg.Split(' ')[1]); break;
 			case "type": Input.Type(arg.Replace("\\n", "\n")); Frames(0.2f); break;
 			case "key": Hold(arg, 0.1f); break;
 			case "hold":
@@ -94,16 +95,34 @@ public class Player
 		return t.gameObject;
 	}
 
-	/// The mouse goes over the object's collider, presses and releases.
-	public void Click(string path)
+	/// The mouse goes over the object's collider; false if it has none.
+	bool Point(string path)
 	{
 		GameObject g = Find(path);
 		Collider c = g == null ? null : g.GetComponentsInChildren<Collider>().FirstOrDefault(x => x.enabled);
-		if (c == null) { m_out.WriteLine("no clickable object: " + path); return; }
+		if (c == null) { m_out.WriteLine("no clickable object: " + path); return false; }
 		Input.mousePosition = rootObject.camera.WorldToScreenPoint(c.bounds.center);
 		Frames(0.2f);
+		return true;
+	}
+
+	/// The mouse goes over the object's collider, presses and releases.
+	public void Click(string path)
+	{
+		if (!Point(path)) return;
 		Input.SetMouseButton(true);
 		Frames(0.2f);
+		Input.SetMouseButton(false);
+		Frames(0.3f);
+	}
+
+	/// The mouse presses over FROM, moves over TO and releases there.
+	public void Drag(string from, string to)
+	{
+		if (!Point(from)) return;
+		Input.SetMouseButton(true);
+		Frames(0.2f);
+		Point(to);
 		Input.SetMouseButton(false);
 		Frames(0.3f);
 	}
