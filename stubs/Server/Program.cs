@@ -3,6 +3,8 @@ using System;
 using System.IO;
 using System.Threading;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 static class Program
 {
 	static string[] m_args = new string[0];
