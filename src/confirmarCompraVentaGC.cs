@@ -216,7 +216,7 @@ public class confirmarCompraVentaGC : newSprite {
 
       }, (_ret, _msg) => {
         mainGC.showLoading = false;
-        popupGC.instance.showPopup(popupGC.Mode.Aceptar, newLocalization.getTextByID(10188), (_chr) => {
+        popupGC.instance.showPopup(popupGC.Mode.Aceptar, string.Format(newLocalization.getTextByID(10188), _ret), (_chr) => {
           mainGC.resetGame(true);
         });
       }, form);

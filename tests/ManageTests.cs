@@ -162,4 +162,148 @@ public class ManageTests
 		Assert.Equal("NOVATO8", Text(Pl + "mcTitulares.mcJugador1.txtNombreJugador"));
 		Assert.Equal("FLASH", Text(Pl + "mcNoConvocados.mcJugador10.txtNombreJugador"));
 	}
+
+	[Fact]
+	public void EquipClothesTattooTalentAndCards()
+	{
+		Start();
+		Menu("mcBotoneraPrincipal.botOpcion2", "equipar");
+		const string Eq = "main.mcContenedor.equipar.";
+		teamDescriptor.playerDescriptor flash = Stats.currentTeam.players[0];
+		int t2 = flash.values[0], agresividad = flash.values[3];
+		Assert.Equal(t2.ToString(), Text(Eq + "mcJugadorSeleccionado.mcHabilidades.mcBarra0.txtValor"));
+
+		// Wristband 8 (+5 two-pointers, -2 aggression) goes on the free wristband slot.
+		Run("drag " + Slot<objectGC>(Eq + "mcPestanas.mcItems", "mcObjetoIndicador", ".mcObjeto", 8) + " " + Eq + "mcFondoJugador");
+		Assert.Equal(8, flash.inUse[4]);
+		Assert.Equal(t2 + 5, flash.values[0]);
+		Assert.Equal(agresividad - 2, flash.values[3]);
+		Assert.Equal((t2 + 5).ToString(), Text(Eq + "mcJugadorSeleccionado.mcHabilidades.mcBarra0.txtValor"));
+		Assert.Equal(8, Get<objectGC>(Eq + "mcJugadorSeleccionado.mcObjetosUsados.mcObjeto4").userValue);
+
+		// The removal card on the player opens quitarTatoo; his first tattoo (cloth 1) goes.
+		Run("click " + Eq + "mcPestanas.botCartasManager");
+		Run("drag " + Slot<cardGC>(Eq + "mcPestanas.mcCartas", "mcCartaIndicador", ".mcCarta", 10003) + " " + Eq + "mcFondoJugador");
+		UntilShown(Pop + "quitarTatoo");
+		Run("click " + Pop + "quitarTatoo.mcTatoo1.botQuitar");
+		Until(() => m_p.Find(Pop + "quitarTatoo") == null, "quitar_tatuaje.jsp");
+		Assert.Equal(0, flash.inUse[0]);
+		Assert.Equal(0, Attr(Jugador(101), "slot1"));
+		Assert.Equal(0, State.Held(Team, "carta", 10003));
+
+		// A talent of his model he lacks, at its cost.
+		Run("click " + Eq + "mcPuntosTalento.botAsignarTalento");
+		UntilShown(Pop + "asignarTalento");
+		string talento = Enumerable.Range(0, 10).Select(i => Pop + "asignarTalento.mcTalentos.mcTalento" + i).First(t => Get<talentGC>(t).onRelease != null);
+		int id = (int)Get<talentGC>(talento).userValue, coste = Get<talentGC>(talento).talentDescriptor.coste;
+		Run("click " + talento);
+		Run("click main.mcPopUp.botAceptar");
+		Until(() => m_p.Find(Pop + "asignarTalento") == null, "asignarTalento.jsp");
+		Assert.Equal((4 - coste).ToString(), Text(Eq + "mcPuntosTalento.txtPuntosTalento"));
+		Assert.Equal(4 - coste, Attr(Team, "puntos_talento"));
+		Assert.Equal(id, Attr(Jugador(101), "talento2"));
+		Assert.Equal(id, flash.talents[1]);
+
+		// Leaving sends what he wears.
+		Menu("mcBotoneraPrincipal.botOpcion3", "cartas");
+		Until(() => Attr(Jugador(101), "slot5") == 8, "vestir.jsp");
+
+		// Cards: one held card 1 into quarter 2; the other one is refused there.
+		const string Ca = "main.mcContenedor.cartas.";
+		Run("drag " + Slot<cardGC>(Ca + "mcMisCartas", "mcCarta", ".mcCarta", 1) + " " + Ca + "mcCuarto1.mcDrop1");
+		Assert.Equal(1, Get<cardGC>(Ca + "mcCuarto1.mcCarta1").userValue);
+		Run("drag " + Slot<cardGC>(Ca + "mcMisCartas", "mcCarta", ".mcCarta", 1) + " " + Ca + "mcCuarto1.mcDrop2");
+		Assert.True(Game.Shown(m_p, "main.mcPopUp"));
+		Assert.Equal(newLocalization.getTextByID(10205), Text("main.mcPopUp.txtMensaje"));
+		Run("click main.mcPopUp.botAceptar");
+		Assert.Equal(0, Get<cardGC>(Ca + "mcCuarto1.mcCarta2").userValue);
+		Menu("mcBotoneraPrincipal.botOpcion0", "PVE");
+		Until(() => Attr(Team.Element("mazo"), "slot_q2_2") == 1, "grabar_mazo.jsp");
+		Assert.Equal(1, State.Held(Team, "carta", 1));
+		Assert.Equal(5, Attr(Team.Element("mazo"), "slot_q2_1"));
+	}
+
+	void Balances(int _bitoones, int _puntos)
+	{
+		Assert.Equal(_bitoones, Attr(Team.Parent, "bitoones"));
+		Assert.Equal(_puntos, Attr(Team, "puntos"));
+		Assert.Equal(Utils.currency(_bitoones, Coins.Bitoons, true), Text(Cab + "txtPrineren"));
+		Assert.Equal(Utils.currency(_puntos, Coins.Duddies, true), Text(Cab + "txtDuddies"));
+	}
+
+	/// Confirms the purchase or sale shown and waits for the confirmation to go.
+	void Confirm()
+	{
+		Assert.True(Game.Shown(m_p, "main.mcConfirmacion"), m_p.Show());
+		Run("click main.mcConfirmacion.botAceptar");
+		Until(() => !Game.Shown(m_p, "main.mcConfirmacion") && !Game.Shown(m_p, "main.mcLoading"), "the shop's answer");
+	}
+
+	[Fact]
+	public void ShopBuysClothesPackAndPlayerSellsACardAndRefusesWhatMoneyDoesNotCover()
+	{
+		Start();
+		Balances(5000, 800);
+		Run("click " + Cab + "botTienda");
+		const string Ti = Pop + "tienda.", Mod = Ti + "mcContenedor.moduloJugadores.";
+		UntilShown(Ti + "mcContenedor.moduloJugadores");
+		Assert.False(Game.Shown(m_p, "main.mcCabecera.cabecera"));
+
+		// Player model 6 (school 6) for 1100 bitoons.
+		Run("click " + Mod + "mcEscuelas.botEscuela5");
+		Run("click " + Mod + "mcBitoons.botComprar");
+		Confirm();
+		Until(() => Stats.currentTeam.players.Length == 12, "the new player");
+		Assert.Equal(6, Stats.currentTeam.players[11].modelID);
+		Assert.Equal(6, Attr(Team.Elements("jugador").Last(), "modelo_id"));
+		Assert.Equal(Utils.currency(3900, Coins.Bitoons, true), Text(Ti + "txtBitoonsUsuario"));
+
+		// Two of tattoo 1 (collection 1) at 100 each.
+		Run("click " + Ti + "mcBotonera.botEquipacion");
+		Run("click " + Slot<selectableItemGC>(Mod + "mcEquipaciones", "mcEquipacion", "", 1));
+		Run("click " + Mod + "mcBitoons.botComprar");
+		Run("click main.mcConfirmacion.mcCantidadCompra.botMas");
+		Assert.Equal(Utils.currency(200, Coins.Bitoons, false), Text("main.mcConfirmacion.mcCantidadCompra.mcPrecio.txtPrecio"));
+		Confirm();
+		Assert.Equal(2, State.Held(Team, "ropa", 1));
+		Assert.Equal(2, Stats.currentTeam.clothes.Find(c => c.id == 1).count);
+
+		// Pack 1 for 300: packCartas shows the six cards got.
+		Run("click " + Ti + "mcBotonera.botCartas");
+		Run("click " + Slot<selectableItemGC>(Mod + "mcCartas", "mcPack", "", -1));
+		Run("click " + Mod + "mcBitoons.botComprar");
+		Confirm();
+		UntilShown(Pop + "packCartas");
+		int[] got = Enumerable.Range(0, 6).Select(i => (int)Get<bigCardGC>(Pop + "packCartas.mcCarta" + i).userValue).ToArray();
+		Assert.Equal(packCartasGC.m_cartas, got);
+		Assert.All(got, c => Assert.True(State.Held(Team, "carta", c) > 0));
+		Run("click " + Pop + "packCartas.botAceptar");
+		Run("click " + Ti + "botCerrar");
+		UntilShown("main.mcCabecera.cabecera");
+		Balances(3400, 800);
+
+		// Card 4 sold from the deck screen: a tenth of its 6 points.
+		Menu("mcBotoneraPrincipal.botOpcion3", "cartas");
+		int held = State.Held(Team, "carta", 4);
+		Run("drag " + Slot<cardGC>("main.mcContenedor.cartas.mcMisCartas", "mcCarta", ".mcCarta", 4) + " main.mcContenedor.cartas.mcVender");
+		Confirm();
+		Assert.Equal(held - 1, State.Held(Team, "carta", 4));
+		Balances(3400, 801);
+
+		// Money spent elsewhere meanwhile: the server refuses the next purchase and the code says so.
+		lock (State.Lock)
+			Team.Parent.SetAttributeValue("bitoones", 50);
+		Run("click " + Cab + "botTienda");
+		UntilShown(Ti + "mcContenedor.moduloJugadores");
+		Run("click " + Ti + "mcBotonera.botEquipacion");
+		Run("click " + Slot<selectableItemGC>(Mod + "mcEquipaciones", "mcEquipacion", "", 1));
+		Run("click " + Mod + "mcBitoons.botComprar");
+		Run("click main.mcConfirmacion.botAceptar");
+		Until(() => Game.Shown(m_p, "main.mcPopUp"), "the refusal");
+		Assert.Equal(string.Format(newLocalization.getTextByID(10188), -7), Text("main.mcPopUp.txtMensaje"));
+		Assert.Equal(2, State.Held(Team, "ropa", 1));
+		Assert.Equal(50, Attr(Team.Parent, "bitoones"));
+		Run("click main.mcPopUp.botAceptar");
+		UntilShown("main.mcContenedor.login");
+	}
 }
