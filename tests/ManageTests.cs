@@ -71,6 +71,12 @@ static class Game
 		_p.Run("click main.mcContenedor.login.txtPass");
 		_p.Run("type ana1");
 		_p.Run("click main.mcContenedor.login.botEntrar");
+		Choose(_p);
+	}
+
+	/// From the team choice: her first team and single player.
+	public static void Choose(Player _p)
+	{
 		Until(_p, () => Shown(_p, "main.mcContenedor.miniCabecera.seleccionEQ"), "team choice");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.botSeleccionar");
@@ -305,5 +311,45 @@ public class ManageTests
 		Assert.Equal(50, Attr(Team.Parent, "bitoones"));
 		Run("click main.mcPopUp.botAceptar");
 		UntilShown("main.mcContenedor.login");
+	}
+
+	[Fact]
+	public void OptionsWithParentalControlAndTheExitWindow()
+	{
+		Start();
+		// The header loads the options beside main, on the root.
+		const string Op = "opciones.", Cp = Op + "mcControlParental.";
+		bool chat = Stats.chatOn;
+		Run("click " + Cab + "botOpciones");
+		UntilShown("opciones");
+		Run("click " + Op + "botControlParental");
+		Assert.True(Game.Shown(m_p, Op + "mcControlParental"));
+		Run("click " + Cp + "txtNewPass");
+		Run("type 1234");
+		Run("click " + Cp + "txtConfirmPass");
+		Run("type 1234");
+		Run("click " + Cp + "botCheckChat");
+		Run("click " + Cp + "botAceptar");
+		Assert.False(Game.Shown(m_p, Op + "mcControlParental"));
+		Assert.Equal(newCrypt.Sha1("1234"), PlayerPrefs.GetString("parentalPass"));
+		Assert.Equal(!chat, Stats.chatOn);
+		Run("click " + Op + "botAceptar");
+		Until(() => m_p.Find("opciones") == null, "options closed");
+		Assert.Equal(chat ? 0 : 1, PlayerPrefs.GetInt("chatOn"));
+		PlayerPrefs.SetInt("chatOn", chat ? 1 : 0);
+
+		// The exit window: closed, then back to the team and mode choice, then quitting.
+		Run("click " + Cab + "botSalir");
+		Assert.True(Game.Shown(m_p, "main.mcVentanaSalir"));
+		Run("click main.mcVentanaSalir.botCerrar");
+		Assert.False(Game.Shown(m_p, "main.mcVentanaSalir"));
+		Run("click " + Cab + "botSalir");
+		Run("click main.mcVentanaSalir.botVolver");
+		Until(() => m_p.Find("main.mcCabecera.cabecera") == null && Game.Shown(m_p, "main.mcContenedor.miniCabecera"), "the mode menu");
+		Assert.Null(m_p.Find("main.mcContenedor.PVE"));
+		Game.Choose(m_p);
+		Run("click " + Cab + "botSalir");
+		Assert.False(Application.quitRequested);
+		Assert.False(m_p.Run("click main.mcVentanaSalir.botSalir"));
 	}
 }
