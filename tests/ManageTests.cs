@@ -31,11 +31,9 @@ static class Game
 			l.Stop();
 			Web.Start("http://127.0.0.1:" + Port + "/");
 		}
-		Engine.Reset();
 		newWSDaemon.clearSession();
 		Stats.currentTeam = null;
-		Player p = new Player(_out, false);
-		p.Boot();
+		Player p = TestGame.Start(_out);
 		Stats.baseURL = "http://127.0.0.1:" + Port + "/GAME";
 		Stats.mediaURL = "http://127.0.0.1:" + Port + "/media";
 		return p;
