@@ -350,4 +350,67 @@ public class ManageTests
 		Assert.False(Application.quitRequested);
 		Assert.False(m_p.Run("click main.mcVentanaSalir.botSalir"));
 	}
+
+	[Fact]
+	public void StatisticsAndBothTrophyTabs()
+	{
+		Start();
+		Menu("mcBotoneraPrincipal.botOpcion1", "plantilla");
+		Menu("mcBotoneraSecundaria.botOpcion1", "estadisticas");
+		const string Es = "main.mcContenedor.estadisticas.";
+		Until(() => m_p.Find(Es.TrimEnd('.')).GetComponentsInChildren<datosFilaGC>().Length == 11, "estadisticas.jsp");
+		datosFilaGC flash = m_p.Find(Es.TrimEnd('.')).GetComponentsInChildren<datosFilaGC>().First(r => r.getChildByName("txtNombre").text == "FLASH");
+		Assert.Equal("300", flash.getChildByName("txtV1").text);
+		Assert.Equal("50%", flash.getChildByName("txtV3").text);
+		Assert.Equal("3.4", flash.getChildByName("txtV12").text);
+		Assert.Equal("400", Text(Es + "mcTotales.txtV1"));
+		Assert.Equal("84.0", Text(Es + "mcTotales.txtV14"));
+
+		Menu("mcBotoneraSecundaria.botOpcion2", "trofeos");
+		const string Tr = "main.mcContenedor.trofeos.";
+		UntilShown(Tr + "mcTrofeos.contenedor.mcTrofeo1");
+		Assert.Equal(Utils.getWeeklyByID(1), Text(Tr + "mcTrofeos.contenedor.mcTrofeo0.txtNombreTrofeo"));
+		Assert.Equal("02", Text(Tr + "mcTrofeos.contenedor.mcTrofeo0.txtCantidad"));
+		Assert.Equal(Utils.getWeeklyByID(2), Text(Tr + "mcTrofeos.contenedor.mcTrofeo1.txtNombreTrofeo"));
+		Assert.False(Game.Shown(m_p, Tr + "mcTrofeos.contenedor.mcTrofeo2"));
+		Run("click " + Tr + "mcTrofeos.contenedor.botTrofeo1");
+		Assert.Equal(Utils.getWeeklyByID(2), Text(Tr + "mcTrofeos.mcGranTrofeo.txtNombreTrofeo"));
+		Assert.Equal("01", Text(Tr + "mcCantidad.txtCantidad"));
+		Run("click " + Tr + "moduloPestanias.botTab1");
+		Assert.True(Game.Shown(m_p, Tr + "mcOtrosTrofeos.contenedor.mcTrofeo0"));
+		Assert.False(Game.Shown(m_p, Tr + "mcTrofeos"));
+		Assert.Equal("COPA DE INVIERNO", Text(Tr + "mcOtrosTrofeos.contenedor.mcTrofeo0.txtNombreTrofeo"));
+		Assert.Equal("COPA DE INVIERNO", Text(Tr + "mcOtrosTrofeos.mcGranTrofeo.txtNombreTrofeo"));
+		Assert.False(Game.Shown(m_p, Tr + "mcOtrosTrofeos.contenedor.mcTrofeo1"));
+		Run("click " + Tr + "moduloPestanias.botTab0");
+		Assert.True(Game.Shown(m_p, Tr + "mcTrofeos.contenedor.mcTrofeo1"));
+	}
+
+	/// The shop's rules on the server: units times the price in the coin chosen (bitoones from the account,
+	/// puntos from the team), sales at a tenth of the puntos price, and what the balance or stock does not
+	/// cover refused with nothing changed.
+	[Fact]
+	public void ShopPricesAndRefusalsOnTheServer()
+	{
+		Game.Start(m_out);
+		HttpClient http = new HttpClient();
+		Func<string, string[], string> call = (_path, _form) =>
+		{
+			FormUrlEncodedContent form = new FormUrlEncodedContent(Enumerable.Range(0, _form.Length / 2).ToDictionary(i => _form[2 * i], i => _form[2 * i + 1]));
+			return http.PostAsync("http://127.0.0.1:" + Game.Port + "/GAME" + _path, form).Result.Content.ReadAsStringAsync().Result;
+		};
+		string session = call("/publicWS/login.jsp", new[] { "user", "ana", "pass", newCrypt.Sha1("ana1"), "version", "4000" }).Split(';')[0].Split('=')[1];
+		Func<string, string[], string> shop = (_what, _form) => call("/tiendaWS/" + _what + ".jsp;jsessionid=" + session, new[] { "equipo_id", "1001" }.Concat(_form).ToArray());
+
+		// Card 8: 900 bitoones or 9 puntos a unit.
+		Assert.Equal("credito=3200;puntos=800", shop("comprar", new[] { "unidades", "2", "moneda", "0", "objeto_tipo", "5", "objeto_id", "8" }));
+		Assert.Equal("credito=3200;puntos=773", shop("comprar", new[] { "unidades", "3", "moneda", "1", "objeto_tipo", "5", "objeto_id", "8" }));
+		Assert.Equal(5, State.Held(Team, "carta", 8));
+		Assert.Equal("credito=3200;puntos=777", shop("vender", new[] { "unidades", "4", "moneda", "1", "objeto_tipo", "5", "objeto_id", "8" }));
+		Assert.StartsWith("-7|", shop("comprar", new[] { "unidades", "4", "moneda", "0", "objeto_tipo", "5", "objeto_id", "8" }));
+		Assert.StartsWith("-8|", shop("vender", new[] { "unidades", "2", "moneda", "1", "objeto_tipo", "5", "objeto_id", "8" }));
+		Assert.Equal(1, State.Held(Team, "carta", 8));
+		Assert.Equal(3200, Attr(Team.Parent, "bitoones"));
+		Assert.Equal(777, Attr(Team, "puntos"));
+	}
 }

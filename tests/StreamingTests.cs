@@ -90,8 +90,9 @@ public class StreamingTests
 		Assert.True(loaded);
 
 		cardDescriptor.loadDescriptors();
-		Assert.Equal(12, cardDescriptor.descriptors.Count);
+		Assert.Equal(13, cardDescriptor.descriptors.Count);   // 1..12 and the tattoo removal card 10003
 		for (int id = 1; id <= 12; id++) Assert.True(cardDescriptor.getByID(id).HasValue);
+		Assert.Equal(2, cardDescriptor.getByID(10003).Value.type);
 		cardDescriptor card = cardDescriptor.getByID(9).Value;
 		Assert.Equal(2, card.type);
 		Assert.Equal(-1, card.power);
