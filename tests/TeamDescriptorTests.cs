@@ -3,9 +3,16 @@ using System.Reflection;
 using Xunit;
 
 // Parsers, card deck rules and clothes of teamDescriptor. The BBDD tables it looks up (Cartas,
-// Ropa) are set straight into the descriptor classes' caches.
-public class TeamDescriptorTests
+// Ropa) are set straight into the descriptor classes' caches, emptied after each test (loaded from BBDD
+// again when next used).
+public class TeamDescriptorTests : System.IDisposable
 {
+	public void Dispose()
+	{
+		setTable<clothDescriptor>(null);
+		setTable<cardDescriptor>(null);
+	}
+
 	const string Team =
 		"<equipo id=\"7\" nombre=\"Halcones\" nick=\"Rojos\" nombre_corto=\"HAL\" nick_usuario=\"pepe\" bitoones=\"500\" puntos=\"20\" nivel=\"3\" pwp=\"1530\" camiseta=\"2\" clr1=\"FF0000\" clr21=\"0000FF\">" +
 		"<jugador id=\"101\" modelo_id=\"1\" dorsal=\"4\" posicion=\"2\" demarcacion=\"1\" nivel=\"2\" t2=\"60\" t3=\"40\" t1=\"70\" teamwork=\"50\" talento1=\"21\" slot1=\"5\" usos1=\"3\"/>" +

@@ -9,8 +9,9 @@ static class TestGame
 	public static Player Start(TextWriter output = null)
 	{
 		Engine.Reset();
-		// A new start has no movies of the last one.
+		// A new start has no movies and no web calls of the last one.
 		((IList)typeof(newRoot).GetField("m_guiFiles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		((IList)typeof(newWSDaemon).GetField("m_wwwCalls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Player p = new Player(output ?? TextWriter.Null, false);
 		p.Boot();
 		p.Frames(1);
