@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,32 +9,15 @@ using Xunit;
 /// The game against the server stand-in, both in this process.
 static class Game
 {
-	public static int Port;
+	public static string Web;
 
-	/// Starts the game (and once the web service on a free loopback port; its state afresh from the seed unless
-	/// _keepState, as a restart of the game alone).
+	/// Starts the game against the server stand-in, its state afresh from the seed unless _keepState (a restart
+	/// of the game alone).
 	public static Player Start(TextWriter _out, bool _keepState = false)
 	{
-		if (!_keepState)
-		{
-			State.Sessions.Clear();
-			State.Matches.Clear();
-			State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data/Packs/BBDD.pack"));
-		}
-		if (Port == 0)
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			Port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			Web.Start("http://127.0.0.1:" + Port + "/");
-		}
-		newWSDaemon.clearSession();
-		Stats.currentTeam = null;
-		Player p = TestGame.Start(_out);
-		Stats.baseURL = "http://127.0.0.1:" + Port + "/GAME";
-		Stats.mediaURL = "http://127.0.0.1:" + Port + "/media";
-		return p;
+		if (!_keepState || Web == null)
+			Web = TestGame.Server();
+		return TestGame.Start(_out, Web);
 	}
 
 	/// Runs frames until the condition holds (at most 20 s of real time), then a few more.
@@ -397,7 +378,7 @@ public class ManageTests
 		Func<string, string[], string> call = (_path, _form) =>
 		{
 			FormUrlEncodedContent form = new FormUrlEncodedContent(Enumerable.Range(0, _form.Length / 2).ToDictionary(i => _form[2 * i], i => _form[2 * i + 1]));
-			return http.PostAsync("http://127.0.0.1:" + Game.Port + "/GAME" + _path, form).Result.Content.ReadAsStringAsync().Result;
+			return http.PostAsync(Game.Web + "GAME" + _path, form).Result.Content.ReadAsStringAsync().Result;
 		};
 		string session = call("/publicWS/login.jsp", new[] { "user", "ana", "pass", newCrypt.Sha1("ana1"), "version", "4000" }).Split(';')[0].Split('=')[1];
 		Func<string, string[], string> shop = (_what, _form) => call("/tiendaWS/" + _what + ".jsp;jsessionid=" + session, new[] { "equipo_id", "1001" }.Concat(_form).ToArray());
