@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Threading;
 
-static class Program
+public static class Program
 {
 	static string[] m_args = new string[0];
 	// host:port handed to the client for the lobby (login's lobbys) and for matches (new_match_pve).
@@ -30,6 +30,13 @@ static class Program
 
 	static void Main(string[] _args)
 	{
+		Start(_args);
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	/// Every service, in the background (tests start the server in their own process).
+	public static void Start(string[] _args)
+	{
 		m_args = _args;
 		LobbyAddress = Setting("lobby", "127.0.0.1:8901");
 		GameAddress = Setting("game", "127.0.0.1:8902");
@@ -38,7 +45,7 @@ static class Program
 			web = "http://127.0.0.1:" + web + "/";
 		State.Load(Setting("seed", Path.Combine(AppContext.BaseDirectory, "seed.xml")), Setting("bbdd", findUp("Assets/Data/Packs/BBDD.pack")));
 		Web.Start(web.EndsWith("/") ? web : web + "/");
+		Lobby.Start();
 		Console.WriteLine("Web service on " + web + " (GAME, media); lobby " + LobbyAddress + ", matches " + GameAddress);
-		Thread.Sleep(Timeout.Infinite);
 	}
 }

@@ -285,7 +285,7 @@ static class Web
 			+ ";ganados=" + list(ts.Select(t => State.I(t, "ganados")))
 			+ ";equiposNivel=" + list(ts.Select(t => State.I(t, "nivel")))
 			+ ";equiposPowerplay=" + list(ts.Select(t => (State.I(t, "pwp") / 100f).ToString(CultureInfo.InvariantCulture)))
-			+ ";lobbys=" + list(State.Seed.Elements("lobby").Select(l => Program.LobbyAddress + "|" + (string)l.Attribute("nombre") + ":" + (string)l.Attribute("descripcion")))
+			+ ";lobbys=" + list(State.Seed.Elements("lobby").Select((l, i) => Lobby.Address(i) + "|" + (string)l.Attribute("nombre") + ":" + (string)l.Attribute("descripcion")))
 			+ ";nickUsuario=" + (string)a.Attribute("nick") + ";reputacionUsuario=" + State.I(a, "reputacion") + ";bitoones=" + State.I(a, "bitoones");
 	}
 

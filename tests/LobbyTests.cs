@@ -1,0 +1,210 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using Xunit;
+
+/// A lobby client at the protocol level (PROTOCOL.md "TCP framing"), logged in over the web service.
+class RawClient : IDisposable
+{
+	public const string Ana = "ana e211940d564e469644eea89d8c5f9e498d5160f7", Carla = "carla 3bccbc810f1ec932eac449ed8ede956cd0d62814";
+	public Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+	public uint id;
+
+	public RawClient(int room = 0)
+	{
+		TestServer.Start();
+		s.Connect("127.0.0.1", 8901 + 100 * room);
+	}
+
+	/// Logs in (user and SHA1 as "user hex"), sends 902 with the team and reads the 202 with his id.
+	public RawClient Join(string account, uint team)
+	{
+		string[] a = account.Split(' ');
+		string body = new HttpClient().PostAsync("http://127.0.0.1:8080/GAME/publicWS/login.jsp", new FormUrlEncodedContent(new[] {
+			Kv("user", a[0]), Kv("pass", a[1]), Kv("version", "4000"), Kv("juego", "1") })).Result.Content.ReadAsStringAsync().Result;
+		Send(902, team, body.Split(';')[0].Split('=')[1]);
+		BinaryReader r = Next(202);
+		r.ReadUInt16();
+		r.ReadUInt32();
+		id = r.ReadUInt32();
+		return this;
+	}
+
+	static System.Collections.Generic.KeyValuePair<string, string> Kv(string k, string v)
+	{
+		return new System.Collections.Generic.KeyValuePair<string, string>(k, v);
+	}
+
+	public static byte[] Fields(params object[] f)
+	{
+		MemoryStream m = new MemoryStream();
+		BinaryWriter w = new BinaryWriter(m);
+		foreach (object o in f)
+		{
+			if (o is string) { byte[] b = Encoding.UTF8.GetBytes((string)o); w.Write((ushort)b.Length); w.Write(b); }
+			else if (o is uint) w.Write((uint)o);
+			else if (o is ushort) w.Write((ushort)o);
+			else if (o is float) w.Write((float)o);
+			else w.Write((int)o);
+		}
+		return m.ToArray();
+	}
+
+	public void Send(ushort msg, params object[] f)
+	{
+		byte[] p = Fields(f);
+		s.Send(Fields((ushort)p.Length, (ushort)0, msg));
+		s.Send(p);
+	}
+
+	/// The payload of the next frame with that id (others skipped); null when none comes in time.
+	public BinaryReader Next(ushort msg, int ms = 3000)
+	{
+		s.ReceiveTimeout = ms;
+		try
+		{
+			while (true)
+			{
+				byte[] h = Read(6), p = Read(BitConverter.ToUInt16(h, 0));
+				if (BitConverter.ToUInt16(h, 4) == msg) return new BinaryReader(new MemoryStream(p));
+			}
+		}
+		catch (SocketException) { return null; }
+	}
+
+	byte[] Read(int n)
+	{
+		byte[] b = new byte[n];
+		for (int i = 0, r; i < n; i += r)
+			if ((r = s.Receive(b, i, n - i, SocketFlags.None)) == 0) throw new SocketException();
+		return b;
+	}
+
+	public static string Str(BinaryReader r)
+	{
+		return Encoding.UTF8.GetString(r.ReadBytes(r.ReadUInt16()));
+	}
+
+	public void Dispose()
+	{
+		s.Close();
+	}
+}
+
+static class TestServer
+{
+	static bool m_started;
+
+	public static void Start()
+	{
+		if (!m_started) Program.Start(new string[0]);
+		m_started = true;
+	}
+}
+
+[Collection("Engine")]
+public class LobbyTests
+{
+	[Fact]
+	public void EveryRoomAnswersTheProbe()
+	{
+		for (int room = 0; room < 2; room++)
+			using (RawClient c = new RawClient(room))
+			{
+				byte[] probe = RawClient.Fields((ushort)4, (ushort)10, (ushort)102, 1.5f);
+				c.s.Send(probe);
+				byte[] back = new byte[10];
+				c.s.ReceiveTimeout = 3000;
+				Assert.Equal(10, c.s.Receive(back));
+				Assert.Equal(probe, back);
+			}
+	}
+
+	[Fact]
+	public void EnteringListsBothUsersAndChatIsRelayed()
+	{
+		using (RawClient ana = new RawClient().Join(RawClient.Ana, 1001))
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			BinaryReader r = carla.Next(206);
+			int n = r.ReadUInt16();
+			string names = "";
+			for (int i = 0; i < n; i++)
+			{
+				uint user = r.ReadUInt32(), team = r.ReadUInt32();
+				names += RawClient.Str(r) + "/" + team + " ";
+				r.ReadBytes(2 + 3 + 1 + 12 + 8);
+				RawClient.Str(r);
+				RawClient.Str(r);
+			}
+			Assert.Contains("Ana/1001", names);
+			Assert.Contains("Carla/1003", names);
+			r = ana.Next(201);
+			Assert.Equal(1, r.ReadUInt16());
+			r.ReadUInt32();
+			Assert.Equal(carla.id, r.ReadUInt32());
+			Assert.Equal(1003u, r.ReadUInt32());
+
+			carla.Send(203, 1u, carla.id, "hola00#");
+			r = ana.Next(203);
+			r.ReadUInt32();
+			Assert.Equal(carla.id, r.ReadUInt32());
+			Assert.Equal("hola00#", RawClient.Str(r));
+			carla.Send(204, 1u, ana.id, "solo tu00#");
+			r = ana.Next(204);
+			r.ReadUInt32();
+			Assert.Equal(carla.id, r.ReadUInt32());
+			Assert.Equal("solo tu00#", RawClient.Str(r));
+
+			carla.Dispose();
+			r = ana.Next(201);
+			Assert.Equal(2, r.ReadUInt16());
+			r.ReadUInt32();
+			Assert.Equal(carla.id, r.ReadUInt32());
+		}
+	}
+
+	[Fact]
+	public void ChallengeAcceptedGivesBothTheMatchRefusedReachesTheOther()
+	{
+		using (RawClient ana = new RawClient().Join(RawClient.Ana, 1001))
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			ana.Send(912, carla.id, (ushort)1, (ushort)1);
+			BinaryReader r = carla.Next(906);
+			Assert.Equal(ana.id, r.ReadUInt32());
+			Assert.Equal(1001u, r.ReadUInt32());
+			carla.Send(908);
+			Assert.NotNull(ana.Next(908));
+
+			ana.Send(912, carla.id, (ushort)3, (ushort)2);
+			Assert.NotNull(carla.Next(906));
+			carla.Send(907);
+			foreach (RawClient c in new[] { ana, carla })
+			{
+				r = c.Next(909);
+				r.ReadUInt32();
+				Assert.Equal("127.0.0.1", RawClient.Str(r));
+				Assert.Equal(8902, r.ReadUInt16());
+			}
+		}
+	}
+
+	[Fact]
+	public void PlayNowPairsTwoRequestsAndCancelWithdraws()
+	{
+		using (RawClient ana = new RawClient().Join(RawClient.Ana, 1001))
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			ana.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
+			ana.Send(911);
+			carla.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
+			Assert.Null(carla.Next(909, 500));
+			ana.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
+			Assert.NotNull(ana.Next(909));
+			Assert.NotNull(carla.Next(909));
+		}
+	}
+}
