@@ -3,7 +3,9 @@ using System;
 using System.IO;
 using System.Threading;
 
-public static class Program
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
+static class Program
 {
 	static string[] m_args = new string[0];
 	// host:port handed to the client for the lobby (login's lobbys) and for matches (new_match_pve).
