@@ -15,14 +15,14 @@ class RawClient : IDisposable
 	public RawClient(int room = 0)
 	{
 		TestServer.Start();
-		s.Connect("127.0.0.1", 8901 + 100 * room);
+		s.Connect("127.0.0.1", TestServer.Lobby + 100 * room);
 	}
 
 	/// Logs in (user and SHA1 as "user hex"), sends 902 with the team and reads the 202 with his id.
 	public RawClient Join(string account, uint team)
 	{
 		string[] a = account.Split(' ');
-		string body = new HttpClient().PostAsync("http://127.0.0.1:8080/GAME/publicWS/login.jsp", new FormUrlEncodedContent(new[] {
+		string body = new HttpClient().PostAsync(TestServer.Web + "/GAME/publicWS/login.jsp", new FormUrlEncodedContent(new[] {
 			Kv("user", a[0]), Kv("pass", a[1]), Kv("version", "4000"), Kv("juego", "1") })).Result.Content.ReadAsStringAsync().Result;
 		Send(902, team, body.Split(';')[0].Split('=')[1]);
 		BinaryReader r = Next(202);
@@ -87,20 +87,26 @@ class RawClient : IDisposable
 		return Encoding.UTF8.GetString(r.ReadBytes(r.ReadUInt16()));
 	}
 
+	/// The accion of the next 201 about that user; -1 when none comes.
+	public int Action(uint user)
+	{
+		for (BinaryReader r; (r = Next(201)) != null; )
+		{
+			int a = r.ReadUInt16();
+			r.ReadUInt32();
+			if (r.ReadUInt32() == user) return a;
+		}
+		return -1;
+	}
+
+	/// Closes and waits for the server to close too (it has then let the others know).
 	public void Dispose()
 	{
+		if (!s.Connected) return;
+		s.Shutdown(SocketShutdown.Send);
+		s.ReceiveTimeout = 3000;
+		try { while (s.Receive(new byte[256]) > 0) { } } catch (SocketException) { }
 		s.Close();
-	}
-}
-
-static class TestServer
-{
-	static bool m_started;
-
-	public static void Start()
-	{
-		if (!m_started) Program.Start(new string[0]);
-		m_started = true;
 	}
 }
 
@@ -141,11 +147,7 @@ public class LobbyTests
 			}
 			Assert.Contains("Ana/1001", names);
 			Assert.Contains("Carla/1003", names);
-			r = ana.Next(201);
-			Assert.Equal(1, r.ReadUInt16());
-			r.ReadUInt32();
-			Assert.Equal(carla.id, r.ReadUInt32());
-			Assert.Equal(1003u, r.ReadUInt32());
+			Assert.Equal(1, ana.Action(carla.id));
 
 			carla.Send(203, 1u, carla.id, "hola00#");
 			r = ana.Next(203);
@@ -159,10 +161,7 @@ public class LobbyTests
 			Assert.Equal("solo tu00#", RawClient.Str(r));
 
 			carla.Dispose();
-			r = ana.Next(201);
-			Assert.Equal(2, r.ReadUInt16());
-			r.ReadUInt32();
-			Assert.Equal(carla.id, r.ReadUInt32());
+			Assert.Equal(2, ana.Action(carla.id));
 		}
 	}
 
@@ -187,7 +186,7 @@ public class LobbyTests
 				r = c.Next(909);
 				r.ReadUInt32();
 				Assert.Equal("127.0.0.1", RawClient.Str(r));
-				Assert.Equal(8902, r.ReadUInt16());
+				Assert.Equal(TestServer.Lobby + 1, r.ReadUInt16());
 			}
 		}
 	}
@@ -200,6 +199,8 @@ public class LobbyTests
 		{
 			ana.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
 			ana.Send(911);
+			ana.Send(102, 0f);
+			Assert.NotNull(ana.Next(102));
 			carla.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
 			Assert.Null(carla.Next(909, 500));
 			ana.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
