@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
@@ -110,6 +112,83 @@ class RawClient : IDisposable
 	}
 }
 
+/// The game (ana) logged in and taken through MULTIPLAYER into the first lobby room, in this process.
+class LobbyGame : IDisposable
+{
+	public const string Chat = "main.mcContenedor.inicio.mcChat.", Partidos = "main.mcContenedor.inicio.mcPartidos.";
+	public readonly Player p = new Player(new StringWriter(), false);
+
+	public LobbyGame(bool enter = true)
+	{
+		TestServer.Start();
+		Engine.Reset();
+		// What a new process starts without: the movies and the team of the last test.
+		((System.Collections.IList)typeof(newRoot).GetField("m_guiFiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+		Stats.currentTeam = null;
+		p.Boot();
+		Stats.baseURL = TestServer.Web + "/GAME";
+		Stats.mediaURL = TestServer.Web + "/media";
+		p.Run("wait 1");
+		p.Click("main.mcContenedor.login.txtUser");
+		p.Run("type ana");
+		p.Click("main.mcContenedor.login.txtPass");
+		p.Run("type ana1");
+		p.Click("main.mcContenedor.login.botEntrar");
+		Until(() => Stats.currentTeam != null && !Shown("main.mcLoading"), "team choice");
+		p.Click("main.mcContenedor.miniCabecera.seleccionEQ.botSeleccionar");
+		Until(() => Shown("main.mcContenedor.miniCabecera.modalidadJuego"), "game modes");
+		p.Click("main.mcContenedor.miniCabecera.modalidadJuego.botMultijugador");
+		Until(() => Text("main.mcContenedor.lobby.mcModuloSala1.txtUsuariosConectados").EndsWith(" ms"), "pings");
+		if (!enter) return;
+		p.Click("main.mcContenedor.lobby.mcModuloSala0.botEntrar");
+		Until(() => chatGC.me != null && chatGC.me.slotChat != null && Shown(Chat + "botEnviar"), "lobby room");
+	}
+
+	public void Until(Func<bool> done, string what)
+	{
+		DateTime end = DateTime.Now.AddSeconds(10);
+		while (!done() && DateTime.Now < end) p.Frames(0.1f);
+		Assert.True(done(), what + ":\n" + p.Show());
+	}
+
+	public newCharacter Char(string path)
+	{
+		GameObject g = p.Find(path);
+		return g == null ? null : g.GetComponent<newCharacter>();
+	}
+
+	public bool Shown(string path)
+	{
+		newCharacter c = Char(path);
+		return c != null && c.gameObject.active && c.visible;
+	}
+
+	public string Text(string path)
+	{
+		newCharacter c = Char(path);
+		return c == null ? string.Empty : c.text;
+	}
+
+	/// Clicks a user's slot in the list (the slots have no names of their own).
+	public void ClickUser(uint id)
+	{
+		chatGC.getUserByID(id).slotChat.gameObject.name = "slot" + id;
+		p.Click(Chat + "mcContenedorUsers.slot" + id);
+	}
+
+	/// Leaves the lobby like a closed game (the server has let the others know by the next test); the web
+	/// calls under way end first (a call whose answer lands in a reset scene would block the next ones).
+	public void Dispose()
+	{
+		newWSDaemon d = Engine.objects.Select(o => o.GetComponent<newWSDaemon>()).FirstOrDefault(x => x != null);
+		for (int i = 0; i < 50 && d != null && d.m_callsPending > 0; i++) p.Frames(0.1f);
+		CNetwork.disconnect();
+		chatGC.flush();
+		newWSDaemon.clearSession();
+		System.Threading.Thread.Sleep(200);
+	}
+}
+
 [Collection("Engine")]
 public class LobbyTests
 {
@@ -206,6 +285,116 @@ public class LobbyTests
 			ana.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
 			Assert.NotNull(ana.Next(909));
 			Assert.NotNull(carla.Next(909));
+		}
+	}
+
+	[Fact]
+	public void MultiplayerShowsTheRoomsAndEnteringListsBothUsers()
+	{
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		using (LobbyGame g = new LobbyGame(false))
+		{
+			for (int i = 0; i < 9; i++)
+				Assert.Equal(i < 2, g.Shown("main.mcContenedor.lobby.mcModuloSala" + i));
+			Assert.Equal("Sala2", g.Text("main.mcContenedor.lobby.mcModuloSala1.txtNombreSala"));
+			Assert.True((g.Char("main.mcContenedor.lobby.mcModuloSala0.botEntrar") as newButton).enable);
+			g.p.Click("main.mcContenedor.lobby.mcModuloSala0.botEntrar");
+			g.Until(() => g.p.Show().Contains("txtNombre: ANA") && g.p.Show().Contains("txtNombre: CARLA"), "both users");
+			Assert.Equal("HALCONES", g.Text("main.mcCabecera.cabecera.txtNombreEquipo"));
+			Assert.Equal(1, carla.Action(Stats.userID));
+		}
+	}
+
+	[Fact]
+	public void ChatLinesGoBothWaysPrivatesOpenATabEmptyLinesAreNotSent()
+	{
+		using (LobbyGame g = new LobbyGame())
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
+			carla.Send(203, 1u, carla.id, "hola ana00#");
+			g.Until(() => g.Shown(LobbyGame.Chat + "areaTexto") && g.Char(LobbyGame.Chat + "areaTexto").GetComponent<TextMesh>().text.Replace("\f", "").Contains("CARLA: hola ana"), "carla's line");
+
+			g.p.Click(LobbyGame.Chat + "inputTexto");
+			g.p.Run("type hola carla");
+			g.p.Click(LobbyGame.Chat + "botEnviar");
+			BinaryReader r = carla.Next(203);
+			r.ReadUInt32();
+			Assert.Equal(Stats.userID, r.ReadUInt32());
+			Assert.Equal("hola carla00#", RawClient.Str(r));
+			g.p.Click(LobbyGame.Chat + "botEnviar");
+			Assert.Null(carla.Next(203, 500));
+
+			carla.Send(204, 1u, Stats.userID, "en privado00#");
+			g.Until(() => g.Char(LobbyGame.Chat + "mcPrivados").GetComponentsInChildren<tabPrivadoGC>().Any(t => t.userID == carla.id && t.visible), "private tab");
+			Assert.Equal("CARLA: en privado", privatesGC.instance.getStringByID(carla.id)[0]);
+		}
+	}
+
+	[Fact]
+	public void ChallengeFromTheInfoPanelAcceptedOrRefused()
+	{
+		using (LobbyGame g = new LobbyGame())
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
+			g.ClickUser(carla.id);
+			Assert.True(g.Shown(LobbyGame.Chat + "mcInfo"));
+			g.p.Click(LobbyGame.Chat + "mcInfo.botRegular");
+			BinaryReader r = carla.Next(906);
+			Assert.Equal(Stats.userID, r.ReadUInt32());
+			carla.Send(908);
+
+			// Carla challenges back: ana sees it, opens the challenge (reto), carla refuses: it closes.
+			string reto = "main.mcContenedorPopup.reto.";
+			for (int round = 0; round < 2; round++)
+			{
+				carla.Send(912, Stats.userID, (ushort)1, (ushort)1);
+				g.Until(() => g.Shown("main.mcContenedor.inicio.mcDesafio"), "challenge");
+				g.p.Click("main.mcContenedor.inicio.mcDesafio.mcAceptar");
+				g.Until(() => g.Shown(reto + "botAceptar"), "reto");
+				Assert.Equal("CARLA", g.Text(reto + "txtUsuarioVisitante"));
+				Assert.Equal("Friendly - Express", g.Text(reto + "txtTipoPartido"));
+				if (round == 1) break;
+				carla.Send(908);
+				g.Until(() => retoGC.instance == null, "reto closed");
+			}
+			g.p.Click(reto + "botAceptar");
+			r = carla.Next(909);
+			uint match = r.ReadUInt32();
+			g.Until(() => Stats.matchID == match, "the match");
+			Assert.Equal("127.0.0.1:" + (TestServer.Lobby + 1), Stats.URLGame);
+		}
+	}
+
+	[Fact]
+	public void PlayNowPairsCancelWithdraws()
+	{
+		using (LobbyGame g = new LobbyGame())
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			g.p.Click(LobbyGame.Partidos + "botJugarAhora");
+			Assert.True(g.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
+			g.p.Click(LobbyGame.Partidos + "mcBuscandoOponente.mcCancelar");
+			Assert.False(g.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
+			g.p.Run("wait 0.2");
+			carla.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
+			Assert.Null(carla.Next(909, 500));
+			g.p.Click(LobbyGame.Partidos + "botJugarAhora");
+			uint match = carla.Next(909).ReadUInt32();
+			g.Until(() => Stats.matchID == match, "the match");
+		}
+	}
+
+	[Fact]
+	public void AUserLeavingLeavesTheList()
+	{
+		using (LobbyGame g = new LobbyGame())
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			g.Until(() => g.p.Show().Contains("txtNombre: CARLA"), "carla listed");
+			carla.Dispose();
+			g.Until(() => !g.p.Show().Contains("txtNombre: CARLA") && chatGC.getUserByID(carla.id) == null, "carla gone");
 		}
 	}
 }

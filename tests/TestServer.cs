@@ -1,13 +1,26 @@
-/// The server stand-in in the test process, once, on ports of its own (a server a person runs keeps the usual ones).
+using System.Net;
+using System.Net.Sockets;
+
+/// The server stand-in in the test process, once, on free ports (others may run servers on this machine).
 static class TestServer
 {
-	public const string Web = "http://127.0.0.1:18080";
-	public const int Lobby = 18901;
-	static bool m_started;
+	public static string Web;
+	public static int Lobby;
 
 	public static void Start()
 	{
-		if (!m_started) Program.Start(new string[] { "--web", Web + "/", "--lobby", "127.0.0.1:" + Lobby, "--game", "127.0.0.1:" + (Lobby + 1) });
-		m_started = true;
+		if (Web != null) return;
+		Web = "http://127.0.0.1:" + FreePort();
+		Lobby = FreePort();
+		Program.Start(new string[] { "--web", Web + "/", "--lobby", "127.0.0.1:" + Lobby, "--game", "127.0.0.1:" + (Lobby + 1) });
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
 	}
 }
