@@ -116,19 +116,15 @@ class RawClient : IDisposable
 class LobbyGame : IDisposable
 {
 	public const string Chat = "main.mcContenedor.inicio.mcChat.", Partidos = "main.mcContenedor.inicio.mcPartidos.";
-	public readonly Player p = new Player(new StringWriter(), false);
+	public readonly Player p;
 
 	public LobbyGame(bool enter = true)
 	{
 		TestServer.Start();
-		Engine.Reset();
-		// What a new process starts without: the movies and the team of the last test.
-		((System.Collections.IList)typeof(newRoot).GetField("m_guiFiles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		Stats.currentTeam = null;
-		p.Boot();
+		p = TestGame.Start();
 		Stats.baseURL = TestServer.Web + "/GAME";
 		Stats.mediaURL = TestServer.Web + "/media";
-		p.Run("wait 1");
 		p.Click("main.mcContenedor.login.txtUser");
 		p.Run("type ana");
 		p.Click("main.mcContenedor.login.txtPass");
