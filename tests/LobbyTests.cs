@@ -165,13 +165,6 @@ class LobbyGame : IDisposable
 		return c == null ? string.Empty : c.text;
 	}
 
-	/// Clicks a user's slot in the list (the slots have no names of their own).
-	public void ClickUser(uint id)
-	{
-		chatGC.getUserByID(id).slotChat.gameObject.name = "slot" + id;
-		p.Click(Chat + "mcContenedorUsers.slot" + id);
-	}
-
 	/// Leaves the lobby like a closed game (the server has let the others know by the next test); the web
 	/// calls under way end first (a call whose answer lands in a reset scene would block the next ones).
 	public void Dispose()
@@ -334,7 +327,8 @@ public class LobbyTests
 		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
 		{
 			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
-			g.ClickUser(carla.id);
+			// The rows have no names of their own: the last one made is carla's, who came in last.
+			g.p.Click(LobbyGame.Chat + "mcContenedorUsers._sprite");
 			Assert.True(g.Shown(LobbyGame.Chat + "mcInfo"));
 			g.p.Click(LobbyGame.Chat + "mcInfo.botRegular");
 			BinaryReader r = carla.Next(906);
