@@ -80,7 +80,8 @@ static class Lobby
 
 	static void handle(User _u, ushort _id, byte[] _frame, BinaryReader _r)
 	{
-		Console.WriteLine("lobby " + _u.room + " <" + _id + (_u.account == null ? string.Empty : " from " + _u.id));
+		if (_id != 102)
+			Console.WriteLine("lobby " + _u.room + " <" + _id + (_u.account == null ? string.Empty : " from " + _u.id));
 		if (_id == 102)
 			send(_u, _frame);
 		else if (_id == 902)
