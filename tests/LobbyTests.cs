@@ -16,15 +16,15 @@ class RawClient : IDisposable
 
 	public RawClient(int room = 0)
 	{
-		TestServer.Start();
-		s.Connect("127.0.0.1", TestServer.Lobby + 100 * room);
+		TestGame.Server();
+		s.Connect("127.0.0.1", Port(Program.LobbyAddress) + 100 * room);
 	}
 
 	/// Logs in (user and SHA1 as "user hex"), sends 902 with the team and reads the 202 with his id.
 	public RawClient Join(string account, uint team)
 	{
 		string[] a = account.Split(' ');
-		string body = new HttpClient().PostAsync(TestServer.Web + "/GAME/publicWS/login.jsp", new FormUrlEncodedContent(new[] {
+		string body = new HttpClient().PostAsync(TestGame.Server() + "GAME/publicWS/login.jsp", new FormUrlEncodedContent(new[] {
 			Kv("user", a[0]), Kv("pass", a[1]), Kv("version", "4000"), Kv("juego", "1") })).Result.Content.ReadAsStringAsync().Result;
 		Send(902, team, body.Split(';')[0].Split('=')[1]);
 		BinaryReader r = Next(202);
@@ -32,6 +32,11 @@ class RawClient : IDisposable
 		r.ReadUInt32();
 		id = r.ReadUInt32();
 		return this;
+	}
+
+	public static int Port(string address)
+	{
+		return int.Parse(address.Split(':')[1]);
 	}
 
 	static System.Collections.Generic.KeyValuePair<string, string> Kv(string k, string v)
@@ -116,64 +121,40 @@ class RawClient : IDisposable
 class LobbyGame : IDisposable
 {
 	public const string Chat = "main.mcContenedor.inicio.mcChat.", Partidos = "main.mcContenedor.inicio.mcPartidos.";
-	public readonly Player p;
+	const string M = "main.mcContenedor.miniCabecera.";
+	public readonly Player p = TestGame.Start(server: TestGame.Server());
 
 	public LobbyGame(bool enter = true)
 	{
-		TestServer.Start();
-		Stats.currentTeam = null;
-		p = TestGame.Start();
-		Stats.baseURL = TestServer.Web + "/GAME";
-		Stats.mediaURL = TestServer.Web + "/media";
-		p.Click("main.mcContenedor.login.txtUser");
-		p.Run("type ana");
-		p.Click("main.mcContenedor.login.txtPass");
-		p.Run("type ana1");
-		p.Click("main.mcContenedor.login.botEntrar");
-		Until(() => Stats.currentTeam != null && !Shown("main.mcLoading"), "team choice");
-		p.Click("main.mcContenedor.miniCabecera.seleccionEQ.botSeleccionar");
-		Until(() => Shown("main.mcContenedor.miniCabecera.modalidadJuego"), "game modes");
-		p.Click("main.mcContenedor.miniCabecera.modalidadJuego.botMultijugador");
+		p.Run("click main.mcContenedor.login.txtUser", "type ana", "click main.mcContenedor.login.txtPass", "type ana1\\n");
+		Until(() => p.Shown(M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0") != null, "teams");
+		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
+		Until(() => Stats.currentTeam != null && Stats.currentTeam.id == 1001 && p.Shown("main.mcLoading") == null, "team");
+		p.Run("click " + M + "seleccionEQ.botSeleccionar");
+		Until(() => p.Shown(M + "modalidadJuego") != null, "game modes");
+		p.Run("click " + M + "modalidadJuego.botMultijugador");
 		Until(() => Text("main.mcContenedor.lobby.mcModuloSala1.txtUsuariosConectados").EndsWith(" ms"), "pings");
 		if (!enter) return;
-		p.Click("main.mcContenedor.lobby.mcModuloSala0.botEntrar");
-		Until(() => chatGC.me != null && chatGC.me.slotChat != null && Shown(Chat + "botEnviar"), "lobby room");
+		p.Run("click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
+		Until(() => chatGC.me != null && chatGC.me.slotChat != null && p.Shown(Chat + "botEnviar") != null, "lobby room");
 	}
 
 	public void Until(Func<bool> done, string what)
 	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (!done() && DateTime.Now < end) p.Frames(0.1f);
-		Assert.True(done(), what + ":\n" + p.Show());
-	}
-
-	public newCharacter Char(string path)
-	{
-		GameObject g = p.Find(path);
-		return g == null ? null : g.GetComponent<newCharacter>();
-	}
-
-	public bool Shown(string path)
-	{
-		newCharacter c = Char(path);
-		return c != null && c.gameObject.active && c.visible;
+		Assert.True(p.Until(done), what + ":\n" + p.Show());
 	}
 
 	public string Text(string path)
 	{
-		newCharacter c = Char(path);
-		return c == null ? string.Empty : c.text;
+		GameObject g = p.Find(path);
+		return g == null ? string.Empty : g.GetComponent<newCharacter>().text;
 	}
 
-	/// Leaves the lobby like a closed game (the server has let the others know by the next test); the web
-	/// calls under way end first (a call whose answer lands in a reset scene would block the next ones).
+	/// Leaves the lobby like a closed game (the server has let the others know by the next test).
 	public void Dispose()
 	{
-		newWSDaemon d = Engine.objects.Select(o => o.GetComponent<newWSDaemon>()).FirstOrDefault(x => x != null);
-		for (int i = 0; i < 50 && d != null && d.m_callsPending > 0; i++) p.Frames(0.1f);
 		CNetwork.disconnect();
 		chatGC.flush();
-		newWSDaemon.clearSession();
 		System.Threading.Thread.Sleep(200);
 	}
 }
@@ -254,7 +235,7 @@ public class LobbyTests
 				r = c.Next(909);
 				r.ReadUInt32();
 				Assert.Equal("127.0.0.1", RawClient.Str(r));
-				Assert.Equal(TestServer.Lobby + 1, r.ReadUInt16());
+				Assert.Equal(RawClient.Port(Program.GameAddress), r.ReadUInt16());
 			}
 		}
 	}
@@ -284,10 +265,10 @@ public class LobbyTests
 		using (LobbyGame g = new LobbyGame(false))
 		{
 			for (int i = 0; i < 9; i++)
-				Assert.Equal(i < 2, g.Shown("main.mcContenedor.lobby.mcModuloSala" + i));
+				Assert.Equal(i < 2, g.p.Shown("main.mcContenedor.lobby.mcModuloSala" + i) != null);
 			Assert.Equal("Sala2", g.Text("main.mcContenedor.lobby.mcModuloSala1.txtNombreSala"));
-			Assert.True((g.Char("main.mcContenedor.lobby.mcModuloSala0.botEntrar") as newButton).enable);
-			g.p.Click("main.mcContenedor.lobby.mcModuloSala0.botEntrar");
+			Assert.True(g.p.Find("main.mcContenedor.lobby.mcModuloSala0.botEntrar").GetComponent<newButton>().enable);
+			g.p.Run("click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
 			g.Until(() => g.p.Show().Contains("txtNombre: ANA") && g.p.Show().Contains("txtNombre: CARLA"), "both users");
 			Assert.Equal("HALCONES", g.Text("main.mcCabecera.cabecera.txtNombreEquipo"));
 			Assert.Equal(1, carla.Action(Stats.userID));
@@ -302,20 +283,20 @@ public class LobbyTests
 		{
 			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
 			carla.Send(203, 1u, carla.id, "hola ana00#");
-			g.Until(() => g.Shown(LobbyGame.Chat + "areaTexto") && g.Char(LobbyGame.Chat + "areaTexto").GetComponent<TextMesh>().text.Replace("\f", "").Contains("CARLA: hola ana"), "carla's line");
+			g.Until(() => g.p.Shown(LobbyGame.Chat + "areaTexto") != null && g.p.Find(LobbyGame.Chat + "areaTexto").GetComponent<TextMesh>().text.Replace("\f", "").Contains("CARLA: hola ana"), "carla's line");
 
-			g.p.Click(LobbyGame.Chat + "inputTexto");
+			g.p.Run("click " + LobbyGame.Chat + "inputTexto");
 			g.p.Run("type hola carla");
-			g.p.Click(LobbyGame.Chat + "botEnviar");
+			g.p.Run("click " + LobbyGame.Chat + "botEnviar");
 			BinaryReader r = carla.Next(203);
 			r.ReadUInt32();
 			Assert.Equal(Stats.userID, r.ReadUInt32());
 			Assert.Equal("hola carla00#", RawClient.Str(r));
-			g.p.Click(LobbyGame.Chat + "botEnviar");
+			g.p.Run("click " + LobbyGame.Chat + "botEnviar");
 			Assert.Null(carla.Next(203, 500));
 
 			carla.Send(204, 1u, Stats.userID, "en privado00#");
-			g.Until(() => g.Char(LobbyGame.Chat + "mcPrivados").GetComponentsInChildren<tabPrivadoGC>().Any(t => t.userID == carla.id && t.visible), "private tab");
+			g.Until(() => g.p.Find(LobbyGame.Chat + "mcPrivados").GetComponentsInChildren<tabPrivadoGC>().Any(t => t.userID == carla.id && t.visible), "private tab");
 			Assert.Equal("CARLA: en privado", privatesGC.instance.getStringByID(carla.id)[0]);
 		}
 	}
@@ -328,9 +309,9 @@ public class LobbyTests
 		{
 			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
 			// The rows have no names of their own: the last one made is carla's, who came in last.
-			g.p.Click(LobbyGame.Chat + "mcContenedorUsers._sprite");
-			Assert.True(g.Shown(LobbyGame.Chat + "mcInfo"));
-			g.p.Click(LobbyGame.Chat + "mcInfo.botRegular");
+			g.p.Run("click " + LobbyGame.Chat + "mcContenedorUsers._sprite");
+			Assert.NotNull(g.p.Shown(LobbyGame.Chat + "mcInfo"));
+			g.p.Run("click " + LobbyGame.Chat + "mcInfo.botRegular");
 			BinaryReader r = carla.Next(906);
 			Assert.Equal(Stats.userID, r.ReadUInt32());
 			carla.Send(908);
@@ -340,20 +321,20 @@ public class LobbyTests
 			for (int round = 0; round < 2; round++)
 			{
 				carla.Send(912, Stats.userID, (ushort)1, (ushort)1);
-				g.Until(() => g.Shown("main.mcContenedor.inicio.mcDesafio"), "challenge");
-				g.p.Click("main.mcContenedor.inicio.mcDesafio.mcAceptar");
-				g.Until(() => g.Shown(reto + "botAceptar"), "reto");
+				g.Until(() => g.p.Shown("main.mcContenedor.inicio.mcDesafio") != null, "challenge");
+				g.p.Run("click main.mcContenedor.inicio.mcDesafio.mcAceptar");
+				g.Until(() => g.p.Shown(reto + "botAceptar") != null, "reto");
 				Assert.Equal("CARLA", g.Text(reto + "txtUsuarioVisitante"));
 				Assert.Equal("Friendly - Express", g.Text(reto + "txtTipoPartido"));
 				if (round == 1) break;
 				carla.Send(908);
 				g.Until(() => retoGC.instance == null, "reto closed");
 			}
-			g.p.Click(reto + "botAceptar");
+			g.p.Run("click " + reto + "botAceptar");
 			r = carla.Next(909);
 			uint match = r.ReadUInt32();
 			g.Until(() => Stats.matchID == match, "the match");
-			Assert.Equal("127.0.0.1:" + (TestServer.Lobby + 1), Stats.URLGame);
+			Assert.Equal(Program.GameAddress, Stats.URLGame);
 		}
 	}
 
@@ -363,14 +344,14 @@ public class LobbyTests
 		using (LobbyGame g = new LobbyGame())
 		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
 		{
-			g.p.Click(LobbyGame.Partidos + "botJugarAhora");
-			Assert.True(g.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
-			g.p.Click(LobbyGame.Partidos + "mcBuscandoOponente.mcCancelar");
-			Assert.False(g.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
+			g.p.Run("click " + LobbyGame.Partidos + "botJugarAhora");
+			Assert.NotNull(g.p.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
+			g.p.Run("click " + LobbyGame.Partidos + "mcBuscandoOponente.mcCancelar");
+			Assert.Null(g.p.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
 			g.p.Run("wait 0.2");
 			carla.Send(910, (ushort)0, (ushort)0, (ushort)1, (ushort)2, "");
 			Assert.Null(carla.Next(909, 500));
-			g.p.Click(LobbyGame.Partidos + "botJugarAhora");
+			g.p.Run("click " + LobbyGame.Partidos + "botJugarAhora");
 			uint match = carla.Next(909).ReadUInt32();
 			g.Until(() => Stats.matchID == match, "the match");
 		}

@@ -42,14 +42,16 @@ static class TestGame
 		return p;
 	}
 
-	/// The server stand-in's web service (started once), with its state seeded afresh.
+	/// The server stand-in's web service and lobby (started once), with its state seeded afresh.
 	public static string Server()
 	{
 		if (s_web == null)
 		{
-			Program.LobbyAddress = "127.0.0.1:8901";
-			Program.GameAddress = "127.0.0.1:8902";
+			Program.LobbyAddress = FreeURL().Substring(7).TrimEnd('/');
+			Program.GameAddress = FreeURL().Substring(7).TrimEnd('/');
+			State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 			Web.Start(s_web = FreeURL());
+			Lobby.Start();
 		}
 		State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 		return s_web;

@@ -32,13 +32,6 @@ static class Program
 
 	static void Main(string[] _args)
 	{
-		Start(_args);
-		Thread.Sleep(Timeout.Infinite);
-	}
-
-	/// Every service, in the background (tests start the server in their own process).
-	public static void Start(string[] _args)
-	{
 		m_args = _args;
 		LobbyAddress = Setting("lobby", "127.0.0.1:8901");
 		GameAddress = Setting("game", "127.0.0.1:8902");
@@ -49,5 +42,6 @@ static class Program
 		Web.Start(web.EndsWith("/") ? web : web + "/");
 		Lobby.Start();
 		Console.WriteLine("Web service on " + web + " (GAME, media); lobby " + LobbyAddress + ", matches " + GameAddress);
+		Thread.Sleep(Timeout.Infinite);
 	}
 }
