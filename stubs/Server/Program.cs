@@ -40,6 +40,7 @@ static class Program
 			web = "http://127.0.0.1:" + web + "/";
 		State.Load(Setting("seed", Path.Combine(AppContext.BaseDirectory, "seed.xml")), Setting("bbdd", findUp("Assets/Data/Packs/BBDD.pack")));
 		Web.Start(web.EndsWith("/") ? web : web + "/");
+		Lobby.Start();
 		Console.WriteLine("Web service on " + web + " (GAME, media); lobby " + LobbyAddress + ", matches " + GameAddress);
 		Thread.Sleep(Timeout.Infinite);
 	}
