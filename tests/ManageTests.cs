@@ -394,4 +394,57 @@ public class ManageTests
 		Assert.Equal(3200, Attr(Team.Parent, "bitoones"));
 		Assert.Equal(777, Attr(Team, "puntos"));
 	}
+
+	/// Online: the matches in play (their count on the home screen and the list behind it) and the team of
+	/// another user in the lobby chat.
+	[Fact]
+	public void MatchesInPlayAndAnotherUsersTeam()
+	{
+		TestGame.Server();
+		lock (State.Lock)
+		{
+			State.Matches.Clear();
+			State.Match m = State.NewMatch(1002, 19449, 2, 0);
+			m.puntos1 = 31;
+			m.puntos2 = 40;
+			m.estado = 2;
+			State.NewMatch(1003, 19452, 2, 0).puntos1 = 8;
+		}
+		using (LobbyGame g = new LobbyGame())
+		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
+		{
+			m_p = g.p;
+			Until(() => Text(LobbyGame.Partidos + "txtPartidosEnCurso") == "0002", "consultar_numero_partidos_en_juego.jsp");
+			Run("click " + LobbyGame.Partidos + "botWBCLive");
+			const string Pa = Pop + "partidos.";
+			UntilShown(Pa + "mcPartido1");
+			Assert.Equal("Tiburones", Text(Pa + "mcPartido0.txtLocal"));
+			Assert.Equal("Lobos", Text(Pa + "mcPartido0.txtVisitante"));
+			Assert.Equal("31", Text(Pa + "mcPartido0.txtMarcadorLocal"));
+			Assert.Equal("40", Text(Pa + "mcPartido0.txtMarcadorVisitante"));
+			Assert.Equal("3", Text(Pa + "mcPartido0.txtCuarto"));
+			Assert.True(Game.Shown(m_p, Pa + "mcPartido0.mcMarcador.mcGanaVisitante"));
+			Assert.False(Game.Shown(m_p, Pa + "mcPartido0.mcMarcador.mcGanaLocal"));
+			Assert.Equal("Castores", Text(Pa + "mcPartido1.txtLocal"));
+			Assert.False(Game.Shown(m_p, Pa + "mcPartido2"));
+			Run("click " + Pa + "botCerrar");
+			Until(() => m_p.Find(Pop + "partidos") == null, "the list closed");
+
+			// Carla's row (the last one made: she came in last), her info, her team.
+			Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
+			Run("click " + LobbyGame.Chat + "mcContenedorUsers._sprite");
+			Assert.True(Game.Shown(m_p, LobbyGame.Chat + "mcInfo"));
+			Run("click " + LobbyGame.Chat + "mcInfo.botVerEquipo");
+			const string Ve = Pop + "verEquipo.";
+			UntilShown(Pop + "verEquipo");
+			Assert.Equal("CASTORES", Text(Ve + "txtNombreEquipo").ToUpper());
+			Assert.Equal("VERDES", Text(Ve + "txtSobrenombreEquipo").ToUpper());
+			Assert.Equal("4", Text(Ve + "txtPartidosJugados"));
+			Assert.Equal("FLASH", Text(Ve + "txtNombreJugador"));
+			Run("click " + Ve + "mcPlantilla.mcJugador1");
+			Assert.Equal("RAYO", Text(Ve + "txtNombreJugador"));
+			Run("click " + Ve + "botCerrar");
+			Until(() => m_p.Find(Pop + "verEquipo") == null, "the team closed");
+		}
+	}
 }
