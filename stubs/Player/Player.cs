@@ -73,12 +73,13 @@ public class Player
 		return !Application.quitRequested;
 	}
 
-	void Hold(string key, float seconds)
+	/// Keys joined with '+' are held together (e.g. "W+UpArrow").
+	void Hold(string keys, float seconds)
 	{
-		KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), key, true);
-		Input.SetKey(k, true);
+		KeyCode[] ks = Array.ConvertAll(keys.Split('+'), k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true));
+		foreach (KeyCode k in ks) Input.SetKey(k, true);
 		Frames(seconds);
-		Input.SetKey(k, false);
+		foreach (KeyCode k in ks) Input.SetKey(k, false);
 		Frames(0.1f);
 	}
 
@@ -113,6 +114,12 @@ public class Player
 	{
 		StringBuilder sb = new StringBuilder();
 		Show(newRoot.root, 0, sb);
+		// The court as the match camera shows it: the ball and the players not parked out of sight (layer 31).
+		if (BasketCourt.ball != null && BasketCourt.ball.renderer.enabled)
+			sb.AppendLine("court: ball " + BasketCourt.ball.position + (BasketCourt.ball.owner != null ? " held by " + BasketCourt.ball.owner.name : ""));
+		if (BasketCourt.ball != null)
+			foreach (BasketPlayer p in BasketTeam.me.players.Concat(BasketTeam.you.players))
+				if (p.gameObject.layer != 31) sb.AppendLine("court: " + p.name + " " + p.position + (p == BasketTeam.me.onControl ? " (yours)" : ""));
 		if (consola.renderer.enabled) sb.AppendLine("Consola:").AppendLine(consola.GetComponent<TextMesh>().text);
 		return sb.ToString();
 	}
