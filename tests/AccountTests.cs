@@ -30,7 +30,7 @@ public class AccountTests
 	}
 
 	/// Logs in as ana and chooses her second team: its line-up, cards and wardrobe load, then the modes show.
-	static Player ChooseTeam()
+	internal static Player ChooseTeam()
 	{
 		Player p = LogIn("ana", "ana1");
 		Assert.True(p.Until(() => p.Shown(M + "seleccionEQ") != null));

@@ -36,15 +36,15 @@ public class TutorialTests
 	/// Return leaves the first panel (a second tutorial of the same run takes a second Return: the first step keeps its flag).
 	static void Begin() { for (int i = 0; i < 2 && Match == MatchTutoStarter.instance; i++) Key(KeyCode.Return); }
 
-	void StartTutorial()
+	/// The mode menu's tutorial button as it leaves things; a logged-in user who chose a team when the job asks for it.
+	void StartTutorial(bool chooseTeam = false)
 	{
-		m_player = TestGame.Start();
+		m_player = chooseTeam ? AccountTests.ChooseTeam() : TestGame.Start();
 		// The card and cloth tables as the game reads them (other tests set their own).
 		cardDescriptor.loadDescriptors();
 		clothDescriptor.loadDescriptors();
-		TextAsset team = StreamingDaemon.getPackFile("BBDD").Load("Fake1") as TextAsset;
-		Stats.currentTeam = teamDescriptor.parseDescriptor(team.text.Trim());
-		mainGC.openGame(Mode.tutorial);
+		if (chooseTeam) m_player.Run("click main.mcContenedor.miniCabecera.modalidadJuego.botTutorial");
+		else mainGC.openGame(Mode.tutorial);
 		Assert.True(RunUntil(() => MatchManager.instance != null && Match == MatchTutoStarter.instance && Tuto != null, 30));
 		Assert.Equal(5, BasketTeam.me.players.Length);
 		Assert.Equal(5, BasketTeam.you.players.Length);
@@ -68,7 +68,7 @@ public class TutorialTests
 	[Fact]
 	public void TheTutorialRunsToItsEndWithTheKeysEachStepAsks()
 	{
-		StartTutorial();
+		StartTutorial(true);
 		Assert.Equal(newLocalization.getTextByID(11000), Tuto.getChildByName("mcContenedorSup.txt").text);
 		Key(KeyCode.D);
 		Assert.Equal(Me, Ball.owner);	// no shot before the tutorial starts
@@ -179,22 +179,20 @@ public class TutorialTests
 		Assert.Equal(newLocalization.getTextByID(11030), Lower);
 		// Back to the menus
 		Key(KeyCode.Return);
-		Run(2);
 		Assert.True(MatchManager.instance == null);
-		Assert.NotNull(m_player.Find("main.mcContenedor.login"));
+		Assert.True(m_player.Until(() => m_player.Shown("main.mcContenedor.miniCabecera.modalidadJuego") != null));	// the modes again
 	}
 
 	[Fact]
 	public void TheExitButtonLeavesMidStep()
 	{
-		StartTutorial();
+		StartTutorial(true);
 		Begin();
 		WaitPanel();
 		Assert.Equal(MatchTutoStepOne.instance, Match);
 		m_player.Click("tutorial.botSalir");
-		Run(2);
 		Assert.True(MatchManager.instance == null && BasketCourt.ball == null);
-		Assert.NotNull(m_player.Find("main.mcContenedor.login"));
+		Assert.True(m_player.Until(() => m_player.Shown("main.mcContenedor.miniCabecera.modalidadJuego") != null));	// the modes again
 	}
 
 	[Fact]
