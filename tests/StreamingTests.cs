@@ -90,7 +90,7 @@ public class StreamingTests
 		Assert.True(loaded);
 
 		cardDescriptor.loadDescriptors();
-		Assert.Equal(13, cardDescriptor.descriptors.Count);   // 1..12 and the tattoo removal card 10003
+		Assert.Equal(14, cardDescriptor.descriptors.Count);   // 1..12, 180 and the tattoo removal card 10003
 		for (int id = 1; id <= 12; id++) Assert.True(cardDescriptor.getByID(id).HasValue);
 		Assert.Equal(2, cardDescriptor.getByID(10003).Value.type);
 		cardDescriptor card = cardDescriptor.getByID(9).Value;

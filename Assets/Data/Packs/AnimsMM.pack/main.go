@@ -1,5 +1,6 @@
-# Rig: the player's clips (events call BasketPlayer.Event) and bones
-.=AnimsMM: Animation(
+# Rig: the player's clips (events call BasketPlayer.Event) and bones. The root sits 1.2 below the origin: the
+# ball anchor, made at the origin when the player wakes, then rides at hand height once the game places the player.
+.=AnimsMM @ 0 -1.2 0: Animation(
 	Idle:2:loop,
 	Idle02:2:loop,
 	IdleCB:1:loop,
@@ -17,7 +18,7 @@
 	CorrerCB:0.8:loop,
 	CorrerIzqCB:0.8:loop,
 	TrasPelota:1:loop,
-	Tiro:1:once:Event/xpecial@0.5,
+	Tiro:1:once:Event/hide@0.35:Event/xpecial@0.5,
 	TiroFin:0.6:once:Event/hide@0.2,
 	SuspensionDobles:1:once,
 	TiroMediaVuelta:1.2:once:Event/hide@0.7,
