@@ -24,7 +24,7 @@ static class TestGame
 	public static Player Start(TextWriter output = null, string server = null)
 	{
 		Engine.Reset();
-		// A new start has no movies of the last one.
+		// A new start has no movies and no web calls of the last one.
 		((IList)typeof(newRoot).GetField("m_guiFiles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		// ... nor its web calls and packs still waiting (one whose callback throws stays, and blocks the rest).
 		((IList)typeof(newWSDaemon).GetField("m_wwwCalls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -42,14 +42,16 @@ static class TestGame
 		return p;
 	}
 
-	/// The server stand-in's web service (started once), with its state seeded afresh.
+	/// The server stand-in's web service and lobby (started once), with its state seeded afresh.
 	public static string Server()
 	{
 		if (s_web == null)
 		{
-			Program.LobbyAddress = "127.0.0.1:8901";
-			Program.GameAddress = "127.0.0.1:8902";
+			Program.LobbyAddress = FreeURL().Substring(7).TrimEnd('/');
+			Program.GameAddress = FreeURL().Substring(7).TrimEnd('/');
+			State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 			Web.Start(s_web = FreeURL());
+			Lobby.Start();
 		}
 		State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 		return s_web;

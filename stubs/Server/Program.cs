@@ -48,6 +48,7 @@ static class Program
 			web = "http://127.0.0.1:" + web + "/";
 		State.Load(Setting("seed", Path.Combine(AppContext.BaseDirectory, "seed.xml")), Setting("bbdd", findUp("Assets/Data/Packs/BBDD.pack")));
 		Web.Start(web.EndsWith("/") ? web : web + "/");
+		Lobby.Start();
 		Arbiter.QuarterMs = 1000 * double.Parse(Setting("quarter", "20"), CultureInfo.InvariantCulture);
 		Arbiter.ShotMs = 1000 * double.Parse(Setting("shotclock", "15"), CultureInfo.InvariantCulture);
 		Arbiter.Start();
