@@ -149,6 +149,8 @@ public class Player
 		if (depth > 0 && !c.name.StartsWith("_") && c.gameObject.active && c.visible)
 		{
 			string text = c.text;
+			// Lines added to a multiline text (chats) are only in its mesh.
+			if (string.IsNullOrEmpty(text) && c is newText) text = c.GetComponent<TextMesh>().text.Replace("\f", "").TrimEnd();
 			sb.Append(new string(' ', 2 * (depth - 1))).Append(c.name);
 			if (!string.IsNullOrEmpty(text)) sb.Append(": ").Append(text.Replace("\n", " "));
 			sb.AppendLine();

@@ -79,6 +79,7 @@ class Arbiter
 	static void serve(Socket _s)
 	{
 		Arbiter m = null;
+		int side = 0;
 		byte[] head = new byte[6];
 		Action<byte[]> send = b => { try { _s.Send(b); } catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { } };
 		try
@@ -93,9 +94,9 @@ class Arbiter
 				lock (State.Lock)
 				{
 					if (m != null)
-						m.Handle(id, BitConverter.ToUInt16(head, 2), frame);
+						m.Receive(side, id, BitConverter.ToUInt16(head, 2), frame);
 					else if (id == CONECTAR)
-						m_matches.Add(m = open(frame, send, () => _s.Shutdown(SocketShutdown.Send)));
+						m_matches.Add(m = open(frame, send, () => _s.Shutdown(SocketShutdown.Send), out side));
 					else if (id == PING)
 						send(frame);
 				}
@@ -103,7 +104,10 @@ class Arbiter
 		}
 		catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException || e is Fail || e is KeyNotFoundException) { Console.WriteLine("match: " + e.Message); }
 		lock (State.Lock)
+		{
 			m_matches.Remove(m);
+			m?.Leave(side);
+		}
 		_s.Close();
 	}
 
@@ -115,11 +119,15 @@ class Arbiter
 		return true;
 	}
 
-	// 1001 {u32 match, u32 team, str session}: the match the web service made (new_match_pve.jsp).
-	static Arbiter open(byte[] _frame, Action<byte[]> _send, Action _close)
+	// 1001 {u32 match, u32 team, str session}: the match the web service made (new_match_pve.jsp), or the lobby (online).
+	static Arbiter open(byte[] _frame, Action<byte[]> _send, Action _close, out int _side)
 	{
 		BinaryReader r = reader(_frame);
-		return new Arbiter(State.Matches[(int)r.ReadUInt32()], _send, _close);
+		State.Match info = State.Matches[(int)r.ReadUInt32()];
+		_side = r.ReadUInt32() == info.equipo2 ? 1 : 0;
+		if (info.equipo2 > 0)
+			return seat(info, _side, _send, _close);
+		return new Arbiter(info, _send, _close);
 	}
 
 	/// Sends both teams (1002 {i32 side, i32 user, u32 team}, own team first).
@@ -754,5 +762,124 @@ class Arbiter
 		int[] s = stats[best];
 		return Enumerable.Range(0, 13).Select(i => (object)(byte)ids.Sum(id => stats[id][i]))
 			.Concat(new object[] { ids.Sum(id => rating(stats[id])), best, (byte)s[PTS], (byte)s[REB], (byte)s[AST], rating(s) }).ToArray();
+	}
+
+	// Online (issue 12): two humans, side 0 (equipo1) and side 1 (equipo2), each on a connection of its own. Rulings go
+	// to both; stamps, state changes, shot jumps and chat to the other only; BEGIN_GAME, END_TIMEOUT and BEGIN_QUARTER
+	// are answered once both sides have sent theirs.
+	public const ushort DESCONEXION = 1012, GAME_CHAT = 1020, SHOT_JUMP = 1238;
+
+	class Seats
+	{
+		public readonly Action<byte[]>[] outs = new Action<byte[]>[2];
+		public readonly Action[] closes = new Action[2];
+		public readonly Dictionary<ushort, byte[][]> asked = new Dictionary<ushort, byte[][]>();
+		public int to = -1;
+
+		public void Send(byte[] _b)
+		{
+			for (int s = 0; s < 2; s++)
+				if (outs[s] != null && (to < 0 || to == s))
+					outs[s](_b);
+		}
+
+		public void Close()
+		{
+			foreach (Action c in closes)
+				c?.Invoke();
+		}
+	}
+
+	Seats m_seats;
+
+	// A human takes his side of the match (the first one opens it) and gets both teams, his own first.
+	static Arbiter seat(State.Match _info, int _side, Action<byte[]> _send, Action _close)
+	{
+		Arbiter a = m_matches.FirstOrDefault(x => x.info == _info);
+		if (a == null)
+		{
+			Seats seats = new Seats();
+			a = new Arbiter(_info, seats.Send, () => a.finish()) { m_seats = seats };
+		}
+		a.m_seats.outs[_side] = _send;
+		a.m_seats.closes[_side] = _close;
+		a.m_seats.to = _side;
+		for (int i = 0; i < 2; i++)
+		{
+			XElement owner = State.Owner(a.m_teams[_side ^ i]);
+			a.send(CONEXION, _side ^ i, owner == null ? 0 : State.I(owner, "id"), (uint)State.I(a.m_teams[_side ^ i], "id"));
+		}
+		a.m_seats.to = -1;
+		return a;
+	}
+
+	/// A frame from a side: online as above, else the PVE arbiter's.
+	public void Receive(int _side, ushort _id, ushort _crc, byte[] _frame)
+	{
+		if (m_seats == null)
+		{
+			Handle(_id, _crc, _frame);
+			return;
+		}
+		switch (_id)
+		{
+			case PING:
+			case NTP:
+				m_seats.outs[_side](_frame);
+				return;
+			case ECHO:
+			case CHANGE_STATE:
+			case SHOT_JUMP:
+			case GAME_CHAT:
+				m_seats.outs[1 - _side]?.Invoke(_frame);
+				break;
+			case BEGIN_GAME:
+			case END_TIMEOUT:
+			case BEGIN_QUARTER:
+				byte[][] f;
+				if (!m_seats.asked.TryGetValue(_id, out f))
+					m_seats.asked[_id] = f = new byte[2][];
+				f[_side] = _frame;
+				if (f[1 - _side] == null)
+					return;
+				m_seats.asked.Remove(_id);
+				// Side 1's five first: side 0's END_TIMEOUT is answered with both.
+				if (_id == END_TIMEOUT)
+					Handle(_id, 1, f[1]);
+				_side = 0;
+				_frame = f[0];
+				break;
+		}
+		// The side goes as the crc: the stamps and fives are by side.
+		Handle(_id, (ushort)_side, _frame);
+	}
+
+	/// A connection closed: gone mid-match, the other is told (1012 {i32 user}) and his match ends.
+	public void Leave(int _side)
+	{
+		if (m_seats == null)
+			return;
+		m_seats.outs[_side] = null;
+		m_seats.closes[_side] = null;
+		if (over || m_seats.outs[1 - _side] == null)
+			return;
+		XElement owner = State.Owner(m_teams[_side]);
+		send(DESCONEXION, owner == null ? 0 : State.I(owner, "id"));
+		over = true;
+		info.enJuego = false;
+		if (m_started)
+		{
+			send(STATISTICS, sideStats(0).Concat(sideStats(1)).ToArray());
+			send(END_GAME, (byte)0, (byte)1);
+		}
+		m_seats.Close();
+	}
+
+	// After the fourth quarter: side 1's record too (endQuarter keeps side 0's), and both connections close.
+	void finish()
+	{
+		State.Add(m_teams[1], "jugados", 1);
+		State.Add(m_teams[1], "ganados", score[1] > score[0] ? 1 : 0);
+		m_seats.Close();
 	}
 }

@@ -106,7 +106,8 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			s_down.Clear(); s_up.Clear(); s_events.Clear();
-			foreach (KeyCode k in s_next) if (!s_held.Contains(k)) { s_down.Add(k); s_events.Add(new Event { type = EventType.KeyDown, keyCode = k, character = k == KeyCode.Return ? '\n' : '\0' }); }
+			// A pressed key types nothing: a field that press opens (the match chat, on Return) gets only the text typed after.
+			foreach (KeyCode k in s_next) if (!s_held.Contains(k)) { s_down.Add(k); s_events.Add(new Event { type = EventType.KeyDown, keyCode = k }); }
 			foreach (KeyCode k in s_held) if (!s_next.Contains(k)) { s_up.Add(k); s_events.Add(new Event { type = EventType.KeyUp, keyCode = k }); }
 			s_held.Clear(); s_held.UnionWith(s_next);
 			s_events.AddRange(s_typed); s_typed.Clear();
