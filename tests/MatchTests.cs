@@ -12,7 +12,6 @@ using Xunit;
 public class MatchTests
 {
 	const string G = "precargaIngame.mcContenedor.", IG = G + "inGame.";
-	static bool s_arbiter;
 
 	/// Ana logs in, picks Halcones (1001) and single player; then what the PVE screen's first CPU team button does
 	/// (PVEGC.enterPVE), until the cabecera views land.
@@ -23,12 +22,6 @@ public class MatchTests
 		int[] talents = { 4, 8, 10, 2 };
 		for (int i = 0; i < 4; i++)
 			State.Player(State.Team(1001), 102 + i).SetAttributeValue("talento1", talents[i]);
-		if (!s_arbiter)
-		{
-			Program.GameAddress = "127.0.0.1:" + new Uri(TestGame.FreeURL()).Port;
-			Arbiter.Start();
-			s_arbiter = true;
-		}
 		Arbiter.Now = () => Time.realtimeSinceStartup;
 		Arbiter.QuarterMs = _quarter * 1000;
 		Arbiter.ShotMs = _shotClock * 1000;

@@ -42,7 +42,7 @@ static class TestGame
 		return p;
 	}
 
-	/// The server stand-in's web service and lobby (started once), with its state seeded afresh.
+	/// The server stand-in's web service, lobby and match server (started once), with its state seeded afresh.
 	public static string Server()
 	{
 		if (s_web == null)
@@ -52,6 +52,7 @@ static class TestGame
 			State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 			Web.Start(s_web = FreeURL());
 			Lobby.Start();
+			Arbiter.Start();
 		}
 		State.Load(Path.Combine(AppContext.BaseDirectory, "seed.xml"), Path.Combine(Application.dataPath, "Data", "Packs", "BBDD.pack"));
 		return s_web;
