@@ -13,32 +13,19 @@ public class MatchTests
 {
 	const string G = "precargaIngame.mcContenedor.", IG = G + "inGame.";
 
-	/// Ana logs in, picks Halcones (1001) and single player; then what the PVE screen's first CPU team button does
-	/// (PVEGC.enterPVE), until the cabecera views land.
+	/// Ana logs in, picks Halcones (1001) and single player, and plays the first CPU team (19449, Lobos).
 	static Player StartPVE(double _quarter, double _shotClock)
 	{
-		string web = TestGame.Server();
-		// Ana's starters but the first get a talent used with a key (tipo 2), as asignarTalento.jsp gives them.
-		int[] talents = { 4, 8, 10, 2 };
-		for (int i = 0; i < 4; i++)
-			State.Player(State.Team(1001), 102 + i).SetAttributeValue("talento1", talents[i]);
 		Arbiter.Now = () => Time.realtimeSinceStartup;
 		Arbiter.QuarterMs = _quarter * 1000;
 		Arbiter.ShotMs = _shotClock * 1000;
-		Player p = TestGame.Start(server: web);
-		const string L = "main.mcContenedor.login.", M = "main.mcContenedor.miniCabecera.";
-		p.Run("click " + L + "txtUser", "type ana", "click " + L + "txtPass", "type ana1", "click " + L + "botEntrar");
-		Assert.True(p.Until(() => p.Shown(M + "seleccionEQ") != null));
-		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
-		Assert.True(p.Until(() => Stats.currentTeam != null && Stats.currentTeam.id == 1001));
-		p.Run("click " + M + "seleccionEQ.botSeleccionar");
-		Assert.True(p.Until(() => p.Shown(M + "modalidadJuego") != null));
-		Stats.gameMode = Mode.pve;
-		string res = null;
-		newWSDaemon.callWS("/publicWS/new_match_pve.jsp", r => res = r, null, "equipo1", Stats.teamID.ToString(), "equipo2", "-19449", "tiempo", "2", "zona", "0");
-		Assert.True(p.Until(() => res != null));
-		string[] dt = res.Split('|');
-		mainGC.startMatch(uint.Parse(dt[1]), dt[2], int.Parse(dt[3]));
+		Player p = Game.Start(TextWriter.Null);
+		// Her starters but the first get a talent used with a key (tipo 2), as asignarTalento.jsp gives them.
+		int[] talents = { 4, 8, 10, 2 };
+		for (int i = 0; i < 4; i++)
+			State.Player(State.Team(1001), 102 + i).SetAttributeValue("talento1", talents[i]);
+		Game.ToMenus(p);
+		p.Run("click main.mcContenedor.PVE.mcOpcionesUnJugador.botEquipo0");
 		return p;
 	}
 
@@ -174,7 +161,7 @@ public class MatchTests
 		Break(p, 2);
 		Break(p, 3);
 
-		// After the fourth: the result and statistics, then back to the menus with the session and team.
+		// After the fourth: the result and statistics, then back to the menus (the session and team restored).
 		Assert.True(Play(p, () => p.Shown(G + "finPartido") != null, 120), Now());
 		int home = BasketTeam.me.score, away = BasketTeam.you.score;
 		Assert.True(home + away > 0);
@@ -183,7 +170,7 @@ public class MatchTests
 		Assert.Equal(home, finPartidoGC.m_home.m_pointsQ1 + finPartidoGC.m_home.m_pointsQ2 + finPartidoGC.m_home.m_pointsQ3 + finPartidoGC.m_home.m_pointsQ4);
 		Assert.Equal(home, (finPartidoGC.m_home.m_two_points_made * 2 + finPartidoGC.m_home.m_three_points_made * 3 + finPartidoGC.m_home.m_free_throw_made));
 		p.Run("click " + G + "finPartido.botContinuar");
-		Assert.True(p.Until(() => MatchManager.instance == null && Stats.currentTeam != null && Stats.currentTeam.id == 1001));
+		Game.Until(p, () => MatchManager.instance == null && Game.Shown(p, "main.mcContenedor.PVE") && Stats.currentTeam.id == 1001, "the single-player home");
 		State.Match m = State.Matches.Values.Last();
 		Assert.False(m.enJuego);
 		Assert.Equal(new[] { home, away }, new[] { m.puntos1, m.puntos2 });
