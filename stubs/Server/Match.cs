@@ -125,7 +125,7 @@ class Arbiter
 		BinaryReader r = reader(_frame);
 		State.Match info = State.Matches[(int)r.ReadUInt32()];
 		_side = r.ReadUInt32() == info.equipo2 ? 1 : 0;
-		if (info.equipo2 > 0)
+		if (State.Owner(State.Team(info.equipo2)) != null)
 			return seat(info, _side, _send, _close);
 		return new Arbiter(info, _send, _close);
 	}
