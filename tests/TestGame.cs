@@ -20,8 +20,8 @@ static class TestGame
 	public static readonly ConcurrentDictionary<string, string> Canned = new ConcurrentDictionary<string, string>();
 
 	/// A fresh start: no objects, movies, session or team of the last one. Given a server's base URL,
-	/// the game talks to it instead of the one in config.ini.
-	public static Player Start(TextWriter output = null, string server = null)
+	/// the game talks to it instead of the one in config.ini; in real time when a player elsewhere keeps the clock.
+	public static Player Start(TextWriter output = null, string server = null, bool realTime = false)
 	{
 		Engine.Reset();
 		// A new start has no movies and no web calls of the last one.
@@ -31,7 +31,7 @@ static class TestGame
 		((IList)typeof(StreamingDaemon).GetField("m_packs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		newWSDaemon.clearSession();
 		Stats.currentTeam = null;
-		Player p = new Player(output ?? TextWriter.Null, false);
+		Player p = new Player(output ?? TextWriter.Null, realTime);
 		p.Boot();
 		if (server != null)
 		{
