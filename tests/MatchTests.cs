@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -30,14 +29,14 @@ public class MatchTests
 	}
 
 	/// The human side by keys (arrows move, D shoots): the player with the ball runs at the basket his team
-	/// attacks and shoots from about five metres, releasing in the shot window.
+	/// attacks and goes up close to it (a dunk or lay-up), releasing in the shot window.
 	static void Drive(Player p)
 	{
 		BasketPlayer b = BasketCourt.ball == null ? null : BasketCourt.ball.owner;
 		bool mine = b != null && b.team == BasketTeam.me && MatchManager.instance.stateMachine.current == MatchPlay.instance;
 		Vector3 d = mine ? b.team.attackBasket.position - b.position : Vector3.zero;
 		d.y = 0;
-		bool near = d.magnitude < 6;
+		bool near = d.magnitude < 2.5f;
 		Input.SetKey(KeyCode.LeftArrow, mine && !near && d.x > 0.3f);
 		Input.SetKey(KeyCode.RightArrow, mine && !near && d.x < -0.3f);
 		Input.SetKey(KeyCode.DownArrow, mine && !near && d.z > 0.3f);
@@ -64,26 +63,8 @@ public class MatchTests
 	static string Now()
 	{
 		MatchManager m = MatchManager.instance;
-		return m == null || BasketCourt.ball == null ? "no match" : Time.realtimeSinceStartup + " " + m.stateMachine.current + " q" + m.quarter + " clock " + m.currentTime + " ball " + BasketCourt.ball.stateMachine.current + " " + BasketCourt.ball.owner + " " + BasketTeam.me.score + "-" + BasketTeam.you.score;
-	}
-
-	static void Key(Player p, KeyCode k)
-	{
-		Input.SetKey(k, true);
-		p.Frames(0.1f);
-		Input.SetKey(k, false);
-	}
-
-	/// The mouse presses over one object, moves over another and releases there.
-	static void Drag(Player p, string _from, string _to)
-	{
-		foreach (string path in new[] { _from, _to })
-		{
-			Input.mousePosition = p.rootObject.camera.WorldToScreenPoint(p.Find(path).GetComponentsInChildren<Collider>().First(c => c.enabled).bounds.center);
-			p.Frames(0.2f);
-			Input.SetMouseButton(path == _from);
-			p.Frames(0.3f);
-		}
+		string arb = string.Join(";", ((List<Arbiter>)typeof(Arbiter).GetField("m_matches", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Select(a => "live " + a.live + " q" + a.quarter + " left " + a.quarterLeft + " side " + a.side));
+		return m == null || BasketCourt.ball == null ? "no match" : Time.realtimeSinceStartup + " " + m.stateMachine.current + " q" + m.quarter + " clock " + m.currentTime + " ball " + BasketCourt.ball.stateMachine.current + " " + BasketCourt.ball.owner + " " + BasketTeam.me.score + "-" + BasketTeam.you.score + " arbiter " + arb;
 	}
 
 	static string Text(Player p, string path)
@@ -130,12 +111,12 @@ public class MatchTests
 		for (int i = 0; i < 20 && !(keyTalent() && MatchManager.instance.stateMachine.current == MatchPlay.instance); i++)
 		{
 			if (!keyTalent())
-				Key(p, KeyCode.A);
+				p.Run("key A");
 			Drive(p);
 		}
 		int talent = BasketTeam.me.onControl.descriptor.talents[0];
 		Assert.Equal(2, talentDescriptor.getByID(talent).Value.tipo);
-		Key(p, KeyCode.Alpha4);
+		p.Run("key Alpha4");
 		CMSGMNGActivateItem item = CNetwork.getMessage<CMSGMNGActivateItem>();
 		Assert.True(Play(p, () => item.m_slot == 3 && item.m_itemID == talent && item.m_duration == 5, 3), Now());
 		Break(p, 1);
@@ -143,17 +124,17 @@ public class MatchTests
 		Assert.Equal(new[] { 0, 0 }, Stats.currentTeam.cardSlots.Take(2));
 
 		// The second quarter's first card goes in with its key (Alpha1: card 5, for 20 s).
-		Assert.True(Play(p, () => MatchManager.instance.stateMachine.current == MatchPlay.instance, 15), Now());
 		Assert.Equal(5, Stats.currentTeam.cardSlots[3]);
-		Key(p, KeyCode.Alpha1);
+		p.Run("key Alpha1");
 		Assert.True(Play(p, () => Stats.currentTeam.cardsUsed[3] == 1, 3), Now());
 
-		// A time-out from the keys: the break screen; the bench's first player comes on for the fifth starter.
-		Key(p, KeyCode.Alpha0);
-		Assert.True(Play(p, () => p.Shown(G + "medioTiempo") != null, 60), Now());
+		// A time-out from the keys, the ball still dead before the throw-in: the break screen; the bench's first
+		// player comes on for the fifth starter.
+		p.Run("key Alpha0");
+		Assert.True(Play(p, () => p.Shown(G + "medioTiempo") != null, 5), Now());
 		Assert.Equal(newLocalization.getTextByID(10194), Text(p, G + "medioTiempo.txtTitulo"));
 		int sub = Stats.currentTeam.players[5].id;
-		Drag(p, G + "medioTiempo.mcPlantilla.mcSuplentes.mcJugador5.mcImagenJugador", G + "medioTiempo.mcPlantilla.mcTitulares.mcJugador4.mcImagenJugador");
+		p.Drag(G + "medioTiempo.mcPlantilla.mcSuplentes.mcJugador5.mcImagenJugador", G + "medioTiempo.mcPlantilla.mcTitulares.mcJugador4.mcImagenJugador");
 		Assert.Equal(sub, Stats.currentTeam.players[4].id);
 		p.Run("click " + G + "medioTiempo.botAceptar");
 		Assert.True(Play(p, () => p.Shown(G + "medioTiempo") == null && MatchManager.instance.stateMachine.current == MatchPlay.instance, 15), Now());
