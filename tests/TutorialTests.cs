@@ -76,11 +76,14 @@ public class TutorialTests
 		// 1: pick up the loose balls
 		WaitPanel();
 		Assert.True(RunUntil(() => { if (Ball.owner == null) Steer(Me.position, Ball.position2D, 0.2f); return Step == 0; }, 60));
+		Steer(Me.position, Me.position);
 		Next(0);
-		// 2: sprint
+		// 2: sprint, 2.8 s without letting go of the arrows
 		WaitPanel();
 		Input.SetKey(KeyCode.W, true);
-		Key(KeyCode.DownArrow, 1.5f);
+		Input.SetKey(KeyCode.DownArrow, true);
+		Run(1.5f);
+		Input.SetKey(KeyCode.DownArrow, false);
 		Key(KeyCode.UpArrow, 2f);
 		Input.SetKey(KeyCode.W, false);
 		Next(1);
