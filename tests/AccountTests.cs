@@ -33,7 +33,7 @@ public class AccountTests
 	internal static Player ChooseTeam()
 	{
 		Player p = LogIn("ana", "ana1");
-		Assert.True(p.Until(() => p.Shown(M + "seleccionEQ") != null));
+		Assert.True(p.Until(() => p.TeamsShown()));
 		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo1");
 		Assert.True(p.Until(() => Stats.currentTeam != null && Stats.currentTeam.id == 1002
 			&& p.Find(M + "seleccionEQ.mcJugador4").GetComponent<newObject3DGC>().gameObject3d != null));

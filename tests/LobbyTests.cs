@@ -127,7 +127,7 @@ class LobbyGame : IDisposable
 	public LobbyGame(bool enter = true)
 	{
 		p.Run("click main.mcContenedor.login.txtUser", "type ana", "click main.mcContenedor.login.txtPass", "type ana1\\n");
-		Until(() => p.Shown(M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0") != null, "teams");
+		Until(() => p.TeamsShown(), "teams");
 		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
 		Until(() => Stats.currentTeam != null && Stats.currentTeam.id == 1001 && p.Shown("main.mcLoading") == null, "team");
 		p.Run("click " + M + "seleccionEQ.botSeleccionar");

@@ -56,8 +56,9 @@ static class Game
 	/// From the team choice: her first team and single player.
 	public static void Choose(Player _p)
 	{
-		Until(_p, () => Shown(_p, "main.mcContenedor.miniCabecera.seleccionEQ"), "team choice");
+		Until(_p, () => _p.TeamsShown(), "team choice");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
+		Until(_p, () => Stats.currentTeam != null && Stats.currentTeam.id == 1001 && !Shown(_p, "main.mcLoading"), "her first team's line-up");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.botSeleccionar");
 		Until(_p, () => Shown(_p, "main.mcContenedor.miniCabecera.modalidadJuego"), "mode menu");
 		_p.Run("click main.mcContenedor.miniCabecera.modalidadJuego.botUnJugador");

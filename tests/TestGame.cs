@@ -125,6 +125,13 @@ static class TestGame
 		return c != null && g.active && c.visible ? c : null;
 	}
 
+	/// The team list filled in and the line-up it loads by itself (the last team's) come: till then the loading veil takes the clicks.
+	public static bool TeamsShown(this Player _p)
+	{
+		newCharacter name = _p.Shown("main.mcContenedor.miniCabecera.seleccionEQ.mcBotonesEquipos.mcModuloEquipo0.txtNombreEquipo");
+		return name != null && name.text != "" && _p.Shown("main.mcLoading") == null;
+	}
+
 	/// The names of the movies loaded or loading.
 	public static string[] Movies()
 	{
