@@ -9,7 +9,7 @@ using System.Threading;
 using System.Xml.Linq;
 
 /// One match on one connection: PVE, the human's team is side 0 and the CPU team (run by the same client, its
-/// requests marked crc 1) side 1. Players are slots 0-9 (side = slot / 5); a side's slot i holds lineup[side][i].
+/// requests marked crc 1) side 1. Players are slots 0-9 (side = slot / 5); a side's slot i holds m_lineup[side][i].
 /// The quarter and shot clocks (ms of Now) run while the ball is live: from the tip-off, a caught throw-in (or the
 /// ball with someone but the inbounder) to the next stoppage; the shot clock stops at a shot and starts again for the
 /// side that gets the ball next, afresh when the side changes or after a shot. Positions come from CHANGE_STATE and
@@ -49,9 +49,9 @@ class Arbiter
 	readonly Action m_close;
 	public readonly State.Match info;
 	readonly XElement[] m_teams;
-	public readonly int[][] lineup = { new int[5], new int[5] };
+	readonly int[][] m_lineup = { new int[5], new int[5] };
 	readonly float[] m_x = new float[10], m_z = new float[10];
-	public readonly Dictionary<int, int[]> stats = new Dictionary<int, int[]>();
+	readonly Dictionary<int, int[]> m_stats = new Dictionary<int, int[]>();
 	readonly Dictionary<int, float> m_fatigue = new Dictionary<int, float>();
 	readonly List<Item> m_items = new List<Item>();
 	// The human's cards by quarter (slot (q - 1) * 3 + i): the team's deck, then what each break sends.
@@ -63,7 +63,8 @@ class Arbiter
 	int m_inbounder = -1, m_touch, m_tip, m_timeOut = -1, m_shooter = -1, m_points, m_passFrom = -1, m_passTo = -1;
 	public bool live, over;
 	bool m_shotClock, m_newShot, m_rebound, m_break, m_started;
-	public double quarterLeft = QuarterMs, shotLeft = ShotMs;
+	public double quarterLeft = QuarterMs;
+	double m_shotLeft = ShotMs;
 	double m_last = Now(), m_jumpAt, m_shotAt, m_lastPick = -9, m_lastOut = -9, m_nextFatigue;
 
 	public static void Start()
@@ -131,10 +132,10 @@ class Arbiter
 		m_teams = new XElement[] { State.Team(info.equipo1), State.Team(info.equipo2) };
 		for (int s = 0; s < 2; s++)
 		{
-			lineup[s] = m_teams[s].Elements("jugador").Take(5).Select(p => State.I(p, "id")).ToArray();
+			m_lineup[s] = m_teams[s].Elements("jugador").Take(5).Select(p => State.I(p, "id")).ToArray();
 			foreach (XElement p in m_teams[s].Elements("jugador"))
 			{
-				stats[State.I(p, "id")] = new int[13];
+				m_stats[State.I(p, "id")] = new int[13];
 				m_fatigue[State.I(p, "id")] = 0;
 				// A talent that needs no key (tipo 1) is always in force for its player.
 				foreach (XElement t in Enumerable.Range(1, 3).Select(i => talent(State.I(p, "talento" + i))).Where(t => t != null && State.I(t, "tipo") == 1))
@@ -192,7 +193,7 @@ class Arbiter
 	// A slot's ability (State.Abilities name) with the active items' percent for a skill.
 	float ability(int _slot, string _name, Skill _skill)
 	{
-		return State.I(player(_slot / 5, lineup[_slot / 5][_slot % 5]), _name) * (1 + bonus(_slot / 5, lineup[_slot / 5][_slot % 5], _skill) / 100f);
+		return State.I(player(_slot / 5, m_lineup[_slot / 5][_slot % 5]), _name) * (1 + bonus(_slot / 5, m_lineup[_slot / 5][_slot % 5], _skill) / 100f);
 	}
 
 	// The percent a side's active items give a player (_id ANY: any of its players) for a skill.
@@ -204,7 +205,7 @@ class Arbiter
 
 	void add(int _slot, int _stat, int _n = 1)
 	{
-		stats[lineup[_slot / 5][_slot % 5]][_stat] += _n;
+		m_stats[m_lineup[_slot / 5][_slot % 5]][_stat] += _n;
 	}
 
 	bool roll(float _chance)
@@ -431,11 +432,11 @@ class Arbiter
 		m_rebound = false;
 		m_touch = s;
 		if (s != side || m_newShot)
-			shotLeft = ShotMs;
+			m_shotLeft = ShotMs;
 		side = s;
 		m_newShot = false;
 		m_shotClock = true;
-		send(GET_BALL, (byte)_slot, (int)shotLeft, (int)quarterLeft, (int)((quarter - 1) * QuarterMs + QuarterMs - quarterLeft));
+		send(GET_BALL, (byte)_slot, (int)m_shotLeft, (int)quarterLeft, (int)((quarter - 1) * QuarterMs + QuarterMs - quarterLeft));
 		if (m_timeOut == s)
 			timeOut();
 	}
@@ -460,8 +461,8 @@ class Arbiter
 	void shot(int _slot, int _difficulty, int _type)
 	{
 		int pts = ShotPoints(m_x[_slot], m_z[_slot]), s = _slot / 5;
-		float c = ShotChance(pts, State.I(player(s, lineup[s][_slot % 5]), pts == 3 ? "t3" : "t2"), _difficulty / 20f, m_x[_slot], m_z[_slot],
-			bonus(s, lineup[s][_slot % 5], pts == 3 ? Skill.Shot3 : Skill.Shot2) - bonus(1 - s, ANY, Skill.Defence));
+		float c = ShotChance(pts, State.I(player(s, m_lineup[s][_slot % 5]), pts == 3 ? "t3" : "t2"), _difficulty / 20f, m_x[_slot], m_z[_slot],
+			bonus(s, m_lineup[s][_slot % 5], pts == 3 ? Skill.Shot3 : Skill.Shot2) - bonus(1 - s, ANY, Skill.Defence));
 		double roll = Dice.NextDouble();
 		bool made = roll < c;
 		add(_slot, pts == 3 ? A3 : A2);
@@ -513,14 +514,14 @@ class Arbiter
 		// A dead ball is not stolen.
 		if (b > 9 || !live)
 			return;
-		if (roll(0.12f + (ability(a, "robo", Skill.Steal) - State.I(player(b / 5, lineup[b / 5][b % 5]), "driblin")) / 300))
+		if (roll(0.12f + (ability(a, "robo", Skill.Steal) - State.I(player(b / 5, m_lineup[b / 5][b % 5]), "driblin")) / 300))
 		{
 			kind = 0xFD;
 			add(a, STL);
 			add(b, TOV);
 			loose(a / 5);
 		}
-		else if (roll(0.04f + State.I(player(a / 5, lineup[a / 5][a % 5]), "agresividad") / 1000f))
+		else if (roll(0.04f + State.I(player(a / 5, m_lineup[a / 5][a % 5]), "agresividad") / 1000f))
 		{
 			kind = 0x01;
 			add(a, PF);
@@ -529,7 +530,7 @@ class Arbiter
 		else
 			return;
 		send(STEAL, (byte)a, pos, dir.Select(f => f * 6).ToArray(), (byte)(a / 5), (byte)kind, (byte)0, (byte)b, 0, 0, (ushort)0, (byte)0,
-			(byte)stats[lineup[a / 5][a % 5]][PF], (byte)m_teamFouls[a / 5]);
+			(byte)m_stats[m_lineup[a / 5][a % 5]][PF], (byte)m_teamFouls[a / 5]);
 		if (kind == 0x01)
 			stoppage(b / 5);
 	}
@@ -566,12 +567,12 @@ class Arbiter
 		ints(_r);
 		byte[] changed = _r.ReadBytes(_r.ReadUInt16());
 		int s = _crc == 1 ? 1 : 0;
-		if (five.Length == 5 && five.All(id => stats.ContainsKey(id)))
-			lineup[s] = five;
+		if (five.Length == 5 && five.All(id => m_stats.ContainsKey(id)))
+			m_lineup[s] = five;
 		if (s == 0 && cards.Length == 12 && cards.Any(c => c != -1))
 			m_deck = cards;
 		if (s == 0)
-			send(END_TIMEOUT, (byte)0, kind, cards, lineup[0], lineup[1], changed);
+			send(END_TIMEOUT, (byte)0, kind, cards, m_lineup[0], m_lineup[1], changed);
 	}
 
 	static int[] ints(BinaryReader _r)
@@ -674,7 +675,7 @@ class Arbiter
 			return;
 		quarterLeft -= ms;
 		if (m_shotClock)
-			shotLeft -= ms;
+			m_shotLeft -= ms;
 		tire(ms);
 		if (quarterLeft <= 0)
 		{
@@ -682,7 +683,7 @@ class Arbiter
 			if (m_points == 0 || now - m_shotAt > 3)
 				endQuarter();
 		}
-		else if (m_shotClock && shotLeft <= 0)
+		else if (m_shotClock && m_shotLeft <= 0)
 		{
 			// The shot clock ran out: the other side throws in.
 			send(END_POSESION, (byte)side);
@@ -698,7 +699,7 @@ class Arbiter
 			foreach (XElement p in m_teams[s].Elements("jugador"))
 			{
 				int id = State.I(p, "id");
-				float f = (float)(_ms / QuarterMs) * (lineup[s].Contains(id) ? 2.5f * (2 - State.I(p, "resistencia") / 100f) * (1 - bonus(s, id, Skill.Rest) / 100f) : -3);
+				float f = (float)(_ms / QuarterMs) * (m_lineup[s].Contains(id) ? 2.5f * (2 - State.I(p, "resistencia") / 100f) * (1 - bonus(s, id, Skill.Rest) / 100f) : -3);
 				m_fatigue[id] = Math.Clamp(m_fatigue[id] + f, 0, 9.4f);
 			}
 		if ((m_nextFatigue -= _ms) > 0)
@@ -707,7 +708,7 @@ class Arbiter
 		byte[] b = new byte[20];
 		for (int i = 0; i < 10; i++)
 		{
-			int id = lineup[i / 5][i % 5];
+			int id = m_lineup[i / 5][i % 5];
 			b[i] = (byte)Math.Clamp(100 - 3 * m_fatigue[id] + bonus(i / 5, id, Skill.Speed), 50, 150);
 			b[i + 10] = (byte)(m_fatigue[id] * 10);
 		}
@@ -750,9 +751,9 @@ class Arbiter
 	object[] sideStats(int _side)
 	{
 		List<int> ids = m_teams[_side].Elements("jugador").Select(p => State.I(p, "id")).ToList();
-		int best = ids.OrderByDescending(id => rating(stats[id])).First();
-		int[] s = stats[best];
-		return Enumerable.Range(0, 13).Select(i => (object)(byte)ids.Sum(id => stats[id][i]))
-			.Concat(new object[] { ids.Sum(id => rating(stats[id])), best, (byte)s[PTS], (byte)s[REB], (byte)s[AST], rating(s) }).ToArray();
+		int best = ids.OrderByDescending(id => rating(m_stats[id])).First();
+		int[] s = m_stats[best];
+		return Enumerable.Range(0, 13).Select(i => (object)(byte)ids.Sum(id => m_stats[id][i]))
+			.Concat(new object[] { ids.Sum(id => rating(m_stats[id])), best, (byte)s[PTS], (byte)s[REB], (byte)s[AST], rating(s) }).ToArray();
 	}
 }
