@@ -24,8 +24,8 @@ class Arbiter
 		CALL_TIMEOUT = 1401, ACTIVATE = 1402, START_TIMEOUT = 1404, END_TIMEOUT = 1405, DEACTIVATE = 1410, CONECTAR = 1001,
 		CONEXION = 1002, ECHO = 1007, NTP = 1008, PING = 102;
 	// A player's statistics, in the order STATISTICS sends a side's first 13 bytes.
-	public const int PTS = 0, FTA = 1, FTM = 2, A2 = 3, M2 = 4, A3 = 5, M3 = 6, REB = 7, AST = 8, STL = 9, TOV = 10, PF = 11, BLK = 12;
-	public enum Skill { Shot2, Shot3, Near, Defence, Steal, Rebound, Pass, Block, Speed, Rest }
+	const int PTS = 0, FTA = 1, FTM = 2, A2 = 3, M2 = 4, A3 = 5, M3 = 6, REB = 7, AST = 8, STL = 9, TOV = 10, PF = 11, BLK = 12;
+	enum Skill { Shot2, Shot3, Near, Defence, Steal, Rebound, Pass, Block, Speed, Rest }
 	// What a card model (modelo_carta_id 1-12) and a talent effect (efecto_tipo 1-12) improve, as their texts say.
 	static readonly Skill[][] m_cardSkills = { new[] { Skill.Shot2 }, new[] { Skill.Shot3 }, new[] { Skill.Defence }, new[] { Skill.Steal },
 		new[] { Skill.Near, Skill.Rebound }, new[] { Skill.Rest }, new[] { Skill.Pass }, new[] { Skill.Near }, new[] { Skill.Speed },
@@ -226,7 +226,7 @@ class Arbiter
 	/// A jump shot's chance: the shooter's skill (three-pointers above 55 scaled down to 70 at 100) less 20% of it at
 	/// the worst release (_difficulty 0..1; 1 always misses) and a penalty growing from 0.5 m past the line to -0.8 at
 	/// 6 m, times (1 + own bonus - the defence's bonus) in percent.
-	public static float ShotChance(int _points, float _skill, float _difficulty, float _x, float _z, int _bonus)
+	static float ShotChance(int _points, float _skill, float _difficulty, float _x, float _z, int _bonus)
 	{
 		if (_difficulty >= 1)
 			return 0;
