@@ -128,8 +128,8 @@ public class OnlineTests
 	{
 		string web = TestGame.Server();
 		Arbiter.Now = () => s_clock.Elapsed.TotalSeconds;
-		Arbiter.QuarterMs = 7000;
-		Arbiter.ShotMs = 12000;
+		Arbiter.QuarterMs = 10000;
+		Arbiter.ShotMs = 7000;
 		Player p = TestGame.Start(server: web, realTime: true);
 		carla = new OtherPlayer(p, web);
 		carla.When("botEntrar", "click " + L + "txtUser", "type carla", "click " + L + "txtPass", "type carla1\\n");
@@ -194,18 +194,21 @@ public class OnlineTests
 			carla.When("Ana: hola carla", "key Return", "type hola ana\\n");
 			Until(p, () => p.Find("precargaIngame.chat.historico").GetComponent<TextMesh>().text.Replace("\f", "").Contains("Carla: hola ana"), "carla's line");
 
-			// A time-out called here stops the match for both; it goes on once both are back.
-			p.Run("key Alpha0");
-			Until(p, () => p.Shown(G + "medioTiempo") != null, "the time-out");
-			Assert.Equal(newLocalization.getTextByID(10194), Text(p, G + "medioTiempo.txtTitulo"));
-			carla.When("txtTitulo: " + newLocalization.getTextByID(10194), "click " + G + "medioTiempo.botAceptar");
-			p.Run("click " + G + "medioTiempo.botAceptar");
-			Until(p, () => p.Shown(G + "medioTiempo") == null && MatchManager.instance.stateMachine.current == MatchPlay.instance, "play again");
-
 			// Quarter breaks on both, with the same scoreboard (carla's has her team first).
 			string screen = null;
 			for (int q = 1; q <= 4; q++)
 			{
+				if (q == 2)
+				{
+					// A time-out called here (the quarter starts with the ball dead) stops the match for both; it goes on
+					// once both are back.
+					p.Run("key Alpha0");
+					Until(p, () => p.Shown(G + "medioTiempo") != null, "the time-out");
+					Assert.Equal(newLocalization.getTextByID(10194), Text(p, G + "medioTiempo.txtTitulo"));
+					carla.When("txtTitulo: " + newLocalization.getTextByID(10194), "click " + G + "medioTiempo.botAceptar");
+					p.Run("click " + G + "medioTiempo.botAceptar");
+					Until(p, () => p.Shown(G + "medioTiempo") == null && MatchManager.instance.stateMachine.current == MatchPlay.instance, "play again");
+				}
 				Until(p, () => p.Shown(G + "finPartido") != null, "the end of quarter " + q, 90);
 				screen = carla.When("finPartido", "click " + G + "finPartido.botContinuar", "wait 1", "click " + G + "medioTiempo.botAceptar");
 				Assert.Contains("txtPuntos1: " + BasketTeam.you.score.ToString("00"), screen);
@@ -253,7 +256,7 @@ public class OnlineTests
 				g.Until(() => g.p.Shown(IG + "presentacionQuinteto.botContinuar") != null, "the match");
 				g.p.Frames(5);
 				g.p.Run("click " + IG + "presentacionQuinteto.botContinuar");
-				send(Arbiter.BEGIN_GAME, RawClient.Fields(0));
+				send((ushort)CMSGARB.BEGIN_GAME, RawClient.Fields(0));
 				g.Until(() => MatchManager.instance.stateMachine.current == MatchPlay.instance, "the tip-off");
 			}
 			g.Until(() => g.p.Find("precargaIngame.chat.historico").GetComponent<TextMesh>().text.Contains(newLocalization.getTextByID(10124)), "the message");

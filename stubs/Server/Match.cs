@@ -768,7 +768,7 @@ class Arbiter
 	// Online (issue 12): two humans, side 0 (equipo1) and side 1 (equipo2), each on a connection of its own. Rulings go
 	// to both; stamps, state changes, shot jumps and chat to the other only; BEGIN_GAME, END_TIMEOUT and BEGIN_QUARTER
 	// are answered once both sides have sent theirs.
-	public const ushort DESCONEXION = 1012, GAME_CHAT = 1020, SHOT_JUMP = 1238;
+	const ushort DESCONEXION = 1012, GAME_CHAT = 1020, SHOT_JUMP = 1238;
 
 	class Seats
 	{
@@ -814,8 +814,8 @@ class Arbiter
 		return a;
 	}
 
-	/// A frame from a side: online as above, else the PVE arbiter's.
-	public void Receive(int _side, ushort _id, ushort _crc, byte[] _frame)
+	// A frame from a side: online as above, else the PVE arbiter's.
+	void Receive(int _side, ushort _id, ushort _crc, byte[] _frame)
 	{
 		if (m_seats == null)
 		{
@@ -855,8 +855,8 @@ class Arbiter
 		Handle(_id, (ushort)_side, _frame);
 	}
 
-	/// A connection closed: gone mid-match, the other is told (1012 {i32 user}) and his match ends.
-	public void Leave(int _side)
+	// A connection closed: gone mid-match, the other is told (1012 {i32 user}) and his match ends.
+	void Leave(int _side)
 	{
 		if (m_seats == null)
 			return;
