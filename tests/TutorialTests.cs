@@ -33,6 +33,8 @@ public class TutorialTests
 	/// The step's coach panel closes after its seconds; then the player has control.
 	static void WaitPanel() { Assert.True(RunUntil(() => !Tuto.contenedorSuperiorIsShowed(), 12)); Run(0.2f); }
 	static void Next(int step) { Assert.Equal(step, Step); Key(KeyCode.Return); }
+	/// The step's upper panel, once it shows, names the key that the step takes.
+	static void Names(string key) { Assert.True(RunUntil(() => Tuto.contenedorSuperiorIsShowed() && Tuto.getChildByName("mcContenedorSup.txt").text.Contains(" " + key + " "), 15), key); }
 	/// Return leaves the first panel (a second tutorial of the same run takes a second Return: the first step keeps its flag).
 	static void Begin() { for (int i = 0; i < 2 && Match == MatchTutoStarter.instance; i++) Key(KeyCode.Return); }
 
@@ -79,6 +81,7 @@ public class TutorialTests
 		Steer(Me.position, Me.position);
 		Next(0);
 		// 2: sprint, 2.8 s without letting go of the arrows
+		Names("W");
 		WaitPanel();
 		Input.SetKey(KeyCode.W, true);
 		Input.SetKey(KeyCode.DownArrow, true);
@@ -88,6 +91,7 @@ public class TutorialTests
 		Input.SetKey(KeyCode.W, false);
 		Next(1);
 		// 3, 4: score; a three is refused in step 4
+		Names("D");
 		ShootUntil(2, new Vector3(-9, 0, 0), 0.64f);
 		WaitPanel();
 		GoTo(Me, new Vector3(-4, 0, 0));
@@ -99,9 +103,11 @@ public class TutorialTests
 		ShootUntil(4, new Vector3(-5, 0, 0), 0.64f);
 		ShootUntil(5, new Vector3(-6, 0, -4), 0.64f);
 		// 7: dunk
+		Names("D");
 		ShootUntil(6, new Vector3(-13, 0, 1), 0.1f);
 		// 8: pass to every team-mate
 		Assert.True(RunUntil(() => Match == MatchTutoStepEight.instance, 10));
+		Names("S");
 		WaitPanel();
 		int[] order = { 0, 2, 3, 4, 1 };
 		for (int n = 0, k = 0; n < 30 && Step != 7; n++)
@@ -120,6 +126,7 @@ public class TutorialTests
 		Next(7);
 		// 9: steal
 		Assert.True(RunUntil(() => Match == MatchTutoStepNine.instance, 10));
+		Names("S");
 		WaitPanel();
 		Assert.True(RunUntil(() =>
 		{
@@ -134,6 +141,7 @@ public class TutorialTests
 		Input.SetKey(KeyCode.S, false);
 		Next(8);
 		// 10: block the shooter
+		Names("D");
 		WaitPanel();
 		BasketPlayer shooter = BasketTeam.you.players[0];
 		Assert.True(RunUntil(() =>
@@ -147,6 +155,7 @@ public class TutorialTests
 		Next(9);
 		// 11: switch to each marked team-mate
 		Assert.True(RunUntil(() => Match == MatchTutoStepEleven.instance, 10));
+		Names("A");
 		WaitPanel();
 		Assert.True(RunUntil(() =>
 		{
@@ -235,6 +244,7 @@ public class TutorialTests
 		MatchTutoTransition.instance.NextStep = MatchTutoStepEight.instance;
 		MatchManager.instance.stateMachine.changeState(MatchTutoTransition.instance);
 		Assert.True(RunUntil(() => Match == MatchTutoStepEight.instance, 10));
+		Names("S");
 		WaitPanel();
 		Run(0.5f);
 		Steer(Me.position, BasketTeam.me.players[0].position, 0.5f);
