@@ -198,10 +198,10 @@ public static class Utils
 	}
 
 	/// <summary>
-	/// The engine here has no browser call, so the address is only logged.
+	/// Opens the address in the user's browser, through the engine.
 	/// </summary>
 	public static void openURL(string _url)
 	{
-		Debug.Log("openURL " + _url);
+		Application.OpenURL(_url);
 	}
 }

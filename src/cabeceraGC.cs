@@ -180,13 +180,13 @@ public class cabeceraGC : newSprite
 		;
 		getChildByName("botOpciones").onPress = delegate
 		{
-			newRoot.loadMovie("opciones", null, newRoot.root.getChildByName("mcContenedorPopup") as newSprite);
+			newRoot.loadMovie("opciones", null, newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite);
 			return;
 		}
 		;
 		getChildByName("botAyuda").onPress = delegate
 		{
-			newRoot.loadMovie("ayuda", null, newRoot.root.getChildByName("mcContenedorPopup") as newSprite);
+			newRoot.loadMovie("ayuda", null, newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite);
 			return;
 		}
 		;

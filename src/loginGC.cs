@@ -167,11 +167,11 @@ public class loginGC : newSprite
 		};
 		base.getChildByName("botOpciones").onPress = delegate(newCharacter _this)
 		{
-			newRoot.loadMovie("opciones", null, newRoot.root.getChildByName("mcContenedorPopup") as newSprite);
+			newRoot.loadMovie("opciones", null, newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite);
 		};
 		base.getChildByName("botAyuda").onPress = delegate(newCharacter _this)
 		{
-			newRoot.loadMovie("ayuda", null, newRoot.root.getChildByName("mcContenedorPopup") as newSprite);
+			newRoot.loadMovie("ayuda", null, newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite);
 		};
 	}
 

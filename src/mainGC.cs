@@ -125,6 +125,7 @@ public class mainGC : newSprite
 				showLoading = true;
 				newWSDaemon.callWS( "/publicWS/check_session.jsp", new newWSDaemon.WSValueEvent(sesionValida), delegate( int _ret, string _msg ) {
 					newRoot.loadMovie( entryPoint, null, mc_contenedor );
+					showLoading = false;
 				}, "equipoId", Stats.teamID.ToString() );
 			}
 			else

@@ -29,7 +29,7 @@ public class miniCabeceraGC : newSprite
 
 		getChildByName("botOpciones").onPress = delegate( newCharacter _this )
 		{
-			newRoot.loadMovie("opciones", null, (newRoot.root.getChildByName("mcContenedorPopup") as newSprite) );
+			newRoot.loadMovie("opciones", null, (newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite) );
 		};
 
 		getChildByName("modalidadJuego.botVolver").onPress = delegate( newCharacter _this )
@@ -41,7 +41,7 @@ public class miniCabeceraGC : newSprite
 
 		getChildByName("botAyuda").onPress = delegate(newCharacter _this)
 		{
-			newRoot.loadMovie("ayuda", null, (newRoot.root.getChildByName("mcContenedorPopup") as newSprite));
+			newRoot.loadMovie("ayuda", null, (newRoot.root.getChildByName("main.mcContenedorPopup") as newSprite));
 		};
 
 		getChildByName( "txtNombreUsuario" ).text = ( Stats.loginInfo["nickUsuario"] as string ).ToUpper();

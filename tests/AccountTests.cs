@@ -163,10 +163,31 @@ public class AccountTests
 		Assert.Null(p.Shown(M + "seleccionEQ"));
 		Assert.Equal(1002u, Stats.currentTeam.id);
 
+		// A refused session: the login, free of the loading veil, logs in again.
 		State.Sessions.Clear();
 		newRoot.unloadAllMovies();
 		newRoot.loadMovie("main");
 		Assert.True(p.Until(() => p.Shown(L + "botEntrar") != null));
+		p.Run("click " + L + "txtUser", "type ana", "click " + L + "txtPass", "type ana1\\n");
+		Assert.True(p.Until(() => p.TeamsShown()));
+	}
+
+	[Fact]
+	public void ForgottenPasswordOpensItsPageThroughTheEngine()
+	{
+		Player p = TestGame.Start();
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		System.Console.SetOut(output);
+		try
+		{
+			p.Run("click " + L + "botOlvidado", "click main.mcPopUp.botAceptar");
+		}
+		finally
+		{
+			System.Console.SetOut(console);
+		}
+		Assert.Contains("OpenURL " + newLocalization.getTextByID(10134), output.ToString());
 	}
 
 	[Theory]

@@ -297,11 +297,10 @@ public class ManageTests
 	public void OptionsWithParentalControlAndTheExitWindow()
 	{
 		Start();
-		// The header loads the options beside main, on the root.
-		const string Op = "opciones.", Cp = Op + "mcControlParental.";
+		const string Op = Pop + "opciones.", Cp = Op + "mcControlParental.";
 		bool chat = Stats.chatOn;
 		Run("click " + Cab + "botOpciones");
-		UntilShown("opciones");
+		UntilShown(Pop + "opciones");
 		Run("click " + Op + "botControlParental");
 		Assert.True(Game.Shown(m_p, Op + "mcControlParental"));
 		Run("click " + Cp + "txtNewPass");
@@ -314,7 +313,7 @@ public class ManageTests
 		Assert.Equal(newCrypt.Sha1("1234"), PlayerPrefs.GetString("parentalPass"));
 		Assert.Equal(!chat, Stats.chatOn);
 		Run("click " + Op + "botAceptar");
-		Until(() => m_p.Find("opciones") == null, "options closed");
+		Until(() => m_p.Find(Pop + "opciones") == null, "options closed");
 		Assert.Equal(chat ? 0 : 1, PlayerPrefs.GetInt("chatOn"));
 		PlayerPrefs.SetInt("chatOn", chat ? 1 : 0);
 

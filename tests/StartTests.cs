@@ -24,12 +24,12 @@ public class StartTests
 	{
 		Player p = TestGame.Start();
 		p.Run("click main.mcContenedor.login.botAyuda");
-		newSprite tuto = p.Find("ayuda.wndTuto").GetComponent<newSprite>();
+		newSprite tuto = p.Find("main.mcContenedorPopup.ayuda.wndTuto").GetComponent<newSprite>();
 		int first = tuto.currentFrame;
-		p.Run("click ayuda.wndTuto.botNext");
+		p.Run("click main.mcContenedorPopup.ayuda.wndTuto.botNext");
 		Assert.Equal(first + 1, tuto.currentFrame);
-		p.Run("click ayuda.wndTuto.botCerrar");
-		Assert.Null(p.Find("ayuda"));
+		p.Run("click main.mcContenedorPopup.ayuda.wndTuto.botCerrar");
+		Assert.Null(p.Find("main.mcContenedorPopup.ayuda"));
 	}
 
 	[Fact]
@@ -38,8 +38,8 @@ public class StartTests
 		Player p = TestGame.Start();
 		p.Run("click main.mcContenedor.login.botOpciones");
 		bool full = Stats.gfxFullScreen;
-		p.Run("click opciones.botPantallaCompleta");
-		p.Run("click opciones.botAceptar");
+		p.Run("click main.mcContenedorPopup.opciones.botPantallaCompleta");
+		p.Run("click main.mcContenedorPopup.opciones.botAceptar");
 		Assert.Equal(!full, Stats.gfxFullScreen);
 		Stats.gfxFullScreen = full;
 		TestGame.Start();
@@ -51,15 +51,18 @@ public class StartTests
 	{
 		Player p = TestGame.Start();
 		p.Run("click main.mcContenedor.login.botOpciones");
-		p.Run("click opciones.botControlParental");
-		p.Run("click opciones.mcControlParental.txtNewPass");
+		p.Run("click main.mcContenedorPopup.opciones.botControlParental");
+		p.Run("click main.mcContenedorPopup.opciones.mcControlParental.txtNewPass");
 		p.Run("type uno");
-		p.Run("click opciones.mcControlParental.txtConfirmPass");
+		p.Run("click main.mcContenedorPopup.opciones.mcControlParental.txtConfirmPass");
 		p.Run("type dos");
 		string before = PlayerPrefs.GetString("parentalPass");
-		p.Run("click opciones.mcControlParental.botAceptar");
+		p.Run("click main.mcContenedorPopup.opciones.mcControlParental.botAceptar");
 		Assert.Equal(before, PlayerPrefs.GetString("parentalPass"));
 		Assert.Contains(newLocalization.getTextByID(10110), p.Show());
+		// The popup is over the options window: its button takes the click.
+		p.Run("click main.mcPopUp.botAceptar");
+		Assert.False(p.Find("main.mcPopUp").GetComponent<newSprite>().visible);
 	}
 
 	[Fact]

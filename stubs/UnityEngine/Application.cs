@@ -31,6 +31,8 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 		public static bool quitRequested;
 		public static void Quit() { quitRequested = true; }
+		/// No browser here: the address is printed.
+		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 		public static void CaptureScreenshot(string file) { File.WriteAllBytes(file, new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false).EncodeToPNG()); }
 		internal static LogCallback s_log;
 		public static void RegisterLogCallback(LogCallback cb) { s_log = cb; }
