@@ -440,9 +440,14 @@ public class ManageTests
 			Assert.Equal("CASTORES", Text(Ve + "txtNombreEquipo").ToUpper());
 			Assert.Equal("VERDES", Text(Ve + "txtSobrenombreEquipo").ToUpper());
 			Assert.Equal("4", Text(Ve + "txtPartidosJugados"));
+			// Nothing of ana's own players is on the screen; each slot shows carla's player on the big card.
+			string[] carlas = { "FLASH", "RAYO", "TORRE", "ZURDO", "ROCA" };
+			string[] anas = Stats.currentTeam.players.Select(p => p.modelDescriptor.nick.ToUpper()).Except(carlas).ToArray();
+			Assert.NotEmpty(anas);
+			string[] shown = m_p.Find(Pop + "verEquipo").GetComponentsInChildren<newText>().Select(t => t.text.ToUpper()).ToArray();
+			Assert.Empty(shown.Intersect(anas));
 			Assert.Equal("FLASH", Text(Ve + "txtNombreJugador"));
-			Run("click " + Ve + "mcPlantilla.mcJugador1");
-			Assert.Equal("RAYO", Text(Ve + "txtNombreJugador"));
+			Assert.Equal(carlas, Enumerable.Range(0, 5).Select(i => { Run("click " + Ve + "mcPlantilla.mcJugador" + i); return Text(Ve + "txtNombreJugador"); }));
 			Run("click " + Ve + "botCerrar");
 			Until(() => m_p.Find(Pop + "verEquipo") == null, "the team closed");
 		}
