@@ -215,24 +215,31 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void ChallengeAcceptedGivesBothTheMatchRefusedReachesTheOther()
+	public void ChallengeGoesToBothAcceptedGivesBothTheMatchRefusedClosesOnBothSides()
 	{
 		using (RawClient ana = new RawClient().Join(RawClient.Ana, 1001))
 		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
 		{
 			ana.Send(912, carla.id, (ushort)1, (ushort)1);
-			BinaryReader r = carla.Next(906);
-			Assert.Equal(ana.id, r.ReadUInt32());
-			Assert.Equal(1001u, r.ReadUInt32());
+			// Each gets the other's user and team; ana is the challenger (retador 1).
+			foreach (var (c, other, team, retador) in new[] { (carla, ana.id, 1001u, 0), (ana, carla.id, 1003u, 1) })
+			{
+				BinaryReader r906 = c.Next(906);
+				Assert.Equal(other, r906.ReadUInt32());
+				Assert.Equal(team, r906.ReadUInt32());
+				r906.ReadBytes(10);
+				Assert.Equal(retador, r906.ReadUInt16());
+			}
 			carla.Send(908);
 			Assert.NotNull(ana.Next(908));
+			Assert.NotNull(carla.Next(908));
 
 			ana.Send(912, carla.id, (ushort)3, (ushort)2);
 			Assert.NotNull(carla.Next(906));
 			carla.Send(907);
 			foreach (RawClient c in new[] { ana, carla })
 			{
-				r = c.Next(909);
+				BinaryReader r = c.Next(909);
 				r.ReadUInt32();
 				Assert.Equal("127.0.0.1", RawClient.Str(r));
 				Assert.Equal(RawClient.Port(Program.GameAddress), r.ReadUInt16());
@@ -302,37 +309,52 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void ChallengeFromTheInfoPanelAcceptedOrRefused()
+	public void ChallengeFromTheInfoPanelWithdrawnRefusedOrAccepted()
 	{
 		using (LobbyGame g = new LobbyGame())
 		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
 		{
+			const string I = "main.mcContenedor.inicio.", reto = "main.mcContenedorPopup.reto.";
 			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
-			// The rows have no names of their own: the last one made is carla's, who came in last.
+			// Ana challenges carla (the rows have no names of their own: the last one made is carla's, who came in last).
+			// Ana gets it too, as the challenger: her reto has only Cancel, which withdraws it on both sides.
 			g.p.Run("click " + LobbyGame.Chat + "mcContenedorUsers._sprite");
 			Assert.NotNull(g.p.Shown(LobbyGame.Chat + "mcInfo"));
 			g.p.Run("click " + LobbyGame.Chat + "mcInfo.botRegular");
-			BinaryReader r = carla.Next(906);
-			Assert.Equal(Stats.userID, r.ReadUInt32());
-			carla.Send(908);
+			Assert.Equal(Stats.userID, carla.Next(906).ReadUInt32());
+			g.Until(() => g.p.Shown(I + "mcDesafio") != null, "ana's own challenge");
+			g.p.Run("click " + I + "mcDesafio.mcAceptar");
+			g.Until(() => g.p.Shown(reto + "botCancelar") != null, "ana's reto");
+			Assert.Null(g.p.Shown(reto + "botAceptar"));
+			g.p.Run("click " + reto + "botCancelar");
+			Assert.NotNull(carla.Next(908));
+			g.Until(() => retoGC.instance == null && g.p.Shown(I + "mcDesafio") == null, "withdrawn");
 
-			// Carla challenges back: ana sees it, opens the challenge (reto), carla refuses: it closes.
-			string reto = "main.mcContenedorPopup.reto.";
-			for (int round = 0; round < 2; round++)
+			// Carla challenges: ana refuses from the box, then from reto; each time both sides close and PLAY NOW
+			// takes ana's click. The third time she accepts.
+			for (int round = 0; ; round++)
 			{
 				carla.Send(912, Stats.userID, (ushort)1, (ushort)1);
-				g.Until(() => g.p.Shown("main.mcContenedor.inicio.mcDesafio") != null, "challenge");
-				g.p.Run("click main.mcContenedor.inicio.mcDesafio.mcAceptar");
-				g.Until(() => g.p.Shown(reto + "botAceptar") != null, "reto");
-				Assert.Equal("CARLA", g.Text(reto + "txtUsuarioVisitante"));
-				Assert.Equal("Friendly - Express", g.Text(reto + "txtTipoPartido"));
-				if (round == 1) break;
-				carla.Send(908);
-				g.Until(() => retoGC.instance == null, "reto closed");
+				g.Until(() => g.p.Shown(I + "mcDesafio") != null, "challenge");
+				if (round == 0)
+					g.p.Run("click " + I + "mcDesafio.mcCancelar");
+				else
+				{
+					g.p.Run("click " + I + "mcDesafio.mcAceptar");
+					g.Until(() => g.p.Shown(reto + "botAceptar") != null, "reto");
+					Assert.Equal("CARLA", g.Text(reto + "txtUsuarioVisitante"));
+					Assert.Equal("Friendly - Express", g.Text(reto + "txtTipoPartido"));
+					if (round == 2) break;
+					g.p.Run("click " + reto + "botCancelar");
+				}
+				Assert.NotNull(carla.Next(908));
+				g.Until(() => retoGC.instance == null && g.p.Shown(I + "mcDesafio") == null, "refused");
+				g.p.Run("click " + LobbyGame.Partidos + "botJugarAhora");
+				Assert.NotNull(g.p.Shown(LobbyGame.Partidos + "mcBuscandoOponente"));
+				g.p.Run("click " + LobbyGame.Partidos + "mcBuscandoOponente.mcCancelar");
 			}
 			g.p.Run("click " + reto + "botAceptar");
-			r = carla.Next(909);
-			uint match = r.ReadUInt32();
+			uint match = carla.Next(909).ReadUInt32();
 			g.Until(() => Stats.matchID == match, "the match");
 			Assert.Equal(Program.GameAddress, Stats.URLGame);
 		}

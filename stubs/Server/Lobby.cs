@@ -115,17 +115,21 @@ static class Lobby
 					break;
 				_u.rival = b;
 				b.rival = _u;
-				send(b, frame(906, _u.id, (uint)State.I(_u.team, "id"), (ushort)State.I(_u.team, "nivel"), State.I(_u.team, "pwp") / 100f,
-					puntuable, _u.tiempo, (ushort)0, (string)_u.account.Attribute("nick"), (string)_u.team.Attribute("nombre")));
+				// The challenge to both, each with the other's data: the invited (retador 0) accepts or refuses, the challenger (1) can withdraw.
+				foreach (User x in new User[] { b, _u })
+					send(x, frame(906, x.rival.id, (uint)State.I(x.rival.team, "id"), (ushort)State.I(x.rival.team, "nivel"), State.I(x.rival.team, "pwp") / 100f,
+						puntuable, _u.tiempo, (ushort)(x == _u ? 1 : 0), (string)x.rival.account.Attribute("nick"), (string)x.rival.team.Attribute("nombre")));
 				break;
 			case 907:
 				if (_u.rival != null)
 					match(_u.rival, _u, _u.rival.tiempo);
 				break;
 			case 908:
+				// A refusal or a withdrawal closes the challenge on both sides.
 				if (_u.rival != null)
 				{
 					send(_u.rival, frame(908));
+					send(_u, frame(908));
 					_u.rival.rival = null;
 					_u.rival = null;
 				}
