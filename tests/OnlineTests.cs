@@ -103,14 +103,19 @@ public class OnlineTests
 		Assert.True(done(), what + ":\n" + p.Show());
 	}
 
-	/// Ana's side by keys: her throw-ins go in (S), the player with the ball sprints (W) at the basket his team
-	/// attacks and shoots from about five metres.
+	/// Ana's side by keys: her jumper wins the tip-off (D 0.3-0.7 s into his wait), her throw-ins go in (S), the
+	/// player with the ball sprints (W) at the basket his team attacks and shoots from inside the three-point line.
 	static void Drive(Player p)
 	{
+		if (BasketTeam.me != null && BasketTeam.me.onControl != null && BasketTeam.me.onControl.stateMachine.current == PlayerJumpBallWait.instance)
+		{
+			p.Frames(0.4f);
+			p.Run("key D");
+		}
 		BasketPlayer b = BasketCourt.ball == null ? null : BasketCourt.ball.owner;
 		bool mine = b != null && b.team == BasketTeam.me, play = MatchManager.instance != null && MatchManager.instance.stateMachine.current == MatchPlay.instance;
 		Vector3 d = mine ? b.team.attackBasket.position - b.position : Vector3.zero;
-		bool run = mine && play && new Vector2(d.x, d.z).magnitude > 5;
+		bool run = mine && play && new Vector2(d.x, d.z).magnitude > 7.5f;
 		Input.SetKey(KeyCode.W, run);
 		Input.SetKey(KeyCode.LeftArrow, run && d.x > 0.3f);
 		Input.SetKey(KeyCode.RightArrow, run && d.x < -0.3f);
@@ -127,7 +132,9 @@ public class OnlineTests
 	static Player Start(out OtherPlayer carla)
 	{
 		string web = TestGame.Server();
-		Arbiter.Now = () => s_clock.Elapsed.TotalSeconds;
+		// The match's clocks go with this process's game, whatever the machine's speed, and each ruling the likelier way.
+		Arbiter.Now = () => Time.realtimeSinceStartup;
+		Arbiter.Dice = new Even();
 		Arbiter.QuarterMs = 10000;
 		Arbiter.ShotMs = 7000;
 		Player p = TestGame.Start(server: web, realTime: true);
@@ -149,6 +156,12 @@ public class OnlineTests
 		carla.When("botJugarAhora", "click " + I + "mcPartidos.botJugarAhora");
 		Until(p, () => p.Shown(IG + "presentacionQuinteto.botContinuar") != null, "the match", 60);
 		return p;
+	}
+
+	/// A die that always lands mid-way: what is likelier than not happens.
+	class Even : System.Random
+	{
+		protected override double Sample() { return 0.5; }
 	}
 
 	// The text after a name and then a field on a screen: "mcEquipo1 ... txtPuntos: 4" gives "4".
@@ -235,6 +248,7 @@ public class OnlineTests
 			Assert.False(done.enJuego);
 			Assert.Equal(new[] { home, away }, new[] { done.puntos1, done.puntos2 });
 		}
+		Arbiter.Dice = new System.Random();
 	}
 
 	/// Carla at the protocol level: she takes her seat, is ready, and goes mid-match.
