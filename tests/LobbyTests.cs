@@ -315,6 +315,8 @@ public class LobbyTests
 		using (RawClient carla = new RawClient().Join(RawClient.Carla, 1003))
 		{
 			const string I = "main.mcContenedor.inicio.", reto = "main.mcContenedorPopup.reto.";
+			// Reto's Accept and Cancel take clicks once the opponent's logo has come.
+			Func<string, bool> ready = b => g.p.Shown(reto + b) != null && g.p.Shown(reto + b).enabled;
 			g.Until(() => chatGC.getUserByID(carla.id) != null, "carla listed");
 			// Ana challenges carla (the rows have no names of their own: the last one made is carla's, who came in last).
 			// Ana gets it too, as the challenger: her reto has only Cancel, which withdraws it on both sides.
@@ -324,7 +326,7 @@ public class LobbyTests
 			Assert.Equal(Stats.userID, carla.Next(906).ReadUInt32());
 			g.Until(() => g.p.Shown(I + "mcDesafio") != null, "ana's own challenge");
 			g.p.Run("click " + I + "mcDesafio.mcAceptar");
-			g.Until(() => g.p.Shown(reto + "botCancelar") != null, "ana's reto");
+			g.Until(() => ready("botCancelar"), "ana's reto");
 			Assert.Null(g.p.Shown(reto + "botAceptar"));
 			g.p.Run("click " + reto + "botCancelar");
 			Assert.NotNull(carla.Next(908));
@@ -341,7 +343,7 @@ public class LobbyTests
 				else
 				{
 					g.p.Run("click " + I + "mcDesafio.mcAceptar");
-					g.Until(() => g.p.Shown(reto + "botAceptar") != null, "reto");
+					g.Until(() => ready("botAceptar"), "reto");
 					Assert.Equal("CARLA", g.Text(reto + "txtUsuarioVisitante"));
 					Assert.Equal("Friendly - Express", g.Text(reto + "txtTipoPartido"));
 					if (round == 2) break;

@@ -91,7 +91,7 @@ public class MatchTests
 	public void AShortMatchAgainstTheCPUToItsEnd()
 	{
 		Player p = StartPVE(20, 8);
-		Assert.True(Play(p, () => p.Shown(IG + "presentacionQuinteto.botContinuar") != null, 60), Now());
+		Game.Until(p, () => p.Shown(IG + "presentacionQuinteto.botContinuar") != null, "the line-ups");
 		string screen = p.Show();
 		Assert.Contains("txtEquipoLocal: Halcones Rojos", screen);
 		Assert.Contains("txtEquipoVisitante: Lobos Grises", screen);

@@ -55,12 +55,13 @@ class OtherPlayer : IDisposable
 		lock (m_out) return m_out.ToString();
 	}
 
-	/// Once its screen shows the text (within a minute), types the commands; the screen it showed.
+	/// Once its screen shows the text and no loading veil, which takes the clicks (within a minute), types the
+	/// commands; the screen it showed.
 	public string When(string _text, params string[] _commands)
 	{
 		string s = null;
 		Stopwatch sw = Stopwatch.StartNew();
-		while (!(s = Screen()).Contains(_text))
+		while (!(s = Screen()).Contains(_text) || s.Contains("\n  mcLoading"))
 			Assert.True(sw.Elapsed.TotalSeconds < 60, "the other player never showed " + _text + ":\n" + s);
 		Run(_commands);
 		return s;
@@ -141,9 +142,11 @@ public class OnlineTests
 		carla = new OtherPlayer(p, web);
 		carla.When("botEntrar", "click " + L + "txtUser", "type carla", "click " + L + "txtPass", "type carla1\\n");
 		p.Run("click " + L + "txtUser", "type ana", "click " + L + "txtPass", "type ana1\\n");
-		Until(p, () => p.Shown(M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0") != null, "teams");
+		Until(p, () => p.TeamsShown(), "teams");
 		carla.When("eula", "click main.mcContenedorPopup.eula.botAceptar");
-		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0", "wait 2", "click " + M + "seleccionEQ.botSeleccionar");
+		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
+		Until(p, () => Stats.currentTeam.id == 1001 && p.Shown("main.mcLoading") == null, "her team");
+		p.Run("click " + M + "seleccionEQ.botSeleccionar");
 		Until(p, () => p.Shown(M + "modalidadJuego") != null, "game modes");
 		carla.When("mcModuloEquipo0", "click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0", "wait 2", "click " + M + "seleccionEQ.botSeleccionar");
 		p.Run("click " + M + "modalidadJuego.botMultijugador");
