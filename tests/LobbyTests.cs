@@ -129,7 +129,7 @@ class LobbyGame : IDisposable
 		p.Run("click main.mcContenedor.login.txtUser", "type ana", "click main.mcContenedor.login.txtPass", "type ana1\\n");
 		Until(() => p.TeamsShown(), "teams");
 		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
-		Until(() => Stats.currentTeam != null && Stats.currentTeam.id == 1001 && p.Shown("main.mcLoading") == null, "team");
+		Until(() => p.TeamLoaded(1001), "team");
 		p.Run("click " + M + "seleccionEQ.botSeleccionar");
 		Until(() => p.Shown(M + "modalidadJuego") != null, "game modes");
 		p.Run("click " + M + "modalidadJuego.botMultijugador");

@@ -58,7 +58,7 @@ static class Game
 	{
 		Until(_p, () => _p.TeamsShown(), "team choice");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
-		Until(_p, () => Stats.currentTeam != null && Stats.currentTeam.id == 1001 && !Shown(_p, "main.mcLoading"), "her first team's line-up");
+		Until(_p, () => _p.TeamLoaded(1001), "her first team's line-up");
 		_p.Run("click main.mcContenedor.miniCabecera.seleccionEQ.botSeleccionar");
 		Until(_p, () => Shown(_p, "main.mcContenedor.miniCabecera.modalidadJuego"), "mode menu");
 		_p.Run("click main.mcContenedor.miniCabecera.modalidadJuego.botUnJugador");

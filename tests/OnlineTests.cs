@@ -145,7 +145,7 @@ public class OnlineTests
 		Until(p, () => p.TeamsShown(), "teams");
 		carla.When("eula", "click main.mcContenedorPopup.eula.botAceptar");
 		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
-		Until(p, () => Stats.currentTeam.id == 1001 && p.Shown("main.mcLoading") == null, "her team");
+		Until(p, () => p.TeamLoaded(1001), "her team");
 		p.Run("click " + M + "seleccionEQ.botSeleccionar");
 		Until(p, () => p.Shown(M + "modalidadJuego") != null, "game modes");
 		carla.When("mcModuloEquipo0", "click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0", "wait 2", "click " + M + "seleccionEQ.botSeleccionar");

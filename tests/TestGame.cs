@@ -133,6 +133,12 @@ static class TestGame
 		return name != null && name.text != "" && _p.Shown("main.mcLoading") == null;
 	}
 
+	/// The chosen team is the current one and its line-up is in: the loading veil has gone.
+	public static bool TeamLoaded(this Player _p, uint _id)
+	{
+		return Stats.currentTeam != null && Stats.currentTeam.id == _id && _p.Shown("main.mcLoading") == null;
+	}
+
 	/// The names of the movies loaded or loading.
 	public static string[] Movies()
 	{
