@@ -12,12 +12,12 @@ static class Game
 	public static string Web;
 
 	/// Starts the game against the server stand-in, its state afresh from the seed unless _keepState (a restart
-	/// of the game alone).
-	public static Player Start(TextWriter _out, bool _keepState = false)
+	/// of the game alone); its frames in real time if asked.
+	public static Player Start(TextWriter _out, bool _keepState = false, bool _realTime = false)
 	{
 		if (!_keepState || Web == null)
 			Web = TestGame.Server();
-		return TestGame.Start(_out, Web);
+		return TestGame.Start(_out, Web, _realTime);
 	}
 
 	/// Runs frames until the condition holds (at most 20 s of real time), then a few more.

@@ -11,14 +11,18 @@ using Xunit;
 public class MatchTests
 {
 	const string G = "precargaIngame.mcContenedor.", IG = G + "inGame.";
+	// The quarter's and shot clock's seconds: the match runs in real time, as a person's player runs it.
+	const int QUARTER = 8;
 
-	/// Ana logs in, picks Halcones (1001) and single player, and plays the first CPU team (19449, Lobos).
+	/// Ana logs in, picks Halcones (1001) and single player, and plays the first CPU team (19449, Lobos); each
+	/// ruling goes the likelier way.
 	static Player StartPVE(double _quarter, double _shotClock)
 	{
 		Arbiter.Now = () => Time.realtimeSinceStartup;
+		Arbiter.Dice = new OnlineTests.Even();
 		Arbiter.QuarterMs = _quarter * 1000;
 		Arbiter.ShotMs = _shotClock * 1000;
-		Player p = Game.Start(TextWriter.Null);
+		Player p = Game.Start(TextWriter.Null, _realTime: true);
 		// Her starters but the first get a talent used with a key (tipo 2), as asignarTalento.jsp gives them.
 		int[] talents = { 4, 8, 10, 2 };
 		for (int i = 0; i < 4; i++)
@@ -28,32 +32,10 @@ public class MatchTests
 		return p;
 	}
 
-	/// The human side by keys (arrows move, D shoots): the player with the ball runs at the basket his team
-	/// attacks and goes up close to it (a dunk or lay-up), releasing in the shot window.
-	static void Drive(Player p)
-	{
-		BasketPlayer b = BasketCourt.ball == null ? null : BasketCourt.ball.owner;
-		bool mine = b != null && b.team == BasketTeam.me && MatchManager.instance.stateMachine.current == MatchPlay.instance;
-		Vector3 d = mine ? b.team.attackBasket.position - b.position : Vector3.zero;
-		d.y = 0;
-		bool near = d.magnitude < 2.5f;
-		Input.SetKey(KeyCode.LeftArrow, mine && !near && d.x > 0.3f);
-		Input.SetKey(KeyCode.RightArrow, mine && !near && d.x < -0.3f);
-		Input.SetKey(KeyCode.DownArrow, mine && !near && d.z > 0.3f);
-		Input.SetKey(KeyCode.UpArrow, mine && !near && d.z < -0.3f);
-		if (mine && near)
-		{
-			Input.SetKey(KeyCode.D, true);
-			p.Frames(0.6f);
-			Input.SetKey(KeyCode.D, false);
-		}
-		p.Frames(0.1f);
-	}
-
-	/// Plays (driving the human side) until the condition holds; false after that many seconds of game time.
+	/// Plays (driving the human side as the online match does) until the condition holds; false after that many seconds.
 	static bool Play(Player p, Func<bool> _until, float _seconds)
 	{
-		for (float t0 = Time.realtimeSinceStartup; !_until(); Drive(p))
+		for (float t0 = Time.realtimeSinceStartup; !_until(); OnlineTests.Drive(p))
 			if (Time.realtimeSinceStartup - t0 > _seconds)
 				return false;
 		return true;
@@ -90,7 +72,7 @@ public class MatchTests
 	[Fact]
 	public void AShortMatchAgainstTheCPUToItsEnd()
 	{
-		Player p = StartPVE(20, 8);
+		Player p = StartPVE(QUARTER, QUARTER);
 		Game.Until(p, () => p.Shown(IG + "presentacionQuinteto.botContinuar") != null, "the line-ups");
 		string screen = p.Show();
 		Assert.Contains("txtEquipoLocal: Halcones Rojos", screen);
@@ -100,7 +82,7 @@ public class MatchTests
 		p.Frames(4);
 		p.Run("click " + IG + "presentacionQuinteto.botContinuar");
 		Assert.True(Play(p, () => MatchManager.instance.stateMachine.current == MatchPlay.instance, 15), Now());
-		Assert.Equal(20000, MatchManager.instance.quarterLengthTime);
+		Assert.Equal(QUARTER * 1000, MatchManager.instance.quarterLengthTime);
 
 		// The first quarter's cards that need no key (2 and 3) are in play, and a talent goes in with its key (Alpha4).
 		Assert.Equal(new[] { 2, 3 }, Stats.currentTeam.cardSlots.Take(2));
@@ -112,7 +94,7 @@ public class MatchTests
 		{
 			if (!keyTalent())
 				p.Run("key A");
-			Drive(p);
+			OnlineTests.Drive(p);
 		}
 		int talent = BasketTeam.me.onControl.descriptor.talents[0];
 		Assert.Equal(2, talentDescriptor.getByID(talent).Value.tipo);

@@ -106,7 +106,7 @@ public class OnlineTests
 
 	/// Ana's side by keys: her jumper wins the tip-off (D 0.3-0.7 s into his wait), her throw-ins go in (S), the
 	/// player with the ball sprints (W) at the basket his team attacks and shoots from inside the three-point line.
-	static void Drive(Player p)
+	internal static void Drive(Player p)
 	{
 		if (BasketTeam.me != null && BasketTeam.me.onControl != null && BasketTeam.me.onControl.stateMachine.current == PlayerJumpBallWait.instance)
 		{
@@ -162,7 +162,7 @@ public class OnlineTests
 	}
 
 	/// A die that always lands mid-way: what is likelier than not happens.
-	class Even : System.Random
+	internal class Even : System.Random
 	{
 		protected override double Sample() { return 0.5; }
 	}
