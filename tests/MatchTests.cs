@@ -137,6 +137,7 @@ public class MatchTests
 		State.Match m = State.Matches.Values.Last();
 		Assert.False(m.enJuego);
 		Assert.Equal(new[] { home, away }, new[] { m.puntos1, m.puntos2 });
+		Arbiter.Dice = new System.Random();
 	}
 
 	/// An arbiter on its own: frames in as the client sends them, frames out kept, its clock moved by hand.
