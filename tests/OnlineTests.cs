@@ -105,7 +105,8 @@ public class OnlineTests
 	}
 
 	/// Ana's side by keys: her jumper wins the tip-off (D 0.3-0.7 s into his wait), her throw-ins go in (S), the
-	/// player with the ball sprints (W) at the basket his team attacks and shoots from inside the three-point line.
+	/// player with the ball sprints (W) at the basket his team attacks and shoots from inside the three-point line,
+	/// releasing D at the best time of his jump.
 	internal static void Drive(Player p)
 	{
 		if (BasketTeam.me != null && BasketTeam.me.onControl != null && BasketTeam.me.onControl.stateMachine.current == PlayerJumpBallWait.instance)
@@ -125,7 +126,16 @@ public class OnlineTests
 		if (mine && !play && MatchManager.instance.stateMachine.current != MatchTimeOut.instance)
 			p.Run("key S");
 		else if (mine && !run)
-			p.Run("hold D 0.6");
+		{
+			// D is held until the shooter's jump has run 0.6 s (frame 15 of its clip, at 25 a second; the frame after
+			// reads the release near the best, frame 16), wherever the jump begins: after a dribble it begins late.
+			AnimationState jump = b.animation["SuspensionDobles"];
+			Input.SetKey(KeyCode.D, true);
+			for (int i = 0; i < 60 && BasketCourt.ball.owner == b && !(b.stateMachine.current == PlayerShotJump.instance && jump.time >= 0.6f); i++)
+				p.Frames(Player.FrameTime);
+			Input.SetKey(KeyCode.D, false);
+			p.Frames(0.1f);
+		}
 		p.Frames(0.1f);
 	}
 
