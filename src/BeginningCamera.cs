@@ -5,6 +5,7 @@ public class BeginningCamera : MonoBehaviour
 	 
 	
 	
+	[SerializeField]
 	Transform m_target;
 	
 	public float m_damping = 6.0f;
@@ -91,8 +92,10 @@ public class BeginningCamera : MonoBehaviour
 				transform.rotation 
 					= Quaternion.Slerp(transform.rotation, wantedRotation, Time.deltaTime * m_damping);
 			}
-			else
+			else if ( m_target != null )
 				transform.LookAt ( m_target );
+			else
+				transform.LookAt ( new Vector3 ( BasketTeam.me.side == 0 ? -17 : 17, 1.9f, 0 ) );
 		}
 	}
 }
