@@ -10,13 +10,13 @@ public class CBinaryReader {
 	}
 
 	public byte ReadByte() {
-		byte retVal = (byte)BitConverter.ToChar(m_buffer, m_idx);
+		byte retVal = m_buffer[m_idx];
 		m_idx ++;
 		return retVal;
 	}
 
 	public bool ReadBoolean() {
-		byte value = (byte)BitConverter.ToChar(m_buffer, m_idx);
+		byte value = m_buffer[m_idx];
 		m_idx ++;
 		return value==1;
 	}
