@@ -31,6 +31,8 @@ public class CMSGARBGetBall : CMSGBase
     public void sendData(byte _target)
     {
         m_id = _target;
+        m_possesionTime = MatchManager.instance.posesionTime;
+        m_quarterTime = MatchManager.instance.currentTime;
         MyDebug.LogWarning("ENVIO: CMSGARBGetBall  " + m_id + " _target " );
         if (CNetwork.connected)
         { send(MatchManager.instance.getPlayerByID(m_id).cpuSend); }
