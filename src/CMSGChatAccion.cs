@@ -42,6 +42,7 @@ public class CMSGChatAccion : CMSGBase {
 			case 3:
 				break;
 			default:
+				if (user == null) break;
 				user.state			= (byte)m_accion;
 				user.slotChat.updateLatency(user);
 			break;
