@@ -384,7 +384,7 @@ public class PlayerControlHookedCBTutorial : PlayerControlHookedCB
                 {
                     // Cross term of heading and stick, a sideways component, picks a left or right
                     // push when the stick is neither ahead nor behind.
-                    dot = player.heading.z * ControlPlay.dir.x + player.heading.x * ControlPlay.dir.z;
+                    dot = player.heading.z * ControlPlay.dir.x - player.heading.x * ControlPlay.dir.z;
                     if (dot < -0.5f)
                     {
                         player.stateMachine.changeState(
