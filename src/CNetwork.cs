@@ -142,8 +142,8 @@ public class CNetwork : MonoBehaviour {
 
 	//**************	PRIVADOS	**************
 	IEnumerator resolveHostAddress(string _url) {
-		IPAddress[] addresses = Dns.GetHostAddresses(m_URL);
 		try {
+			IPAddress[] addresses = Dns.GetHostAddresses(m_URL);
 			if (addresses.Length > 0) {
 				if (m_socket!=null){
 					try{
@@ -300,7 +300,7 @@ public class CNetwork : MonoBehaviour {
                         idx += 1;
                         break;
                     case "System.Boolean":
-                        finfo.SetValue(msg, (BitConverter.ToChar(m_ibuffer, idx)==1)?true:false);
+                        finfo.SetValue(msg, (m_ibuffer[idx]==1)?true:false);
                         idx += 1;
                         break;
                     case "System.Int16":
@@ -552,7 +552,10 @@ public class CNetwork : MonoBehaviour {
             socket.Blocking = false;
             yield return 0;
             IAsyncResult result = socket.BeginConnect(addresses[0], Convert.ToInt32(sUrl[1]), null, null);
-            bool success = result.AsyncWaitHandle.WaitOne(5000, true);
+            float waitStart = Time.realtimeSinceStartup;
+            while (!result.IsCompleted && Time.realtimeSinceStartup - waitStart < 5.0f)
+                yield return 0;
+            bool success = result.IsCompleted;
             if (success)
             {
                 byte[] ba = new byte[10];
@@ -573,7 +576,10 @@ public class CNetwork : MonoBehaviour {
                 {
 
                     result = socket.BeginReceive(ba, 0, 10, SocketFlags.None, null, null);
-                    success = result.AsyncWaitHandle.WaitOne(5000, true);
+                    waitStart = Time.realtimeSinceStartup;
+                    while (!result.IsCompleted && Time.realtimeSinceStartup - waitStart < 5.0f)
+                        yield return 0;
+                    success = result.IsCompleted;
                     if (success)
                     {
                         float p = Time.realtimeSinceStartup-BitConverter.ToSingle(ba, 6);
