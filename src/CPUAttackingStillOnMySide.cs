@@ -90,6 +90,7 @@ public class CPUAttackingStillOnMySide : State<BasketPlayer>
 		Utils.Shuffle<int>(shuffledregions);
 
 		foreach(int i in shuffledregions){
+			hasmarker = false;
 
 			// check if enemies are near target. If there are, go to another region
 			Vector3 origin =_player.transform.TransformPoint(new Vector3(0.5f, 1, 0));
@@ -109,8 +110,8 @@ public class CPUAttackingStillOnMySide : State<BasketPlayer>
 						break;
 					}
 				}
-				// hasmarker is never reset, so once one opponent is found in any region, no later
-				// region that has hits can be chosen; only a region with no hits at all still can.
+				// hasmarker is reset for each region, so a region whose hits include no opponent
+				// can still be chosen.
 				if (!hasmarker){
 					_player.target = _player.destino;
 					_player.lookAt(_player.destino);
