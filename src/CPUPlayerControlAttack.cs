@@ -252,12 +252,12 @@ public class CPUPlayerControlAttack : State<BasketPlayer>
 		Vector3 player = _player.transform.position; player.y = 1f;
 		float distance = (basket - player).magnitude;
 
-		// The cast sweeps from the player toward the basket with radius 1; only the first hit is
+		// The cast sweeps from the player toward the basket with radius 1; every hit is
 		// checked for an opponent.
-		RaycastHit[] results = Physics.CapsuleCastAll(player, basket, 1f, player - basket, distance / 0.75f);
-		if(results.Length > 0)
+		RaycastHit[] results = Physics.CapsuleCastAll(player, basket, 1f, basket - player, distance / 0.75f);
+		foreach(RaycastHit hit in results)
 		{
-			BasketPlayer plQueEstaEnMiCamino = results[0].collider.gameObject.GetComponent("BasketPlayer") as BasketPlayer;
+			BasketPlayer plQueEstaEnMiCamino = hit.collider.gameObject.GetComponent("BasketPlayer") as BasketPlayer;
 			if(plQueEstaEnMiCamino is BasketPlayer &&
 			   plQueEstaEnMiCamino != _player && 
 			   plQueEstaEnMiCamino.team != _player.team &&
