@@ -125,7 +125,7 @@ public class CPUPlayerDelayCB : State<BasketPlayer>
 		Vector2 deslocPlayer = new Vector2(_player.position.x - _other.position.x, _player.position.z - _other.position.z);
 		// The perpendicular of the offset between the two players is used as the sidestep
 		// direction, capped at 20 units.
-		Vector2 target = Vector2.MoveTowards(_player.position, new Vector2(-deslocPlayer.y, deslocPlayer.x), 20);
+		Vector2 target = Vector2.ClampMagnitude(new Vector2(-deslocPlayer.y, deslocPlayer.x), 20);
 
 		// calculate orientation
 		Vector3 runTarget = new Vector3(target.x, 0f, target.y);

@@ -23,6 +23,11 @@ namespace UnityEngine
 			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
 		}
 
+		public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
+		{
+			return vector.sqrMagnitude > maxLength * maxLength ? vector / vector.magnitude * maxLength : vector;
+		}
+
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
