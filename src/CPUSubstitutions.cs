@@ -21,7 +21,7 @@ internal class CPUSubstitutions
 			
 			// this test is done initially, when the roster sent to the server does not contain all players in the bench
 			// it is done to avoid index linearity messes on the server
-			if(BasketTeam.you.descriptor.players.Length < 9)
+			if(BasketTeam.you.descriptor.players.Length < 11)
 			{
 				return;
 			}
