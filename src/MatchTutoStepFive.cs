@@ -197,15 +197,14 @@ public class MatchTutoStepFive : State<MatchManager>
 				{
 					// Shots taken too early or too late are shown a message and are not counted as
 					// attempts.
-					m_uiAttempts--;
+					if(m_uiAttempts > 0) m_uiAttempts--;
 					m_mcTutorial.showContenedorInformacion(true,2,3.0f);
 					MyDebug.Log("EARLY SHOT in this Tutorial Step (Five)");
 					break;
 				}
 				case PlayerShotJumpTutorial.ShotInstant.late:
 				{	
-					// m_uiAttempts is unsigned, so going below zero wraps around.
-					m_uiAttempts--;
+					if(m_uiAttempts > 0) m_uiAttempts--;
 					m_mcTutorial.showContenedorInformacion(true,3,3.0f);
 					MyDebug.Log("LATE SHOT in this Tutorial Step (Five)");
 					break;
