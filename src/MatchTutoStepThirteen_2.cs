@@ -103,7 +103,7 @@ public class MatchTutoStepThirteen : State<MatchManager>
                 BasketTeam.me.players[i].stateMachine.changeState(PlayerWaitTutorial.instance);
             }
 
-            // Every player of the team gets a skill boost; Exit only removes it from m_player.
+            // Every player of the team gets a skill boost; Exit removes it from all of them.
             for (int j = 0; j < BasketTeam.me.players[i].descriptor.values.Length; ++j )
             {
                 BasketTeam.me.players[i].descriptor.values[j] += MatchManagerTutorial.INC_SKILLS_PLAYER;
@@ -199,9 +199,12 @@ public class MatchTutoStepThirteen : State<MatchManager>
 
     public override void Exit( MatchManager _match )
     {
-        for (int j = 0; j < m_player.descriptor.values.Length; ++j)
+        for (uint i = 0; i < 5; ++i)
         {
-            m_player.descriptor.values[j] -= MatchManagerTutorial.INC_SKILLS_PLAYER;
+            for (int j = 0; j < BasketTeam.me.players[i].descriptor.values.Length; ++j)
+            {
+                BasketTeam.me.players[i].descriptor.values[j] -= MatchManagerTutorial.INC_SKILLS_PLAYER;
+            }
         }
         TeamRenderer.setPlayerLayer(m_player.gameObject, 31);
         BasketTeam.you.circle.active = true;
