@@ -70,7 +70,6 @@ public class MusicDaemon: MonoBehaviour
 			}
 			else
 			{
-				m_last	 		= m_audio1;
 				m_current 		= null;
 			}
 		}
