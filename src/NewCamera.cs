@@ -75,11 +75,11 @@ public class NewCamera  : MonoBehaviour {
 		float localmax_x;
 		
 		float lookat_x=0.0f;
-		if(BasketCourt.ball.owner!=null) 
+		if(player!=null) 
 		{
 			// Leans the framing desp_x units against the attacking team's direction, toward the
 			// side it attacks.
-			lookat_x = desp_x*-BasketCourt.ball.owner.team.direction;
+			lookat_x = desp_x*-player.team.direction;
 		} 
 		
 		// The blend factor is capped at 1 so a long frame can't overshoot. At 60 fps it is about
