@@ -443,6 +443,7 @@ public class PlayerControlAttackCB : State<BasketPlayer>
         else
         {
           float _contact = 0.0f;
+          _penetration = m_bActivePenetration;
           if(player.team.opponent != null)
           {
             foreach(BasketPlayer o in player.team.opponent.players)
@@ -719,9 +720,9 @@ public class PlayerControlHookedCB : State<BasketPlayer>
         }
         else 
         {
-        // The axes are swapped in this dot product. It gives a sideways component, and its sign
+        // The axes are swapped in this cross product. It gives a sideways component, and its sign
         // selects push direction 1 or 2.
-        _look = player.heading.z * ControlPlay.dir.x + player.heading.x * ControlPlay.dir.z;
+        _look = player.heading.z * ControlPlay.dir.x - player.heading.x * ControlPlay.dir.z;
           if(_look < -0.5f)
           {
             player.stateMachine.changeState(PlayerPushHookedCB.instance.setParam(player, 1));
