@@ -22,17 +22,15 @@ public class PlayerControlRebound : State<BasketPlayer>
             return true;
         }
     }
-        
-    //Animation State
-    private AnimationState anmState;
 
     //Enter state
     public override void Enter(BasketPlayer _player)
     {
         _player.moveMode = false;
 
-        // The clip is kept so Execute can tell when the jump has finished.
-        anmState = _player.Play("ReboteSalto", false);
+        // The clip is kept on the player, as each player jumps on his own, so Execute can tell
+        // when his jump has finished.
+        _player.animState = _player.Play("ReboteSalto", false);
         // Fatigue is sent here with value 1, while the other rebound jumps send 0.
         _player.sendFatigueMsg(BasketPlayer.ModifierType.Jump, 1);
         
@@ -44,7 +42,7 @@ public class PlayerControlRebound : State<BasketPlayer>
     public override void Execute(BasketPlayer player)
     {
         //On animation end
-        if (!anmState.enabled)
+        if (!player.animState.enabled)
         {
             //Local interface management
             if (!player.net)
