@@ -100,7 +100,7 @@ public class PlayerCoverRole : State<BasketPlayer>
                     // than two team-mates are already chasing.
                     if (dist < 4.0f && _player.team.chasers < 2)
                     {
-                        _player.coverEnterPos = pos;
+                        _player.coverBackPos = pos;
                         _player.stateMachine.changeState(PlayerChaseBallOwner.instance, 0);
                     }
                     return;
