@@ -135,7 +135,7 @@ public class PlayerMakePass : State<BasketPlayer>
             // Catch height depends on the receiver-side player type; 1.27 is used when no type
             // matches.
             float offY = 1.27f;
-            switch (_player.type)
+            switch (m_receiver.type)
             {
                 case BasketPlayer.BasketPlayerType.Base:
                     offY = 1.554f;
