@@ -272,17 +272,16 @@ public class TeamRenderer : MonoBehaviour
                     cookerMaterial.color = m_secondEquipation ? m_currentTeam.color23 : m_currentTeam.color13;
                     Graphics.DrawTexture(new Rect(0, 0, t.width * m_scale, t.height * m_scale), t, cookerMaterial);
 
-                    // Shorts are looked up by the tshirt index, not by m_currentTeam.shorts, and
-                    // drawn starting at x=236.
-                    t = bundle.Load("Shorts" + m_currentTeam.tshirt + "_1", typeof(Texture2D)) as Texture2D;
+                    // Shorts are looked up by m_currentTeam.shorts and drawn starting at x=236.
+                    t = bundle.Load("Shorts" + m_currentTeam.shorts + "_1", typeof(Texture2D)) as Texture2D;
                     cookerMaterial.color = m_secondEquipation ? m_currentTeam.color21 : m_currentTeam.color11;
                     Graphics.DrawTexture(new Rect(236, 0, t.width * m_scale, t.height * m_scale), t, cookerMaterial);
 
-                    t = bundle.Load("Shorts" + m_currentTeam.tshirt + "_2", typeof(Texture2D)) as Texture2D;
+                    t = bundle.Load("Shorts" + m_currentTeam.shorts + "_2", typeof(Texture2D)) as Texture2D;
                     cookerMaterial.color = m_secondEquipation ? m_currentTeam.color22 : m_currentTeam.color12;
                     Graphics.DrawTexture(new Rect(236, 0, t.width * m_scale, t.height * m_scale), t, cookerMaterial);
 
-                    t = bundle.Load("Shorts" + m_currentTeam.tshirt + "_3", typeof(Texture2D)) as Texture2D;
+                    t = bundle.Load("Shorts" + m_currentTeam.shorts + "_3", typeof(Texture2D)) as Texture2D;
                     cookerMaterial.color = m_secondEquipation ? m_currentTeam.color23 : m_currentTeam.color13;
                     Graphics.DrawTexture(new Rect(236, 0, t.width * m_scale, t.height * m_scale), t, cookerMaterial);
                     t = bundle.Load("TShirts_L1", typeof(Texture2D)) as Texture2D;
