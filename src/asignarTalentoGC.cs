@@ -71,7 +71,7 @@ public class asignarTalentoGC : newSprite
 		List<int> talIds2 = new List<int>();
 		List<int> talIds3 = new List<int>();
 		// Talents are ordered by the model's first, second, then third category; with no match
-		// m_currentTalents stays null.
+		// m_currentTalents is left empty.
 		if( modelTal != null )
 		{
 			foreach( KeyValuePair<int, talentDescriptor> entry in talentDescriptor.descriptors )
@@ -98,6 +98,7 @@ public class asignarTalentoGC : newSprite
 		else
 		{
 			MyDebug.Log( "Error buscando los talentos asignados al modelo " + equipado.modelID );
+			m_currentTalents = new int[0];
 		}
 		
 		UpdatePage();
