@@ -20,6 +20,7 @@ public class blueStateButtonGC : newSprite
 	
 	public void init(string _name, blueStateButtonGC[] _botonera)
 	{
+		m_botonName = _name;
 		text = _name;
 	}
 	
