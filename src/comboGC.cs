@@ -44,7 +44,11 @@ public class comboGC : selectionGroupGC
 		m_opciones = array;
 		while(i < array.Length)
 		{
-			selectButtonGC bot_Opcion = resources.getByName("selectButton").Create(mc_DesplegableFiltros) as selectButtonGC;
+			selectButtonGC bot_Opcion = mc_DesplegableFiltros.getChildByName("BotOpcion"+i) as selectButtonGC;
+			if(bot_Opcion == null)
+			{
+				bot_Opcion = resources.getByName("selectButton").Create(mc_DesplegableFiltros) as selectButtonGC;
+			}
 			// New children are added, so the display order must be sorted again.
 			newSprite.needSort = true;
 			bot_Opcion.name = "BotOpcion"+i;
