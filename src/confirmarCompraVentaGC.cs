@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -81,7 +82,7 @@ public class confirmarCompraVentaGC : newSprite {
 
         // The credit may come back with a decimal part, so it is parsed as float and then
         // truncated to int; points are parsed as int directly.
-        Stats.currentTeam.bitoons = (int)float.Parse((string)response["credito"]);
+        Stats.currentTeam.bitoons = (int)float.Parse((string)response["credito"], CultureInfo.InvariantCulture);
         Stats.currentTeam.duddies = int.Parse((string)response["puntos"]);
         Stats.loginInfo["bitoones"] = Stats.currentTeam.bitoons.ToString();
 
@@ -256,6 +257,7 @@ public class confirmarCompraVentaGC : newSprite {
         mcObjeto3d.visible = false;
         mcTatoo.visible = false;
         mcCarta.userValue = _id;
+        mcCarta.visible = true;
 
         cardDescriptor? cd = cardDescriptor.getByID(_id);
         if(cd != null) {
