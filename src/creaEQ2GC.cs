@@ -20,13 +20,10 @@ public class creaEQ2GC : newSprite
 	
 	public creaEQ2GC() : base ()
 	{
-		// Rounds the current logo id down to the first id of its nine-logo page, e.g. id 14 gives
-		// ((13)/9)*9+1 = 10. Ids are 1-based, so the first slot on a page is always one more than
-		// a multiple of nine.
-		m_idxLogos = ((creaEQ1GC.m_modLogo.m_id - 1)/9)*9 + 1;
-		// m_idxLogos is always 1 more than a multiple of 9, so this branch is reached only if
-		// m_maxMisLogos stops dividing that rounding. With id 10 the else branch gives page 10/9 =
-		// 1.
+		// Starts from the current logo id itself, e.g. id 14, so its page re-selects that logo.
+		// Ids are 1-based, so a multiple of 9 is the last id of its page: id 9 gives page
+		// 9/9 - 1 = 0, and id 10 the else branch's page 10/9 = 1.
+		m_idxLogos = creaEQ1GC.m_modLogo.m_id;
 		if((m_idxLogos) % m_maxMisLogos == 0)
 		{
 			m_page = (m_idxLogos) / m_maxMisLogos - 1;
@@ -136,9 +133,9 @@ public class creaEQ2GC : newSprite
 				refreshLogo();
 			};
 			
-			// Selecting style 0 on every load resets m_modText.m_id, so any text style chosen
-			// earlier is replaced here.
-			if(i==0) tempBoton.onRelease(tempBoton as newCharacter);
+			// Re-selecting the stored style on every load keeps m_modText.m_id, so any text style
+			// chosen earlier is kept here.
+			if(i==creaEQ1GC.m_modText.m_id) tempBoton.onRelease(tempBoton as newCharacter);
 		}
 
 		getChildByName("botRotarTexto").onPress = delegate(newCharacter _this) {
