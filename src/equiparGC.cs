@@ -98,6 +98,7 @@ public class equiparGC : newSprite {
 
 		playerGC player = (playerGC)getChildByName("mcJugadorSeleccionado");
 		player.userValue = m_current;
+		m_last_player_selected = m_current;
 
 		player.onShowToolTip = null;
 
@@ -111,7 +112,7 @@ public class equiparGC : newSprite {
 
 				// When the talent popup closes, the player widget is reset so new talent values
 				// show.
-				_this.onUnload = delegate (newCharacter _this3) {
+				_this2.onUnload = delegate (newCharacter _this3) {
 					player.userValue = null;
 					player.userValue = m_current;
 				};
@@ -205,6 +206,8 @@ public class equiparGC : newSprite {
 				} else {
 					mcObjeto.onDrag = null;
 				}
+			} else {
+				mcObjeto.onDrag = null;
 			}
 			
 			
@@ -410,7 +413,7 @@ public class equiparGC : newSprite {
 
 					// An occupied slot whose item has a limited number of uses that is already
 					// partly spent needs confirmation; accepting passes inUse=true, so the worn
-					// item is neither returned to the inventory nor un-applied.
+					// item is not returned to the inventory.
 					if (Stats.currentTeam.players[_idPlayer].inUse[currentSlot] != 0) {
 						
 						clothDescriptor? cd2 = clothDescriptor.getByID(Stats.currentTeam.players[_idPlayer].inUse[currentSlot]);
@@ -449,10 +452,10 @@ public class equiparGC : newSprite {
 		clothDescriptor? cd = clothDescriptor.getByID(_idObject);
 		MyDebug.Log(">>> ponerObjeto => cd.Value.usos => " + cd.Value.usos);
 		
-		// The displaced item goes back to the inventory and its stats are removed before the new
-		// one is applied, unless the caller chose to discard it.
-		if (Stats.currentTeam.players[_idPlayer].inUse[slot] != 0 && !inUse) {
-			addItemToMyItems(Stats.currentTeam.players[_idPlayer].inUse[slot]);
+		// The displaced item's stats are removed before the new one is applied, and it goes back
+		// to the inventory unless the caller chose to discard it.
+		if (Stats.currentTeam.players[_idPlayer].inUse[slot] != 0) {
+			if (!inUse) addItemToMyItems(Stats.currentTeam.players[_idPlayer].inUse[slot]);
 
 			clothDescriptor? cdActual = clothDescriptor.getByID(Stats.currentTeam.players[_idPlayer].inUse[slot]);
 			Stats.currentTeam.players[_idPlayer].aplicarObjeto(cdActual, true);
@@ -467,7 +470,11 @@ public class equiparGC : newSprite {
 		Stats.currentTeam.players[_idPlayer].inUseUses[slot] = cd.Value.usos;
 		Stats.currentTeam.players[_idPlayer].aplicarObjeto(cd, false);
 
-		updatePlayer(m_current);
+		updatePlayer(_idPlayer);
+		if (_idPlayer != m_current) {
+			sendPlayer(_idPlayer, Stats.currentTeam.players[_idPlayer].id);
+			player_changed = true;
+		}
 		updateInUseSlots();
 		updateItemsVisual();
 		updateControlsPageItems();
@@ -523,8 +530,8 @@ public class equiparGC : newSprite {
 		Stats.currentTeam.players[m_current].aplicarObjeto(cd, true);
 		
 		// Returning a partly used item asks first; accepting clears the slot without adding it
-		// back, so the spent item is lost. Stats are removed before the answer, even if the popup
-		// is cancelled.
+		// back, so the spent item is lost. Stats are removed before the answer and applied again if
+		// the popup is cancelled.
 		if (cd.Value.usos > 0) {
 			if (cd.Value.usos != Stats.currentTeam.players[m_current].inUseUses[_idSlot]) {
 				popupGC.instance.showPopup(popupGC.Mode.AceptarCancelar, newLocalization.getTextByID(10199), delegate(newCharacter _t2) {
@@ -533,6 +540,7 @@ public class equiparGC : newSprite {
 					dropItemInUse(_idObject, _idSlot);
 				}, delegate(newCharacter _t2) {
 					MyDebug.Log("Se pulso cancelar");
+					Stats.currentTeam.players[m_current].aplicarObjeto(cd, false);
 				});
 			} else {
 				if (cd.Value.usos != 0) {
@@ -640,6 +648,8 @@ public class equiparGC : newSprite {
 	}
 
 	public void updateItemsVisual(){
+
+		if (m_pageItems > 0 && m_pageItems * 12 >= m_listaClothes.Count) m_pageItems = (m_listaClothes.Count - 1) / 12;
 
 		for (int iItem = 0; iItem < 12; iItem++) {
 
