@@ -88,8 +88,8 @@ public class estadisticasGC : newSprite
             index++;
         }
         row = this.getChildByName("mcTotales");
-        // This sets the world position, unlike the player rows, which set localPosition.
-        row.transform.position = new Vector3(13f, (float)posY);
+        // Like the player rows, this sets localPosition.
+        row.transform.localPosition = new Vector3(13f, (float)posY);
         // stats is not checked for null here; a failed load never reaches this point because only
         // the success callback calls showData.
         row.getChildByName("txtV0").text = Stats.currentTeam.stats[0].ToString("0");
