@@ -146,8 +146,8 @@ public class medioTiempoGC : newSprite {
 
         // manda el cancel al server
         sendServerInfo(new int[] { -1, -1, -1, -1, -1 }, new int[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 }, new byte[12]);
-        // On an automatic timeout the waiting panel stays hidden.
-        getChildByName("mcEsperar").visible = !timeout;
+        // The waiting panel is shown after the cancel is sent, including on an automatic timeout.
+        getChildByName("mcEsperar").visible = true;
     }
 
 
