@@ -228,6 +228,7 @@ public class moduloCartasGC : newSprite
         {
             getChildByName("mcNiveles").enable = true;
             getChildByName("mcImagenPack").visible = false;
+            getChildByName("mcCartaVisor").visible = true;
             getChildByName("mcCartaVisor").userValue = m_selected;
             cardDescriptor? byID = cardDescriptor.getByID(m_selected);
             if (byID.HasValue)
@@ -302,7 +303,7 @@ public class moduloCartasGC : newSprite
                     newCharacter2.visible = false;
                 }
                 getChildByName("mcImagenPack").visible = true;
-                // The card viewer is hidden for packs but is never made visible again on the card
+                // The card viewer is hidden for packs and made visible again on the card
                 // branch.
                 getChildByName("mcCartaVisor").visible = false;
                 getChildByName("mcImagenPack").texture = (StreamingDaemon.getPackFile("Cartas").Load("FPack" + value2.category, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D);
