@@ -144,7 +144,7 @@ public class newCharacter : MonoBehaviour
 	public virtual void doVisible(bool _value) {
 		
 		// Showing only takes effect when the parent object is active; hiding always applies.
-		if (!_value || visible && parent.gameObject.active) gameObject.active = _value;
+		if (!_value || visible && (parent == null || parent.gameObject.active)) gameObject.active = _value;
 	}
 
 	public virtual void loadURL(string _url, loadURLCallback _callback = null, object _param = null) {}
@@ -187,7 +187,7 @@ public class newCharacter : MonoBehaviour
 			resetFlag(dirtyFlags.color);
 			
 			if (parent != null) globalColor = newColor.concat(parent.globalColor, color);
-			else globalColor = color;
+			else globalColor = newColor.concat(newColor.white, color);
 			
 			if (!enable) {
 				
