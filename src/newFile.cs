@@ -62,11 +62,11 @@ public class newFile {
 		
 		if (m_assetBundle == null) {
 
-			if (m_www.isDone) {
+			if (m_www.isDone && string.IsNullOrEmpty(m_www.error)) {
 
 				m_assetBundle = m_www.assetBundle;							
 				// Runs one poll after the download finishes; the sprite is built on the next call.
-				Utils.addReference(m_assetBundle.GetHashCode(), m_packName);
+				if (m_assetBundle != null) Utils.addReference(m_assetBundle.GetHashCode(), m_packName);
 			}
 		}
 		else {
