@@ -40,7 +40,7 @@ public class newObject3DGC : newSprite
 			float time = -1;
 			if (m_gameObject3d != null)
 			{
-				if (m_currentAnim != null)
+				if (m_currentAnim != null && m_gameObject3d.animation[m_currentAnim] != null)
 					time = m_gameObject3d.animation[m_currentAnim].time;
 				DestroyImmediate(m_gameObject3d);
 			}
