@@ -116,8 +116,8 @@ public class newPlaceDef : newActionDef
 		if ((flags & 0x4) == 4) {
 			pos = position + nChar.offset;
 		}
-		// Text is nudged half a unit right on every place.
-		if (nChar is newText) {
+		// Text is nudged half a unit right whenever its position is set.
+		if ((flags & 0x4) == 4 && nChar is newText) {
 			pos.x += 0.5f;
 		}
 		pos.z = nChar.transform.localPosition.z;
