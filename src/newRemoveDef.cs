@@ -21,6 +21,7 @@ public class newRemoveDef : newActionDef
 	public override void doAction (newSprite _parent, newFile _resources, int _currentframe)
 	{
 		newCharacter child = _parent.getChildByDepth(depth);
-		child.setFlag(newCharacter.dirtyFlags.deletePending);
+		if (child != null)
+			child.setFlag(newCharacter.dirtyFlags.deletePending);
 	}
 };
