@@ -423,7 +423,7 @@ public class newRoot : MonoBehaviour
 			}
 
 			// Deltatime fijo :P
-			m_next_frame = m_elapsed_time + 1 / 24.0f;
+			m_next_frame += 1 / 24.0f;
 		}
 
 		m_elapsed_time += Time.deltaTime;
@@ -539,7 +539,7 @@ public class newRoot : MonoBehaviour
 		if (Event.current.type == EventType.KeyDown)
 		{
 			if (Event.current.keyCode != KeyCode.None)
-				m_lastKeyEvent = Event.current;
+				m_lastKeyEvent = new Event(Event.current);
 		}
 		else if (Event.current.type == EventType.KeyUp)
 			m_lastKeyEvent = null;

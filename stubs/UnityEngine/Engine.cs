@@ -159,6 +159,8 @@ namespace UnityEngine
 		public EventType type = EventType.Repaint;
 		public KeyCode keyCode;
 		public char character;
+		public Event() { }
+		public Event(Event other) { type = other.type; keyCode = other.keyCode; character = other.character; }
 		public void Use() { type = EventType.Used; }
 	}
 }
