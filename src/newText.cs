@@ -158,6 +158,7 @@ public class newText : newCharacter
 				m_lines.Add((m_flagsTxt & 1) == 1 ? new string('▪', m_text.Length < 16 ? m_text.Length : 16) : m_text);
 			}
 			
+			lineStart = m_lineStart;
 			updateMultilines();
 			
 			gameObject.active = lActive;
@@ -227,6 +228,7 @@ public class newText : newCharacter
 					// A single word wider than the line on its own is broken by characters
 					// instead.
 					splitInLinesByCharacter(lWords[i], _mr, _tm);
+					m_stringBuilder.Length = 0;
 				}
 			}
 		}
@@ -369,7 +371,7 @@ public class newText : newCharacter
 			Color[] colors = new Color[mesh.vertexCount];
 			int j = 0;
 			Color lColor = Color.white;
-			for(int i = m_lineStart; i<m_lineMax; i++)
+			for(int i = m_lineStart; i<m_lineMax && i<m_lines.Count; i++)
 			{
 				char color;
 				string _lines = m_lines[i];
