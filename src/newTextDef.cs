@@ -143,7 +143,7 @@ public class newTextDef : newCharacterDef {
 		// Shifts right and centred text so the anchor lands inside bounds: width 100 gives x 96
 		// for right, 46 for centred.
 		if (align == 1) _offset = new Vector3(bounds.width - 4, 0, 0);
-		else if (align == 2) _offset = new Vector3(Mathf.Ceil(bounds.width / 2) - 4, 0, 0);
+		else if (align != 0) _offset = new Vector3(Mathf.Ceil(bounds.width / 2) - 4, 0, 0);
 		_offset.y -= 2;
 
 		_text.offset = _offset;
