@@ -315,8 +315,14 @@ public class newWSDaemon : MonoBehaviour
 		{
 			if (i_wwwCall.www.isDone)
 			{
-				i_wwwCall.process();
-				m_wwwCalls.Remove(i_wwwCall);
+				try
+				{
+					i_wwwCall.process();
+				}
+				finally
+				{
+					m_wwwCalls.Remove(i_wwwCall);
+				}
 				break;
 			}
 		}
