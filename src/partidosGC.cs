@@ -44,7 +44,7 @@ public class partidosGC : newSprite
 
 						int		i = 0;
 						// At most 8 games are shown, matching the 8 mcPartido clips. Clips beyond
-						// the returned count keep the visibility set in onFrame0.
+						// the returned count are hidden.
 						foreach (XmlNode node in partidos)
 						{
 							newCharacter	mc_partido = getChildByName("mcPartido" + i);
@@ -74,6 +74,9 @@ public class partidosGC : newSprite
 								break;
 
 						}
+
+						for (; i < 8; i++)
+							getChildByName("mcPartido" + i).visible = false;
 					}
 				},
 				delegate(int _ret, string _res) { },
