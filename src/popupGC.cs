@@ -84,8 +84,7 @@ public class popupGC : newSprite
     // _mode == 0/1/2 (Aceptar/Cancelar, Aceptar, Cancelar)
     public void showPopup(popupGC.Mode _mode, string _message, newCharacter.mouseEvent _onAccept = null, newCharacter.mouseEvent _onCancel = null)
     {
-        // The flag is set here but only hidePopup clears it; closing through a button hides the
-        // popup without resetting it.
+        // The flag is set here and cleared by hidePopup, which both buttons call when closing.
         mainGC.isShowedPopup = true;
         this.visible = true;
 
@@ -106,11 +105,11 @@ public class popupGC : newSprite
             // fires on a later one.
             this.bot_cancelar.onRelease = delegate(newCharacter _this)
                 {
+                    // Hides before the callback, so a callback may open a new popup with
+                    // showPopup.
+                    hidePopup();
                     if (_onCancel != null)
                         _onCancel(_this);
-                    // Hides after the callback, so a callback that opens a new popup with
-                    // showPopup gets hidden straight away.
-                    this.visible = false;
                 };
         }
         else
@@ -132,10 +131,9 @@ public class popupGC : newSprite
 
             this.bot_aceptar.onRelease = delegate(newCharacter _this)
                 {
+                    hidePopup();
                     if (_onAccept != null)
                         _onAccept(_this);
-
-                    this.visible = false;
                 };
         }
         else
