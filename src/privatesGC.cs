@@ -132,7 +132,8 @@ public class privatesGC : selectionGroupGC
 
 		tab.setUser(_userID, _name);
 		m_privados.Add(tab);
-		tab.setFocus();
+		if (_focus)
+			tab.setFocus();
 
 		m_left = chatGC.instance.getChildByName("botPaginadorIzquierdo");
 		m_right = chatGC.instance.getChildByName("botPaginadorDerecho");
