@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class seleccionEQGC : newSprite
@@ -85,7 +86,7 @@ public class seleccionEQGC : newSprite
 					boton.getChildByName("txtLevel").text = string.Format(newLocalization.getTextByID(10142), equiposNivel[i]);
 					// Power is parsed as a float and truncated toward zero for display, so "152.9"
 					// shows as 152.
-					boton.getChildByName("txtPwp").text = string.Format(newLocalization.getTextByID(10141), (int)(float.Parse(equiposPowerplay[i])));
+					boton.getChildByName("txtPwp").text = string.Format(newLocalization.getTextByID(10141), (int)(float.Parse(equiposPowerplay[i], CultureInfo.InvariantCulture)));
 					boton.getChildByName("mcIsotipo").loadURL("/equipos/publico/" + Utils.idToURL(uint.Parse(equipos[i])) + ".png", null, null);
 					boton.userValue = i;
 					boton.onRelease = new newCharacter.mouseEvent((newCharacter _this) =>
