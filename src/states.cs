@@ -241,7 +241,9 @@ public class StateMachine<entity_type>
 	{
 		// Passing mode 1 by default lets a locked current state queue the revert instead of taking
 		// it.
-		changeState( m_previous, _mode );
+		if ( m_previous != null ) {
+			changeState( m_previous, _mode );
+		}
 	}
 	
 	public State<entity_type> current {
