@@ -38,9 +38,8 @@ public class tooltipObjetoGC : newSprite
 			getChildByName("txtNombreObjeto").text = newLocalization.getTextByID(11, (int)_new).ToUpper();
 			getChildByName("txtDescripcion").text = newLocalization.getTextByID(12, (int)_new);
 			newCharacter newCharacter = getChildByName("mcPila");
-			// This reads byID.Value even when the lookup failed. A uses value of -1 hides the
-			// counter.
-			if (byID.Value.usos != -1)
+			// An unknown id or a uses value of -1 hides the counter.
+			if (byID.HasValue && byID.Value.usos != -1)
 			{
 				newCharacter.visible = true;
 				newCharacter newCharacter2 = newCharacter.getChildByName("txtDuracion");
