@@ -95,6 +95,8 @@ public class trofeosGC : newSprite
 		
 		//Listener del boton de otros trofeos
 		getChildByName("moduloPestanias.botTab1").onRelease = delegate( newCharacter _this ){ 
+			if ( m_palmares == string.Empty )
+				return;
 			getChildByName("moduloPestanias").gotoAndStop(1);
 			otrosTrofeos(); 
 			showData("mcOtrosTrofeos") ; 
