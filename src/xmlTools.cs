@@ -47,7 +47,7 @@ public static class xmlTools
     public static float Float(string _attr)
     {
         string s = String(_attr);
-        return s == string.Empty ? 0 : System.Single.Parse(s);
+        return s == string.Empty ? 0 : System.Single.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
     }
     public static string String(string _attr)
     {
