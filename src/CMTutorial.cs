@@ -588,7 +588,7 @@ public class PlayerMakePassTutorial : PlayerMakePass
             // Height of the catch point above the receiver, by player type; any other type keeps
             // 1.27.
             float playerShield = 1.27f;
-            switch ((int)_player.type)
+            switch ((int)m_receiver.type)
             {
                 case 0:
                     playerShield = 1.554f;
