@@ -1061,7 +1061,7 @@ public class BasketPlayer : MonoBehaviour
 
 	public void onAnimationTurn (string _angle)
 	{
-		m_incAngle = float.Parse(_angle);
+		m_incAngle = float.Parse(_angle, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public bool isPlaying (string _anim) { return this.animation.IsPlaying (_anim); }
