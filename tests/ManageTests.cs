@@ -166,6 +166,11 @@ public class ManageTests
 		Assert.Equal(agresividad - 2, flash.values[3]);
 		Assert.Equal((t2 + 5).ToString(), Text(Eq + "mcJugadorSeleccionado.mcHabilidades.mcBarra0.txtValor"));
 		Assert.Equal(8, Get<objectGC>(Eq + "mcJugadorSeleccionado.mcObjetosUsados.mcObjeto4").userValue);
+		// Shoes 5 dropped on the second player's card go on him, and are sent for him, not for the one selected.
+		teamDescriptor.playerDescriptor second = Stats.currentTeam.players[1];
+		Run("drag " + Slot<objectGC>(Eq + "mcPestanas.mcItems", "mcObjetoIndicador", ".mcObjeto", 5) + " " + Eq + "mcPlantilla.mcJugador1");
+		Assert.Equal(5, second.inUse[6]);
+		Until(() => Attr(Jugador(second.id), "slot7") == 5 && !Game.Shown(m_p, "main.mcLoading"), "vestir.jsp");
 
 		// The removal card on the player opens quitarTatoo; his first tattoo (cloth 1) goes.
 		Run("click " + Eq + "mcPestanas.botCartasManager");
