@@ -119,23 +119,23 @@ public class cartasGC : newSprite
 		for (int i = 0; i < this.m_maxMisCartas; i++)
 		{
 			newCharacter newCharacter = this.m_mazo.getChildByName("mcCarta" + i);
-			int num = this.m_page * this.m_maxMisCartas + i;
+			int index = this.m_page * this.m_maxMisCartas + i;
 			cardGC cardGC = newCharacter.getChildByName("mcCarta") as cardGC;
-			if (num < this.m_filtroCartas.Count)
+			if (index < this.m_filtroCartas.Count)
 			{
 				newCharacter.visible = true;
 				cardGC.onDrag = new newCharacter.dragEvent(this.onDragMazo);
 				cardGC.onDrop = new newCharacter.dropEvent(this.onDropMazo);
-				cardGC.userValue = this.m_filtroCartas[num].id;
-				newCharacter newCharacter2 = newCharacter.getChildByName("mcCounter");
-				if (this.m_filtroCartas[num].count > 1)
+				cardGC.userValue = this.m_filtroCartas[index].id;
+				newCharacter mcCounter = newCharacter.getChildByName("mcCounter");
+				if (this.m_filtroCartas[index].count > 1)
 				{
-					newCharacter2.visible = true;
-					newCharacter2.getChildByName("txtCantidad").text = this.m_filtroCartas[num].count.ToString();
+					mcCounter.visible = true;
+					mcCounter.getChildByName("txtCantidad").text = this.m_filtroCartas[index].count.ToString();
 				}
 				else
 				{
-					newCharacter2.visible = false;
+					mcCounter.visible = false;
 				}
 			}
 			else

@@ -151,16 +151,16 @@ public class moduloCartasGC : newSprite
         {
             // m_pagePack is never changed here, so the pack row always shows m_packs[0..2]. This
             // indexing needs at least three offered packs.
-            int num = m_pagePack * 3 + i;
+            int index = m_pagePack * 3 + i;
             selectableItemGC selectableItemGC = getChildByName("mcCartas.mcPack" + i) as selectableItemGC;
             selectableItemGC.stop();
-            selectableItemGC.face = (StreamingDaemon.getPackFile("Cartas").Load("FPack" + m_packs[num].category, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D);
-            newCharacter newCharacter = selectableItemGC.getChildByName("mcDetalles");
-            newCharacter.getChildByName("txtBitoons").text = Utils.currency(m_packs[num].bitoons, Coins.Bitoons, false);
-            newCharacter.getChildByName("txtDuddies").text = Utils.currency(m_packs[num].duddies, Coins.Duddies, false);
+            selectableItemGC.face = (StreamingDaemon.getPackFile("Cartas").Load("FPack" + m_packs[index].category, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D);
+            newCharacter detalles = selectableItemGC.getChildByName("mcDetalles");
+            detalles.getChildByName("txtBitoons").text = Utils.currency(m_packs[index].bitoons, Coins.Bitoons, false);
+            detalles.getChildByName("txtDuddies").text = Utils.currency(m_packs[index].duddies, Coins.Duddies, false);
             // Pack ids are stored negated so the shared click handler and updateSelected can tell
             // them from card ids.
-            selectableItemGC.userValue = -m_packs[num].id;
+            selectableItemGC.userValue = -m_packs[index].id;
             selectableItemGC.onRelease = delegate(newCharacter _this)
             {
                 if (m_selected != (int)_this.userValue)
@@ -173,29 +173,29 @@ public class moduloCartasGC : newSprite
         }
         for (int j = 0; j < 4; j++)
         {
-            int num2 = m_page * 4 + j;
-            selectableItemGC selectableItemGC2 = getChildByName("mcCartas.mcCarta" + j) as selectableItemGC;
-            selectableItemGC2.stop();
-            if (num2 < m_cartas.Length)
+            int index = m_page * 4 + j;
+            selectableItemGC mcCarta = getChildByName("mcCartas.mcCarta" + j) as selectableItemGC;
+            mcCarta.stop();
+            if (index < m_cartas.Length)
             {
-                cardDescriptor cardDescriptor = m_cartas[num2];
-                selectableItemGC2.face = (StreamingDaemon.getPackFile("Cartas").Load("FCarta" + cardDescriptor.image, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D);
+                cardDescriptor cardDescriptor = m_cartas[index];
+                mcCarta.face = (StreamingDaemon.getPackFile("Cartas").Load("FCarta" + cardDescriptor.image, typeof(UnityEngine.Texture2D)) as UnityEngine.Texture2D);
                 // Type 2 cards get the special level value 10001. Other cards use power * 6 + 1,
                 // so power 0 to 4 maps to 1, 7, 13, 19, 25.
                 if (cardDescriptor.type == 2)
                 {
-                    selectableItemGC2.level = 10001;
+                    mcCarta.level = 10001;
                 }
                 else
                 {
-                    selectableItemGC2.level = cardDescriptor.power * 6 + 1;
+                    mcCarta.level = cardDescriptor.power * 6 + 1;
                 }
-                selectableItemGC2.userValue = cardDescriptor.id;
-                newCharacter newCharacter2 = selectableItemGC2.getChildByName("mcDetalles");
-                newCharacter2.getChildByName("txtNombre").text = newLocalization.getTextByID(22, cardDescriptor.image).ToUpper();
-                newCharacter2.getChildByName("txtBitoons").text = Utils.currency(cardDescriptor.bitoons, Coins.Bitoons, false);
-                newCharacter2.getChildByName("txtDuddies").text = Utils.currency(cardDescriptor.duddies, Coins.Duddies, false);
-                selectableItemGC2.onRelease = delegate(newCharacter _this)
+                mcCarta.userValue = cardDescriptor.id;
+                newCharacter detalles = mcCarta.getChildByName("mcDetalles");
+                detalles.getChildByName("txtNombre").text = newLocalization.getTextByID(22, cardDescriptor.image).ToUpper();
+                detalles.getChildByName("txtBitoons").text = Utils.currency(cardDescriptor.bitoons, Coins.Bitoons, false);
+                detalles.getChildByName("txtDuddies").text = Utils.currency(cardDescriptor.duddies, Coins.Duddies, false);
+                mcCarta.onRelease = delegate(newCharacter _this)
                 {
                     if (m_selected != (int)_this.userValue)
                     {
@@ -208,13 +208,13 @@ public class moduloCartasGC : newSprite
                     // Re-pressing the current selection does nothing, because m_selected already
                     // equals userValue; the call only lets the grid mark the item. updateSelected
                     // at the end refreshes the detail panel.
-                    selectableItemGC2.onRelease(selectableItemGC2);
+                    mcCarta.onRelease(mcCarta);
                 }
-                selectableItemGC2.visible = true;
+                mcCarta.visible = true;
             }
             else
             {
-                selectableItemGC2.visible = false;
+                mcCarta.visible = false;
             }
         }
         updateSelected();

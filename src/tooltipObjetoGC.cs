@@ -37,28 +37,27 @@ public class tooltipObjetoGC : newSprite
 			}
 			getChildByName("txtNombreObjeto").text = newLocalization.getTextByID(11, (int)_new).ToUpper();
 			getChildByName("txtDescripcion").text = newLocalization.getTextByID(12, (int)_new);
-			newCharacter newCharacter = getChildByName("mcPila");
+			newCharacter mcPila = getChildByName("mcPila");
 			// An unknown id or a uses value of -1 hides the counter.
 			if (byID.HasValue && byID.Value.usos != -1)
 			{
-				newCharacter.visible = true;
-				newCharacter newCharacter2 = newCharacter.getChildByName("txtDuracion");
+				mcPila.visible = true;
+				newCharacter txtDuracion = mcPila.getChildByName("txtDuracion");
 				string text;
 				// A global forceUses other than -1 overrides the item's own uses count.
 				if (tooltipsGC.forceUses == -1)
 				{
-					clothDescriptor? clothDescriptor = byID;
-					text = clothDescriptor.Value.usos.ToString();
+					text = byID.Value.usos.ToString();
 				}
 				else
 				{
 					text = tooltipsGC.forceUses.ToString();
 				}
-				newCharacter2.text = text;
+				txtDuracion.text = text;
 			}
 			else
 			{
-				newCharacter.visible = false;
+				mcPila.visible = false;
 			}
 		}
 		else
