@@ -765,7 +765,7 @@ class Arbiter
 			.Concat(new object[] { ids.Sum(id => rating(m_stats[id])), best, (byte)s[PTS], (byte)s[REB], (byte)s[AST], rating(s) }).ToArray();
 	}
 
-	// Online (issue 12): two humans, side 0 (equipo1) and side 1 (equipo2), each on a connection of its own. Rulings go
+	// Online: two humans, side 0 (equipo1) and side 1 (equipo2), each on a connection of its own. Rulings go
 	// to both; stamps, state changes, shot jumps and chat to the other only; BEGIN_GAME, END_TIMEOUT and BEGIN_QUARTER
 	// are answered once both sides have sent theirs.
 	const ushort DESCONEXION = 1012, GAME_CHAT = 1020, SHOT_JUMP = 1238;
