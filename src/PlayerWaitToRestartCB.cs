@@ -1,105 +1,53 @@
-using UnityEngine;
-
-[NetState(PlayerStates.GoToStartCB)]
-public class PlayerGoToStartCB : State<BasketPlayer> 
+[NetState(PlayerStates.WaitToRestartCB)]
+public class PlayerWaitToRestartCB : State<BasketPlayer> 
 {
-	//...................................................
-
-	private static PlayerGoToStartCB m_instance = new PlayerGoToStartCB();
-    public static PlayerGoToStartCB instance { get { return m_instance; } }
+    //---------------------------------------------------
+    private const float m_maxTime = 5;
+    //---------------------------------------------------
+    private static PlayerWaitToRestartCB m_instance = new PlayerWaitToRestartCB();
+    public static PlayerWaitToRestartCB instance { get { return m_instance; } }
     public override bool netOverride { get { return true; } }
     //---------------------------------------------------
     public override void Enter(BasketPlayer _player)
     {
-        _player.moveMode = true;
-        _player.allowCollisions = false;
-        // After 2 s the player is teleported to the out position. This is the fallback in case the
-        // path is blocked, since collisions are off here.
-        _player.stateMachine.timeout = 2;
-        _player.target = MatchManager.instance.outPosition;
-        _player.team.onControl = _player;
+        _player.position = _player.target = MatchManager.instance.outPosition;
+        _player.moveMode = false;
+        // Setting the owner directly gives the inbounder the ball without a pass state.
+        BasketCourt.ball.owner = _player;
+        if (!_player.net)
+        {
+            // Only the local side sets the timeout. A CPU passes after 1 s, and a human is forced
+            // to pass after 5 s.
+            _player.stateMachine.timeout = (_player.cpu) ? 1f : m_maxTime;
+        }
+        _player.Play("IdleBuscaCBA",false);
     }
     //---------------------------------------------------
     public override void Execute(BasketPlayer _player)
     {
-        OnMove(_player);
-        return;
-    }
-    private void OnMove(BasketPlayer _player)
-    {
-        if (!_player.atTarget)
-        {
-            _player.Play("Trote", false);
-        }
-        else
-        {
-            _player.lookAt(_player.team.attackBasket.position, true);
-            _player.Play("Idle", false);
-        }
-    }
-    public override void OnTimeout(BasketPlayer _player)
-    {
-        _player.position = MatchManager.instance.outPosition;
-        _player.stateMachine.changeState(PlayerWaitToRestart.instance, 1);
-    }
-    public override void Exit(BasketPlayer _player)
-    {
-        _player.allowCollisions = true;
-    }
-}
-//...................................................
-[NetState(PlayerStates.MoveToReceptionPosition)]
-public class PlayerMoveToReceptionPosition : State<BasketPlayer> 
-{
-    private Vector3 pos;
-	//...................................................
+        _player.lookAt(_player.team.onControl.position,true);
 
-	private static PlayerMoveToReceptionPosition m_instance = new PlayerMoveToReceptionPosition();
-    public static PlayerMoveToReceptionPosition instance { get { return m_instance; } }
-    public override bool netOverride { get { return true; } }
-    //---------------------------------------------------
-    public override void Enter(BasketPlayer _player)
-    {
-        _player.moveMode = true;
-        _player.team.targetPlayer = _player;
-        // The reception spot is 6 m from the out position toward the attacking basket, measured on
-        // the 2D plane.
-        _player.target = pos = MatchManager.instance.outPosition + (_player.team.attackBasket.position2D - MatchManager.instance.outPosition).normalized * 6f;
-        _player.allowCollisions = false;
-    }
-    //---------------------------------------------------
-    public override void Execute(BasketPlayer _player)
-    {
-        OnMove(_player);
-    }
-    private void OnMove(BasketPlayer _player)
-    {
-		if (!_player.atTarget)
-		{
-            _player.Play("Trote", false);
-        }
-        else
-		{
-            _player.lookAt(MatchManager.instance.outPosition, true);
-            _player.Play("Idle", false);
-
-            // The player only waits at the spot once the inbounder has reached
-            // PlayerWaitToRestartCB. Until then the player keeps idling here.
-            if (_player.team.onControl.stateMachine.current == PlayerWaitToRestartCB.instance)
-            {
-                _player.stateMachine.endState(PlayerWaitToReceptionPosition.instance);
-            }
-        }
-    }
-    //---------------------------------------------------
-    public override void Exit(BasketPlayer _player)
-    {
-        // A player who leaves early is snapped to the computed spot, so the inbound pass always
-        // finds the receiver there.
-        if (!_player.atTarget)
+        if (!_player.cpu && !_player.net)
         {
-            _player.position = pos;
+            if (ControlPlay.actionA)
+                if (OnActionA(_player))
+                    return;
         }
-        _player.allowCollisions = true;
     }
+    //---------------------------------------------------
+	public override void OnTimeout(BasketPlayer _player)
+    {
+        OnActionA(_player);
+    }
+    private bool OnActionA(BasketPlayer _player)
+    {
+        // With no receiver chosen, the press is ignored. The timeout also does nothing then, so
+        // the state waits with no limit.
+        if (_player.team.targetPlayer == null)
+            return false;
+        MyDebug.Log("_player.stateMachine.changeState( PlayerMakePass) target [" + _player.team.targetPlayer + "] ");
+        _player.stateMachine.changeState(PlayerMakePass.instance.setValues(_player.team.targetPlayer,true));
+        return true;
+    }
+
 }
