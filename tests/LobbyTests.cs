@@ -133,7 +133,13 @@ class LobbyGame : IDisposable
 		p.Run("click " + M + "seleccionEQ.botSeleccionar");
 		Until(() => p.Shown(M + "modalidadJuego") != null, "game modes");
 		p.Run("click " + M + "modalidadJuego.botMultijugador");
-		Until(() => Text("main.mcContenedor.lobby.mcModuloSala1.txtUsuariosConectados").EndsWith(" ms"), "pings");
+		// Each room's ping waits on its socket frame by frame, for up to 5 s of the game's clock: till both are in,
+		// frames go no faster than the clock.
+		Func<bool> pinged = () => Text("main.mcContenedor.lobby.mcModuloSala0.txtUsuariosConectados").EndsWith(" ms")
+			&& Text("main.mcContenedor.lobby.mcModuloSala1.txtUsuariosConectados").EndsWith(" ms");
+		for (System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew(); !pinged() && sw.Elapsed.TotalSeconds < 10; System.Threading.Thread.Sleep(40))
+			p.Frames(Player.FrameTime);
+		Until(pinged, "pings");
 		if (!enter) return;
 		p.Run("click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
 		Until(() => chatGC.me != null && chatGC.me.slotChat != null && p.Shown(Chat + "botEnviar") != null, "lobby room");

@@ -165,7 +165,8 @@ public class OnlineTests
 		p.Run("click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
 		Until(p, () => p.Shown(I + "mcPartidos.botJugarAhora") != null, "lobby room");
 		p.Run("click " + I + "mcPartidos.botJugarAhora");
-		carla.When(" ms", "click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
+		// The first room's ping is in (its line comes before its button and the second room).
+		carla.When(" ms\n        botEntrar\n            text: ENTER\n      mcModuloSala1", "click main.mcContenedor.lobby.mcModuloSala0.botEntrar");
 		carla.When("botJugarAhora", "click " + I + "mcPartidos.botJugarAhora");
 		Until(p, () => p.Shown(IG + "presentacionQuinteto.botContinuar") != null, "the match", 60);
 		return p;
