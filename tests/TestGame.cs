@@ -26,7 +26,7 @@ static class TestGame
 		Engine.Reset();
 		// A new start has no movies and no web calls of the last one.
 		((IList)typeof(newRoot).GetField("m_guiFiles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		// ... nor its web calls and packs still waiting (one whose callback throws stays, and blocks the rest).
+		// ... nor its web calls and packs still waiting.
 		((IList)typeof(newWSDaemon).GetField("m_wwwCalls", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		((IList)typeof(StreamingDaemon).GetField("m_packs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		newWSDaemon.clearSession();
