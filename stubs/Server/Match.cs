@@ -363,6 +363,9 @@ class Arbiter
 				rebound(r);
 				break;
 			case BLOCK_JUMP:
+				// A dead ball is not blocked (as it is not stolen): no ruling comes for it.
+				if (!live)
+					break;
 				a = r.ReadByte();
 				r.ReadByte();
 				float[] pos = v3(r), dir = v3(r);
