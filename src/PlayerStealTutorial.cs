@@ -20,10 +20,7 @@ public class PlayerStealTutorial : PlayerSteal
 
         if (BasketCourt.ball.owner != null)
         {
-            if (m_stealed != BasketCourt.ball.owner)
-            {
-                m_stealed = BasketCourt.ball.owner;
-            }
+            m_stealed = BasketCourt.ball.owner;
 
             var stealedState = m_stealed.stateMachine.current;
 

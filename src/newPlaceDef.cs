@@ -115,10 +115,8 @@ public class newPlaceDef : newActionDef
 		Vector3 pos = nChar.transform.localPosition;
 		if ((flags & 0x4) == 4) {
 			pos = position + nChar.offset;
-		}
-		// Text is nudged half a unit right whenever its position is set.
-		if ((flags & 0x4) == 4 && nChar is newText) {
-			pos.x += 0.5f;
+			// Text is nudged half a unit right whenever its position is set.
+			if (nChar is newText) pos.x += 0.5f;
 		}
 		pos.z = nChar.transform.localPosition.z;
 		nChar.transform.localPosition = pos;
