@@ -36,10 +36,11 @@ public class PlayerStealTutorial : PlayerSteal
                     MyDebug.Log("m_iStealProbability - (m_usStealAttempts*5): " + (m_iStealProbability - (m_usStealAttempts*5)).ToString());
 
 
-                    // Each attempt lowers the chance by 5 from a base of 80, so the fourth try
-                    // rolls at 60.
+                    // Each attempt since the last steal lowers the chance by 5 from a base of 80, so
+                    // the fourth try rolls at 60.
                     if ( Utils.DicePonderation(m_iStealProbability - (m_usStealAttempts*5)) )
                     {
+                        m_usStealAttempts = 0;
                         player.lookAt(m_stealed.position, true, false);
                         MatchManager.waitResp = false;
 						BasketCourt.ball.PlayRobo();

@@ -28,7 +28,6 @@ public class newFileDef
 	
 	public void deserialize(byte[] _bytes)
 	{
-		newRoot.instance.baseSpriteDef = baseSpriteDef;
 		MemoryStream mStream = new MemoryStream(_bytes);
 		BinaryReader bReader = new BinaryReader(mStream);
 		
@@ -70,6 +69,7 @@ public class newFileDef
 		// Skips the Sprite type byte that newSpriteDef.serialize writes.
 		bReader.ReadByte();
 		baseSpriteDef.deserialize(bReader);
+		newRoot.instance.baseSpriteDef = baseSpriteDef;
 		
 		mStream.Close();
 	}

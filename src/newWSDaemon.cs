@@ -122,8 +122,8 @@ public class newWSDaemon : MonoBehaviour
 		}
 
 		/// <summary>
-		/// Any body starting with '-' is an error of the form "-code|message"; a body containing
-		/// "error" is parsed as "error=code;descripcion=text" pairs; anything else counts as
+		/// Any body starting with '-' is an error of the form "-code|message"; a body with an
+		/// "error" key is parsed as "error=code;descripcion=text" pairs; anything else counts as
 		/// success with code 0.
 		/// </summary>
 		public virtual void process()
@@ -148,7 +148,7 @@ public class newWSDaemon : MonoBehaviour
 						sResp = sData[1];
 					}
 				}
-				else if (sRespBody.Contains("error"))
+				else if (sRespBody.StartsWith("error=") || sRespBody.Contains(";error="))
 				{
 					string[] sVars = sRespBody.Split(';');
 					foreach (string i_iVar in sVars)

@@ -208,10 +208,11 @@ public class AccountTests
 	public void AnUnreadableLineUpLeavesNoTeamChosen()
 	{
 		TestGame.Canned["/publicWS/login.jsp"] = "idsesion=s1;idUsuario=9;eula=20991231;equipos={7};equiposNombre={Uno Dos};jugados={0};ganados={0};"
-			+ "equiposNivel={1};equiposPowerplay={5};lobbys={};nickUsuario=Eva;reputacionUsuario=1;bitoones=0";
+			+ "equiposNivel={1};equiposPowerplay={5};lobbys={};nickUsuario=Terrores;reputacionUsuario=1;bitoones=0";
 		TestGame.Canned["/publicWS/datos_equipo_alineacion.jsp"] = "<html><body>502 Bad Gateway";
 		Player p = LogIn("eva", "eva1", TestGame.CannedServer());
 		Assert.True(p.Until(() => p.Shown(M + "seleccionEQ") != null));
+		Assert.Equal("TERRORES", Text(p, M + "txtNombreUsuario"));	// "error" inside a value is no error
 		p.Run("click " + M + "seleccionEQ.mcBotonesEquipos.mcModuloEquipo0");
 		// The line-up's answer hides the old players; nothing new comes of it.
 		Assert.True(p.Until(() => p.Shown(M + "seleccionEQ.mcJugador0") == null));
