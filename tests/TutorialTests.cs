@@ -139,7 +139,7 @@ public class TutorialTests
 		}, 90));
 		Steer(Vector3.zero, Vector3.zero);
 		Input.SetKey(KeyCode.S, false);
-		// The steal starts the count of failed tries afresh, so the chance never runs down to nothing.
+		// The steal starts the count of failed tries afresh, so the chance does not keep falling from one steal to the next.
 		Assert.Equal((ushort)0, typeof(PlayerStealTutorial).GetField("m_usStealAttempts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
 		Next(8);
 		// 10: block the shooter
